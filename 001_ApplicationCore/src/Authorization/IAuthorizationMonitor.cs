@@ -1,0 +1,11 @@
+namespace ApplicationCore.Authorization
+{
+    using System;
+
+    public interface IAuthorizationMonitor
+    {
+        event EventHandler<AuthorizationStatusEventArgs> AuthorizationStatusEvent;
+
+        IAuthorizationStatus EvaluateAuthorizationStatus();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ApplicationCore.Authorization
+{
+    public interface IAuthorizationPredicate
+    {
+        IAuthorizationStatus IsAuthorized();
+
+        AuthorizationPredicateOrder Order { get; }
+        string Name { get; }
+    }
+}

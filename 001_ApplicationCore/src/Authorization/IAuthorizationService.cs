@@ -1,0 +1,7 @@
+namespace ApplicationCore.Authorization
+{
+    public interface IAuthorizationService
+    {
+        IAuthorizationStatus EvaluateAuthorizationPredicates();
+    }
+}

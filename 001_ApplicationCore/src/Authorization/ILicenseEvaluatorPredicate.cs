@@ -1,0 +1,7 @@
+namespace ApplicationCore.Authorization
+{
+    public interface ILicenseEvaluatorPredicate : IAuthorizationPredicate
+    {
+        IAuthorizationStatus IsAuthorized(string licenseFilePath);
+    }
+}

@@ -1,0 +1,11 @@
+namespace ApplicationCore
+{
+    public interface ITpConfiguration
+    {
+        bool RunningOnPrivatiaDomains { get; }
+
+        string LicenseServer { get; }
+
+        string LicenseVersion { get; }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using Contracts.Call_Manager.Interfaces;
+using Contracts.Skype_Connector.Interfaces;
+
+namespace Call.Manager.Call_Repository
+{
+    /// <summary>
+    /// Thin wrapper that routes each contact kind to the injected factory delegate.
+    /// </summary>
+    internal class ContactFactory : IContactFactory
+    {
+        private readonly Func<ISkypeContact, UISkypeSearchContact> m_uiSkypeSearchContactFactory;
+        private readonly Func<ISkypeContact, UISkypeSelfContact> m_uiSkypeSelfContactFactory;
+        /// <summary>
+        /// The fields with the "Fctory" spelling are named that way consistently, and only inside
+        /// this class.
+        /// </summary>
+        private readonly UIActionableContact.UIActionableContactFactory m_actionableContactFctory;
+        private readonly Func<ISkypeContact, Action<string>, IDetailedContact> m_detailedContactFctory;
+        private readonly Func<IDetailedContact, IUIDetailedContact> m_uiDetailedContactFctory;
+
+        /// <summary>
+        /// The parameter order does not match the field order: the self-contact factory comes last,
+        /// so check the order when wiring this up.
+        /// </summary>
+        public ContactFactory(Func<ISkypeContact, UISkypeSearchContact> uiSkypeSearchContactFactory,
+            UIActionableContact.UIActionableContactFactory actionableContactFctory,
+            Func<ISkypeContact, Action<string>, IDetailedContact> detailedContactFctory,
+            Func<IDetailedContact, IUIDetailedContact> uiDetailedContactFctory,
+            Func<ISkypeContact, UISkypeSelfContact> uiSkypeSelfContactFactory
+            )
+        {
+            m_uiSkypeSearchContactFactory = uiSkypeSearchContactFactory;
+            m_actionableContactFctory = actionableContactFctory;
+            m_detailedContactFctory = detailedContactFctory;
+            m_uiDetailedContactFctory = uiDetailedContactFctory;
+            m_uiSkypeSelfContactFactory = uiSkypeSelfContactFactory;
+        }
+
+        #region Implementation of IContactFactory
+        public IUIContact CreateSearchContact(ISkypeContact contact)
+        {
+            return m_uiSkypeSearchContactFactory(contact);
+        }
+
+        public IUIContact CreateSelfContact(ISkypeContact contact)
+        {
+            return m_uiSkypeSelfContactFactory(contact);
+        }
+
+        public IDetailedContact CreateDetailedContact(ISkypeContact contact, Action<string> action)
+        {
+            return m_detailedContactFctory(contact, action);
+        }
+
+        public IUIDetailedContact CreateUIDetailedContact(IDetailedContact contact)
+        {
+            return m_uiDetailedContactFctory(contact);
+        }
+
+        public IUIActionableContact CreateActionableContact(IUIContact uiContact, Action contactAction)
+        {
+            return m_actionableContactFctory(uiContact, contactAction);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Contracts.Preference
+{
+    /// <summary>
+    /// Holds notification behaviour.
+    /// </summary>
+    public interface INotificationPreferences
+    {
+        AttendantPopBehavior AttendantPopBehavior { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Contracts.Preference
+{
+    /// <summary>
+    /// Loads and saves preferences that persist.
+    /// </summary>
+    public interface IPersistablePreferences
+    {
+        void LoadPreferences();
+        void SavePreferences();
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Localisation.Globalisation
+{
+    public interface IResourceLookup
+    {
+        string Lookup(string key);
+        string Lookup(string key, string defaultValue);
+        /// <summary>
+        /// An object[] argument fills several placeholders. A null argument returns the text
+        /// unformatted.
+        /// </summary>
+        string Lookup(string key, object substitutionParameter);
+        void AddResources(Type resourcesType, string resourceGroupId);
+    }
+}
