@@ -103,7 +103,7 @@ namespace Utilities
                     {
                         return;
                     }
-                    if (m_currentRefreshTask.IsCompleted == true)
+                    if (m_currentRefreshTask.IsCompleted == false)
                     {
                         await m_currentRefreshTask;
                     }

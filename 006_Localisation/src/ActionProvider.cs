@@ -24,17 +24,17 @@ namespace Localisation
                 { ActionId.Hangup, new LibraryAction(ActionId.Hangup, Key.F3, "Action_Hangup", ActionEmphasis.Warning) },
 
                 { ActionId.Hold, new LibraryAction(ActionId.Hold, Key.F6, "Action_Hold", ActionEmphasis.Secondary) },
-                { ActionId.Pickup, new LibraryAction(ActionId.Pickup, Key.F6, "Action_Pickup", ActionEmphasis.Secondary) },
+                { ActionId.PickUp, new LibraryAction(ActionId.PickUp, Key.F6, "Action_Pickup", ActionEmphasis.Secondary) },
 
-                { ActionId.Join, new LibraryAction(ActionId.Join, Key.None, "Action_Join", ActionEmphasis.Warning) },
+                { ActionId.JoinCall, new LibraryAction(ActionId.JoinCall, Key.None, "Action_Join", ActionEmphasis.Warning) },
 
                 { ActionId.MakeACall, new LibraryAction(ActionId.MakeACall, Key.F4, "Action_MakeACall", ActionEmphasis.Warning) },
                 { ActionId.BlindTransfer, new LibraryAction(ActionId.BlindTransfer, Key.F4, "Action_BlindTransfer", ActionEmphasis.Warning) },
                 { ActionId.SupervisedTransfer, new LibraryAction(ActionId.SupervisedTransfer, Key.F4, "Action_SupervisedTransfer", ActionEmphasis.Warning) },
                 { ActionId.CompleteTransfer, new LibraryAction(ActionId.CompleteTransfer, Key.F3, "Action_CompleteTransfer", ActionEmphasis.Warning) },
 
-                { ActionId.SwapTo, new LibraryAction(ActionId.SwapTo, Key.None, "Action_SwapTo", ActionEmphasis.Warning) },
-                { ActionId.CancelTransfer, new LibraryAction(ActionId.CancelTransfer, Key.None, "Action_CancelTransfer", ActionEmphasis.Warning) },
+                { ActionId.SwapHeld, new LibraryAction(ActionId.SwapHeld, Key.None, "Action_SwapTo", ActionEmphasis.Warning) },
+                { ActionId.DestinationCancel, new LibraryAction(ActionId.DestinationCancel, Key.None, "Action_CancelTransfer", ActionEmphasis.Warning) },
                 { ActionId.TransferVoicemail, new LibraryAction(ActionId.TransferVoicemail, Key.None, "ContactAction_TransferVoiceMail", ActionEmphasis.Warning) },
 
                 { ActionId.SendIM, new LibraryAction(ActionId.SendIM, Key.None, "ContactAction_SendIM", ActionEmphasis.Warning) },
@@ -45,7 +45,7 @@ namespace Localisation
                 { ActionId.ParkFor, new LibraryAction(ActionId.ParkFor, Key.F5, "Action_ParkFor", ActionEmphasis.Secondary) },
 
                 { ActionId.NotifyMe, new LibraryAction(ActionId.NotifyMe, Key.None, "Action_NotifyMe", ActionEmphasis.Warning) },
-                { ActionId.CancelNotify, new LibraryAction(ActionId.CancelNotify, Key.None, "Action_CancelNotifyMe", ActionEmphasis.Warning) },
+                { ActionId.CancelNotifyMe, new LibraryAction(ActionId.CancelNotifyMe, Key.None, "Action_CancelNotifyMe", ActionEmphasis.Warning) },
 
                 { ActionId.ChangeMyAvailability, new LibraryAction(ActionId.ChangeMyAvailability, Key.None, "ApplicationMenu_ChangeMyAvailability", ActionEmphasis.Secondary) },
             };

@@ -5,7 +5,6 @@ namespace SkypeClient.Connector
     using global::SkypeClient.Connector.Common;
     using global::SkypeClient.Connector.Common.Interface;
     using global::SkypeClient.Connector.Delegator;
-    using global::SkypeClient.Connector.Models;
     using global::SkypeClient.Connector.Queue;
     /// <summary>
     /// Registers the connector services with Autofac so consumers resolve them through their

@@ -712,7 +712,7 @@ namespace SkypeClient.Connector
 
                 // The old parked conversation is closed on a separate task so this caller does not
                 // wait on it, and it is closed only after the retrieve has been started.
-                Task.Run(() => parkedConversation?.CloseConversation(ClosureReason.None));
+                Task.Run(() => parkedConversation?.CloseConversation(0));
             }
             catch (Exception exception)
             {
@@ -1089,7 +1089,7 @@ namespace SkypeClient.Connector
         private IMenu BuildPresenceApplicationMenu(string menuTitle)
         {
             var actionCollection = m_actionFactory();
-            actionCollection.AddPresenceAvailabilityAction(state: ActionState.Enabled, defaultName: string.Empty, action: RaiseRequestChangePresenceInteraction, isDefault: false);
+            actionCollection.AddPresenceAvailabilityAction(ActionState.Enabled, string.Empty, RaiseRequestChangePresenceInteraction, false);
             return m_menuFactory(actionCollection.Actions, actionCollection.DefaultAction);
         }
 

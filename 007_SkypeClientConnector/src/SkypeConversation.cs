@@ -408,7 +408,7 @@ namespace SkypeClient.Connector
 		/// </summary>
 		private void ResetParkContextData()
 		{
-			if (m_parkContextData != null && m_parkContextData.Status != ParkStatus.Na)
+			if (m_parkContextData != null && m_parkContextData.Status != ParkStatus.None)
 			{
 				m_logger.Trace($"[{CallReference}]ResetParkContextData - {m_parkContextData}");
 				m_parkContextData = null;
@@ -1306,7 +1306,7 @@ namespace SkypeClient.Connector
 					body.Append($"<HTML><BODY>{m_resourceLookup.Lookup("NotifyParkForTemplate_Hi")},<br/>");
 				else
 					body.Append($"<HTML><BODY>{m_resourceLookup.Lookup("NotifyParkForTemplate_Hi")} {displayName},<br/>");
-				body.Append($"{m_resourceLookup.Lookup("NotifyParkForTemplate_CallFromParkedFor", parkForCaller)}.<br/>");
+				body.Append($"{m_resourceLookup.Lookup("NotifyParkForTemplate_CallFromParkedFor", (object)parkForCaller)}.<br/>");
 				var href = $"<a href=\"{safeRetrieveUri}\">{m_resourceLookup.Lookup("NotifyParkForTemplate_HyperlinkName")}</a>";
 				body.Append($"{m_resourceLookup.Lookup("NotifyParkForTemplate_ClickToPickup", href, $"<b>{m_resourceLookup.Lookup("NotifyParkForTemplate_PickupButton")}</b>")}.<br/>");
 				body.Append($"{m_resourceLookup.Lookup("NotifyParkForTemplate_Thanks")}!</BODY></HTML>");
@@ -1335,7 +1335,7 @@ namespace SkypeClient.Connector
 					body.Append($"<HTML><BODY>{m_resourceLookup.Lookup("NotifyParkForTemplate_Hi")},<br/>");
 				else
 					body.Append($"<HTML><BODY>{m_resourceLookup.Lookup("NotifyParkForTemplate_Hi")} {displayName},<br/>");
-				body.Append($"{m_resourceLookup.Lookup("NotifyParkForTemplate_ParkedCallWithdrawn", parkForCaller)}.<br/>");
+				body.Append($"{m_resourceLookup.Lookup("NotifyParkForTemplate_ParkedCallWithdrawn", (object)parkForCaller)}.<br/>");
 				body.Append($"{m_resourceLookup.Lookup("NotifyParkForTemplate_Thanks")}!</BODY></HTML>");
 
 				return body.ToString();

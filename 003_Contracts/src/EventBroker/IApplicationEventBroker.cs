@@ -11,7 +11,11 @@ namespace Contracts.EventBroker
     {
         Hidden,
         Shown,
-        Dimmed
+        Dimmed,
+        /// <summary>
+        /// The statistics were reset and new figures follow.
+        /// </summary>
+        New
     }
 
     /// <summary>

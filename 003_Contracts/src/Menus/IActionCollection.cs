@@ -22,27 +22,27 @@ namespace Contracts.Menus
         /// </summary>
         void AddAnswerAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
         void AddPickUpAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddDropCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddHoldCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddJoinCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
+        void AddDropCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddHoldCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddJoinCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
         /// <summary>
         /// Whether blind transfer or supervised transfer becomes the default follows
         /// PrimaryTransferType.
         /// </summary>
         void AddBlindTransferCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
         void AddSupervisedTransferCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddCompleteTransferCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddSwapHeldCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddDestinationCancelCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddTransferToVoicemailCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
+        void AddCompleteTransferCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddSwapHeldCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddDestinationCancelCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddTransferToVoicemailCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
 
-        void AddMakeCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddSendImAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddNotifyMeAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddCancelNotifyMeAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddSendEmailAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
+        void AddMakeCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddSendImAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddNotifyMeAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddCancelNotifyMeAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
+        void AddSendEmailAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
         void AddPresenceAvailabilityAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
-        void AddParkAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
+        void AddParkAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
         void AddParkForAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
     }
 

@@ -5,6 +5,6 @@ namespace Utilities.AppData
     /// </summary>
     public interface IEncryptedJsonRepository<T> : IJsonRepository<T>
     {
-        void SaveEncryptedJson(T objectToSave, bool verbose);
+        void SaveEncryptedJson(T objectToSave, bool verbose = false);
     }
 }

@@ -5,7 +5,7 @@ namespace Utilities.AppData
     /// </summary>
     public interface IJsonRepository<T>
     {
-        T LoadJson(bool verbose);
-        void SaveJson(T objectToSave, bool verbose);
+        T LoadJson(bool verbose = false);
+        void SaveJson(T objectToSave, bool verbose = false);
     }
 }

@@ -202,9 +202,9 @@ namespace Utilities.Serilog
         {
             switch (level)
             {
-                case LoggingLevel.Information :
+                case LoggingLevel.Trace :
                     return LogEventLevel.Information;
-                case LoggingLevel.Debug :
+                case LoggingLevel.Excess :
                     return LogEventLevel.Debug;
             }
             return LogEventLevel.Information;

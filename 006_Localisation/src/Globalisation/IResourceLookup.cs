@@ -11,6 +11,10 @@ namespace Localisation.Globalisation
         /// unformatted.
         /// </summary>
         string Lookup(string key, object substitutionParameter);
+        /// <summary>
+        /// Fills the placeholders {0} and {1} with the two parameters.
+        /// </summary>
+        string Lookup(string key, object substitutionParameter0, object substitutionParameter1);
         void AddResources(Type resourcesType, string resourceGroupId);
     }
 }

@@ -64,6 +64,11 @@ namespace Localisation.Globalisation
                         ? string.Format(unformattedText, substitutionParameter)
                         : string.Format(unformattedText, (object[])substitutionParameter);
         }
+
+        public string Lookup(string key, object substitutionParameter0, object substitutionParameter1)
+        {
+            return Lookup(key, new[] { substitutionParameter0, substitutionParameter1 });
+        }
       
         public void AddResources(Type resourcesType, string resourceGroupId)
         {

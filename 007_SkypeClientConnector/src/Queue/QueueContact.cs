@@ -7,13 +7,6 @@ using SkypeClient.Connector.Contacts;
 
 namespace SkypeClient.Connector.Queue
 {
-    enum QueueContactStatus
-    {
-        Created,
-        Subscribed,
-        Resolved
-    }
-
     /// <summary>
     /// Tracks one queue contact's display name and the conversations waiting for it, until the name
     /// is resolved by a presence update or by the 20 second timeout.

@@ -6,6 +6,10 @@ namespace Contracts.EventBroker.Enum
     public enum ActiveContent
     {
         Primary,
-        Related
+        Related,
+        /// <summary>
+        /// Nothing is active yet.
+        /// </summary>
+        Nothing
     }
 }

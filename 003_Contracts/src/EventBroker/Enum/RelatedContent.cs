@@ -7,6 +7,10 @@ namespace Contracts.EventBroker.Enum
     {
         NoRelatedContent,
         RelatedCall,
-        DetailedContact
+        DetailedContact,
+        /// <summary>
+        /// The contact lists keep their selection while the related content is the active call.
+        /// </summary>
+        ActiveCall
     }
 }

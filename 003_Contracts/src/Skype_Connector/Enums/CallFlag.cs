@@ -9,6 +9,15 @@ namespace Contracts.Skype_Connector.Enums
         CallerKnown,
         CallIsParkedFor,
         CallIsPickedUpByParkFor,
-        CallIsDelegated
+        CallIsDelegated,
+        Terminated,
+        /// <summary>
+        /// The caller is an internal user rather than an outside caller.
+        /// </summary>
+        Internal,
+        /// <summary>
+        /// The call came in through managed voice (a queue); only such calls are counted.
+        /// </summary>
+        ManagedVoice
     }
 }

@@ -1,0 +1,10 @@
+namespace Contracts
+{
+    /// <summary>
+    /// The name a batch or scheduled action is logged under.
+    /// </summary>
+    public interface INamedAction
+    {
+        string ActionName { get; }
+    }
+}
