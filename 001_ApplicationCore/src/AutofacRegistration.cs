@@ -81,6 +81,11 @@ namespace ApplicationCore
                 .As<ApplicationCore.Authorization.IAuthorizationMonitorAction>()
                 .As<Contracts.IScheduledAction>().
                 SingleInstance();
+
+            // One preference object for every reader; IApplicationPreferences is also injected on its own.
+            builder.RegisterType<ApplicationCore.Authorization.FileRepository<ApplicationCore.Preference.Preferences>>().As<Utilities.AppData.IJsonRepository<ApplicationCore.Preference.Preferences>>();
+            builder.RegisterType<ApplicationCore.Preference.PreferenceManager>().As<Contracts.Preference.IPreferenceManager>().SingleInstance();
+            builder.Register(c => c.Resolve<Contracts.Preference.IPreferenceManager>().ApplicationPreferences).As<Contracts.Preference.IApplicationPreferences>();
         }
     }
     public class DirectoryImpl : IDirectory

@@ -8,7 +8,6 @@ using Call.Manager.Call_Repository;
 using Call.Manager.SkypeClientStateMachine;
 using Call.Manager.SkypeClientStateMachine.SkypeClientStates;
 using Call.Manager.Actions;
-using Call.Manager.Interfaces;
 using Call.Manager.LayoutStateMachine.MenuBuilder;
 using Call.Manager.LayoutStateMachine.MenuBuilder.Builders;
 using Call.Manager.LayoutStateMachine;
@@ -16,7 +15,6 @@ using Call.Manager.LayoutStateMachine.LayoutCallStates;
 using Call.Manager.TaskSequencer;
 using Call.Manager.ActiveCallStateMachine;
 using Call.Manager.ActiveCallStateMachine.ActiveCallStates;
-using Call.Manager.TaskSequencer.Interfaces;
 using Contracts;
 using Contracts.Call_Manager.Interfaces;
 using Contracts.EventBroker;
@@ -151,9 +149,6 @@ namespace Call.Manager
             builder.RegisterType<HealthStateEventBroker>().As<IHealthStateEventBroker>().As<IHealthStateEventBrokerInternal>().SingleInstance();
             builder.RegisterType<ActiveRegionEventBroker>().As<IActiveRegionEventBroker>().As<IActiveRegionEventBrokerInternal>().SingleInstance();
             builder.RegisterType<ContactEventBroker>().As<IContactEventBroker>().As<IContactEventBrokerInternal>().SingleInstance();
-            // This repeats the ApplicationEventBroker registration; Autofac uses the last
-            // registration by default, so resolving either interface yields this second singleton.
-            builder.RegisterType<ApplicationEventBroker>().As<IApplicationEventBroker>().As<IApplicationEventBrokerInternal>().SingleInstance();
             builder.RegisterType<WaitingRegionEventBroker>().As<IWaitingRegionEventBroker>().As< IWaitingRegionEventBrokerInternal>().SingleInstance();
             builder.RegisterType<HandledRegionEventBroker>().As<IHandledRegionEventBroker>().As<IHandledRegionEventBrokerInternal>().SingleInstance();
         }

@@ -57,7 +57,7 @@ namespace Call.Manager
         }
 
         /// <summary>
-        /// False when no entry matched, or when more than one did, so the client is never launched
+        /// False when no entry matched, or when entries name different files, so the client is never launched
         /// from an ambiguous path.
         /// </summary>
         public bool CanStartClient => !string.IsNullOrWhiteSpace(m_skypeClientExeName);
@@ -79,8 +79,8 @@ namespace Call.Manager
         }
 
         /// <summary>
-        /// Returns the path only when exactly one entry yields an existing file; for example, two
-        /// matches give an empty string.
+        /// Returns the path only when the entries yield one existing file; for example, two
+        /// matches of different files give an empty string.
         /// </summary>
         private string FindSkypeClientExecutable()
         {
@@ -96,7 +96,8 @@ namespace Call.Manager
                 {
                     if (string.IsNullOrWhiteSpace(foundFile))
                         foundFile = fullFilename;
-                    else
+                    // Office 16 names the same folder under InstallRoot and under Lync: the same file twice is one client
+                    else if (!string.Equals(Path.GetFullPath(foundFile), Path.GetFullPath(fullFilename), StringComparison.OrdinalIgnoreCase))
                     {
                         // file was already found with a another registry key so leave properly file alone
                         foundFile = string.Empty;

@@ -53,7 +53,7 @@ namespace Call.Manager
 
         void ActionSendIM(string address);
 
-        void ActionSendEmail(string address, IEmailTemplateInfo info);
+        void ActionSendEmail(string address, IEmailTemplateInfo info = null);
 
         void ActionPark(CallRef callReference);
 

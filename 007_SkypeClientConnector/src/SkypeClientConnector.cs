@@ -105,7 +105,7 @@ namespace SkypeClient.Connector
 
                 // Only NotSupported stops the load; any other validation result continues to
                 // attach to the client.
-                if (validationResult == SkypeClientValidationResult.NotSupported)
+                if (validationResult == SkypeClientValidationResult.VersionIncompatible)
                 {
                     EventSink.OnSkypeVersionNotSupported();
                     return;
@@ -908,7 +908,7 @@ namespace SkypeClient.Connector
 
         public void ImNotifyOnParkOrbit(ISkypeConversation parkedConversation)
         {
-            if (parkedConversation.CheckCallFlag(CallFlag.IsParked))
+            if (parkedConversation.CheckCallFlag(CallFlag.CallIsParkedFor))
             {
                 DoImNotifyParkFor(parkedConversation, true);
             }
@@ -918,7 +918,7 @@ namespace SkypeClient.Connector
         {
             // Leaving-orbit notices are not sent for calls already terminated, while
             // entering-orbit notices only need the parked flag.
-            if (parkedConversation.CheckCallFlag(CallFlag.IsParked) && !parkedConversation.CheckCallFlag(CallFlag.Terminated))
+            if (parkedConversation.CheckCallFlag(CallFlag.CallIsParkedFor) && !parkedConversation.CheckCallFlag(CallFlag.Terminated))
             {
                 DoImNotifyParkFor(parkedConversation, false);
             }
@@ -928,7 +928,7 @@ namespace SkypeClient.Connector
         {
             try
             {
-                Logger.Trace($"DoImNotifyParkFor - [OnParkOrbit:<{onParkOrbit}>] Adding a im conversation for parkForContact:<{parkedConversation.GetCallData(CallDataContactType.External)}>");
+                Logger.Trace($"DoImNotifyParkFor - [OnParkOrbit:<{onParkOrbit}>] Adding a im conversation for parkForContact:<{parkedConversation.GetCallData(CallDataContactType.ParkForContact)}>");
 
                 // create new conversation
                 var conversation = this.SkypeClient.ConversationManager.AddConversation();
@@ -1159,11 +1159,11 @@ namespace SkypeClient.Connector
             // GetLabel are never offered here.
             return new List<PresenceItem>
             {
-                BuildPresenceItem(SkypeContactAvailability.Online),
+                BuildPresenceItem(SkypeContactAvailability.Free),
                 BuildPresenceItem(SkypeContactAvailability.Busy),
                 BuildPresenceItem(SkypeContactAvailability.DoNotDisturb),
                 BuildPresenceItem(SkypeContactAvailability.Away),
-                BuildPresenceItem(SkypeContactAvailability.ResetStatus)
+                BuildPresenceItem(SkypeContactAvailability.None)
             };
         }
 
@@ -1176,15 +1176,15 @@ namespace SkypeClient.Connector
         {
             switch (availability)
             {
-                case SkypeContactAvailability.Online: return "LyncPresenceState_Available";
+                case SkypeContactAvailability.Free: return "LyncPresenceState_Available";
                 case SkypeContactAvailability.FreeIdle: return "LyncPresenceState_AvailableIdle";
                 case SkypeContactAvailability.Busy: return "LyncPresenceState_Busy";
                 case SkypeContactAvailability.BusyIdle: return "LyncPresenceState_BusyIdle";
                 case SkypeContactAvailability.DoNotDisturb: return "LyncPresenceState_DoNotDisturb";
-                case SkypeContactAvailability.BeRightBack: return "LyncPresenceState_BeRightBack";
+                case SkypeContactAvailability.TemporarilyAway: return "LyncPresenceState_BeRightBack";
                 case SkypeContactAvailability.Away: return "LyncPresenceState_Away";
-                case SkypeContactAvailability.AppearOffline: return "LyncPresenceState_Offline";
-                case SkypeContactAvailability.ResetStatus: return "LyncPresenceState_ResetStatus";
+                case SkypeContactAvailability.Offline: return "LyncPresenceState_Offline";
+                case SkypeContactAvailability.None: return "LyncPresenceState_ResetStatus";
                 default: return "LyncPresenceState_Undefined";
             }
         }

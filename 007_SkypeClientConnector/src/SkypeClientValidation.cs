@@ -13,9 +13,9 @@ namespace SkypeClient.Connector
         {
             // The legacy process is checked first, so if both are running the result is Lync2010.
             // Success means neither process name was found.
-            if(Process.GetProcessesByName(m_lync2010ProcessName).Length != 0) return SkypeClientValidationResult.Lync2010;
-            if(Process.GetProcessesByName(m_lync2013AndSkypeProcessName).Length != 0) return SkypeClientValidationResult.Lync2013AndSkype;
-            return SkypeClientValidationResult.Success;
+            if(Process.GetProcessesByName(m_lync2010ProcessName).Length != 0) return SkypeClientValidationResult.VersionIncompatible;
+            if(Process.GetProcessesByName(m_lync2013AndSkypeProcessName).Length != 0) return SkypeClientValidationResult.VersionCompatible;
+            return SkypeClientValidationResult.Unknown;
         }
     }
 }

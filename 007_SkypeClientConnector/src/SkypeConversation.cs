@@ -150,7 +150,7 @@ namespace SkypeClient.Connector
 		/// </summary>
 		private Microsoft.Lync.Model.Conversation.AudioVideo.TransferOptions GetTransferOption(ContactEndpoint endpoint)
 		{
-			return ((BlindType == BlindTransferMode.Default) && (endpoint?.Type != ContactEndpointType.VoiceMail))
+			return ((BlindType == BlindTransferMode.Standard) && (endpoint?.Type != ContactEndpointType.VoiceMail))
 				? TransferOptions.PreferDialOutAsPrivate
 				: TransferOptions.PreferConsultativeTransfer;
 		}
@@ -450,7 +450,7 @@ namespace SkypeClient.Connector
 
 		public void AnswerCall()
 		{
-			if (!CanInvokeFeature(CallFeature.AnswerCall))
+			if (!CanInvokeFeature(CallFeature.Answer))
 				return;
 
 			m_logger.Trace($"Answering Call:<{CallReference}>");
@@ -557,7 +557,7 @@ namespace SkypeClient.Connector
 
 		public void HoldCall()
 		{
-			if (!CanInvokeFeature(CallFeature.HoldCall))
+			if (!CanInvokeFeature(CallFeature.Hold))
 				return;
 
 			m_logger.Trace($"Holding Call:<{CallReference}>");
@@ -587,7 +587,7 @@ namespace SkypeClient.Connector
 
 		public void UnHoldCall()
 		{
-			if (!CanInvokeFeature(CallFeature.UnholdCall))
+			if (!CanInvokeFeature(CallFeature.UnHold))
 				return;
 
 			m_logger.Trace($"Retrieving Call:<{CallReference}>");
@@ -617,7 +617,7 @@ namespace SkypeClient.Connector
 
 		public void JoinCalls(SkypeConversation held)
 		{
-			if (!CanInvokeFeature(CallFeature.JoinCalls))
+			if (!CanInvokeFeature(CallFeature.CompleteTransfer))
 				return;
 
 			try
@@ -767,7 +767,7 @@ namespace SkypeClient.Connector
 		{
 			try
 			{
-				if (!CanInvokeFeature(CallFeature.JoinCalls))
+				if (!CanInvokeFeature(CallFeature.CompleteTransfer))
 					return;
 
 				// Pass the consultative conversation to the pending modality for teh transfer.
@@ -790,23 +790,23 @@ namespace SkypeClient.Connector
 		{
 			switch (feature)
 			{
-				case CallFeature.ParkCall:
+				case CallFeature.Park:
 					bool canPark = m_conversation.CanInvoke(ConversationAction.Park);
 					if (!canPark)
 						m_logger.Trace("The conversation cannot be parked.");
 					return canPark;
 				case CallFeature.BlindTransfer:
-				case CallFeature.AttendedTransfer:
+				case CallFeature.SupervisedTransfer:
 					bool canTransfer = m_avModality.CanInvoke(ModalityAction.Transfer) || m_avModality.CanInvoke(ModalityAction.PrepareForTransfer);
 					if (!canTransfer)
 						m_logger.Trace("The conversation av Modality cannot be transferred.");
 					return canTransfer;
-				case CallFeature.JoinCalls:
+				case CallFeature.CompleteTransfer:
 					bool canJoin = m_avModality.CanInvoke(ModalityAction.ConsultativeTransfer);
 					if (!canJoin)
 						m_logger.Trace("The conversation av Modality cannot be Consult And Transferred.");
 					return canJoin;
-				case CallFeature.AnswerCall:
+				case CallFeature.Answer:
 					bool canAnswer = m_avModality.CanInvoke(ModalityAction.Connect);
 					if (!canAnswer)
 						m_logger.Trace("The conversation av Modality cannot Connect.");
@@ -816,12 +816,12 @@ namespace SkypeClient.Connector
 					if (!canDisconnect)
 						m_logger.Trace("The conversation av Modality cannot Disconnect.");
 					return canDisconnect;
-				case CallFeature.HoldCall:
+				case CallFeature.Hold:
 					bool canHold = m_avModality.CanInvoke(ModalityAction.Hold);
 					if (!canHold)
 						m_logger.Trace("The conversation av Modality cannot Hold.");
 					return canHold;
-				case CallFeature.UnholdCall:
+				case CallFeature.UnHold:
 					bool canUnhold = m_avModality.CanInvoke(ModalityAction.Retrieve);
 					if (!canUnhold)
 						m_logger.Trace("The conversation av Modality cannot Retrieve.");
@@ -857,12 +857,20 @@ namespace SkypeClient.Connector
 					return m_callerKnown;
 				case CallFlag.NewCall:
 					return m_newConversation;
-				case CallFlag.ParkedFor:
+				case CallFlag.CallIsParkedFor:
 					return m_parkContextData?.ParkForContact != null;
-				case CallFlag.PickedUpByParkFor:
+				case CallFlag.CallIsPickedUpByParkFor:
 					return m_parkContextData?.Status == ParkStatus.PickedUpByParkFor;
-				case CallFlag.Delegated:
+				case CallFlag.CallIsDelegated:
 					return m_delegatorClient != null;
+				case CallFlag.Terminated:
+					return m_conversation.State == ConversationState.Terminated;
+				// An internal caller is a user of the client (sip:); the other calls (phone lines) are
+				// the managed voice calls that the statistics count.
+				case CallFlag.Internal:
+					return m_participant.Id.StartsWith("sip:", StringComparison.OrdinalIgnoreCase);
+				case CallFlag.ManagedVoice:
+					return !CheckCallFlag(CallFlag.Internal);
 				default:
 					return false;
 			}
@@ -872,21 +880,21 @@ namespace SkypeClient.Connector
 		{
 			switch (type)
 			{
-				case CallDataStringType.CallerUri:
+				case CallDataStringType.CallerId:
 					return m_participant.Id;
-				case CallDataStringType.CallerDisplayName:
+				case CallDataStringType.CallerName:
 					return m_participant.DisplayNames.FirstOrDefault();
 				case CallDataStringType.QueueName:
 					return m_queueName;
 				case CallDataStringType.ConversationId:
 					return m_conversationId;
-				case CallDataStringType.FriendlyOrbit:
+				case CallDataStringType.ParkFriendlyOrbit:
 					return m_parkContextData?.FriendlyOrbit;
-				case CallDataStringType.SafeRetrieveUri:
+				case CallDataStringType.ParkSafeRetrieveUri:
 					return m_parkContextData?.SafeRetrieveUri;
-				case CallDataStringType.DelegatesUri:
+				case CallDataStringType.DelegatorUri:
 					return m_delegatorClient?.Uri;
-				case CallDataStringType.DelegatesName:
+				case CallDataStringType.DelegatorName:
 					return m_delegatorClient?.Name;
 				default:
 					return string.Empty;
@@ -897,9 +905,9 @@ namespace SkypeClient.Connector
 		{
 			switch (type)
 			{
-				case CallDataContactType.Caller:
+				case CallDataContactType.Participant:
 					return m_participant;
-				case CallDataContactType.ParkedFor:
+				case CallDataContactType.ParkForContact:
 					return m_parkContextData?.ParkForContact;
 				default:
 					return null;
@@ -1207,9 +1215,9 @@ namespace SkypeClient.Connector
 		/// </summary>
 		internal void ImNotifyParkFor(ISkypeConversation parkedConversation, bool onParkOrbit)
 		{
-			string caller = parkedConversation.GetCallData(CallDataStringType.CallerDisplayName);
-			string safeRetrieve = parkedConversation.GetCallData(CallDataStringType.SafeRetrieveUri);
-			ISkypeContact parkedFor = parkedConversation.GetCallData(CallDataContactType.ParkedFor);
+			string caller = parkedConversation.GetCallData(CallDataStringType.CallerName);
+			string safeRetrieve = parkedConversation.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
+			ISkypeContact parkedFor = parkedConversation.GetCallData(CallDataContactType.ParkForContact);
 			m_parkContextData = new ParkContextData(onParkOrbit ? ParkStatus.ImOnParkOrbit : ParkStatus.ImOffParkOrbit, caller, safeRetrieve, parkedFor);
 			m_logger.Trace($"[{CallReference}]ImNotifyParkFor - {m_parkContextData}");
 

@@ -18,7 +18,7 @@ namespace Utilities.Windows
     /// EnableCollectionSynchronization, so items may change off the UI thread while views read
     /// them.
     /// </summary>
-    public class ObservableBag<TItem> : IList, ISyncedObservableList<TItem>
+    public class ObservableBag<TItem> : IList, ISyncedObservableList<TItem>, INotifyCollectionChanged, INotifyPropertyChanged
     {
         /// <summary>
         /// Static state exists once per TItem. Each closed type has its own reference list and its

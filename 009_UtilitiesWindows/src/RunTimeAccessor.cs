@@ -8,6 +8,7 @@ using Contracts;
 
 namespace Utilities.Windows
 {
+    using Environment = System.Environment; // not the namespace Utilities.Environment of 005
     /// <summary>
     /// Exposes process, machine, session and folder details, and the process exit paths, behind
     /// IRunTimeAccessor.

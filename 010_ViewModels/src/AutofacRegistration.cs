@@ -2,20 +2,16 @@ using Autofac;
 using Contracts;
 using Contracts.ContactNotification;
 using Contracts.ExitApp;
-using Contracts.FeatureToggling;
 using Contracts.Help;
-using Contracts.Job.Interfaces;
-using Contracts.License;
 using Contracts.Preference;
-using Contracts.State;
 using Contracts.ViewModel;
 using Contracts.ViewModel.ActiveRegion;
 using Contracts.ViewModel.Dialogs;
 using ViewModels.Dialogs;
 using ViewModels.Help;
 using ViewModels.License;
+using Utilities;
 using Utilities.InteropPresentationModel;
-using Utilities.Windows.Autofac;
 using Utilities.Windows.ExitApplication;
 using ViewModels.MainWindow;
 using ViewModels.MainWindow.ActiveRegion;
@@ -79,11 +75,11 @@ namespace ViewModels
             builder.RegisterType<InteractionRequestService>().As<IInteractionRequestService>().As<IInteractionRequestServiceInternal>().SingleInstance();
             // Dialogs are resolved by DialogBoxViewModelType key; adding a dialog needs both a key
             // and a registration here.
-            builder.RegisterType<AvailabilityDialogViewModel>().Keyed<IDialogBoxViewModel>(DialogBoxViewModelType.Availibility).SingleInstance();
-            builder.RegisterType<PreferenceWindowViewModel>().Keyed<IDialogBoxViewModel>(DialogBoxViewModelType.Preference).SingleInstance();
+            builder.RegisterType<AvailabilityDialogViewModel>().Keyed<IDialogBoxViewModel>(DialogBoxViewModelType.AvailabilityDialog).SingleInstance();
+            builder.RegisterType<PreferenceWindowViewModel>().Keyed<IDialogBoxViewModel>(DialogBoxViewModelType.PreferenceWindow).SingleInstance();
 
             builder.RegisterType<StatisticsViewModel>().As<IStatisticsViewModel>().SingleInstance();
-            builder.RegisterType<LicenseRegistrationViewModel>().Keyed<IDialogBoxViewModel>(DialogBoxViewModelType.LicenseRegistration).SingleInstance();
+            builder.RegisterType<LicenseRegistrationViewModel>().Keyed<IDialogBoxViewModel>(DialogBoxViewModelType.LicenseRegistrationDialog).SingleInstance();
             builder.RegisterType<ImminentLicenseExpiryViewModel>().Keyed<IDialogBoxViewModel>(DialogBoxViewModelType.ImminentLicenseExpiry).SingleInstance();
 
             //View Model Locator
@@ -113,6 +109,11 @@ namespace ViewModels
                 .SingleInstance();
 
             builder.RegisterType<InboundCallsStats>().As<IInboundCallsStats>().SingleInstance();
+
+            // The timers of the call view models, and the registry ScreenpopManager reads (005).
+            builder.RegisterType<SecondTicker>().As<ISecondTicker>().SingleInstance();
+            builder.RegisterType<UITransitionTicker>().As<IUITransitionTicker>().SingleInstance();
+            builder.RegisterType<RegistryAccessor>().As<IRegistryAccessor>().SingleInstance();
         }
     }
 }

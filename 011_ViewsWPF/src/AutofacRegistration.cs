@@ -2,7 +2,6 @@ using Autofac;
 using Autofac.Extras.AttributeMetadata;
 using Contracts;
 using Contracts.Help;
-using Contracts.ViewModel.MainWindow;
 using Contracts.Views.WPF.Dialogs;
 using Views.WPF.Controls.Behaviors;
 using Views.WPF.Controls.Help;
@@ -48,17 +47,17 @@ namespace Views.WPF
                 .SingleInstance();
 
             builder.RegisterType<PreferenceWindow>()
-                .Keyed<IDialog>(DialogType.Preferences)
+                .Keyed<IDialog>(DialogType.PreferenceWindow)
                 .WithAttributeFilter()
                 .SingleInstance();
 
             builder.RegisterType<LicenseRegistrationDialog>()
-                .Keyed<IDialog>(DialogType.LicenseRegistration)
+                .Keyed<IDialog>(DialogType.LicenseRegistrationDialog)
                 .WithAttributeFilter()
                 .SingleInstance();
 
             builder.RegisterType<ImminentLicenseExpiryDialog>()
-                .Keyed<IDialog>(DialogType.ImminentLicenseExpiry)
+                .Keyed<IDialog>(DialogType.ImminentLicenseExpiryDialog)
                 .WithAttributeFilter()
                 .SingleInstance();
 

@@ -6,17 +6,19 @@ using System.Threading;
 namespace Microsoft.Lync.Model
 {
     /// <summary>
-    /// Runs the work on the thread pool, then completes and calls the callback; End* waits for it
-    /// and gives back its result or throws its error.
+    /// Completes on the thread pool, then calls the callback; End* waits for it and gives back its
+    /// result or throws its error.
     /// </summary>
     internal sealed class AsyncOperation : IAsyncResult
     {
         private readonly ManualResetEvent m_done = new ManualResetEvent(false);
+        private readonly AsyncCallback m_callback;
         private object m_result;
         private Exception m_error;
 
-        private AsyncOperation(object state)
+        private AsyncOperation(AsyncCallback callback, object state)
         {
+            m_callback = callback;
             AsyncState = state;
         }
 
@@ -28,29 +30,45 @@ namespace Microsoft.Lync.Model
 
         public bool IsCompleted { get; private set; }
 
+        /// <summary>
+        /// An operation that completes when a far end acts (Complete).
+        /// </summary>
+        internal static AsyncOperation Pending(AsyncCallback callback, object state)
+        {
+            return new AsyncOperation(callback, state);
+        }
+
         internal static IAsyncResult Start(Action work, AsyncCallback callback, object state)
         {
             return Start(() => { work(); return null; }, callback, state);
         }
 
+        /// <summary>
+        /// Runs the work on the thread pool and completes with its result or error.
+        /// </summary>
         internal static IAsyncResult Start(Func<object> work, AsyncCallback callback, object state)
         {
-            var operation = new AsyncOperation(state);
+            var operation = Pending(callback, state);
             ThreadPool.QueueUserWorkItem(_ =>
             {
+                object result = null;
+                Exception error = null;
                 try
                 {
-                    operation.m_result = work();
+                    result = work();
                 }
                 catch (Exception exception)
                 {
-                    operation.m_error = exception;
+                    error = exception;
                 }
-                operation.IsCompleted = true;
-                operation.m_done.Set();
-                callback?.Invoke(operation);
+                operation.Finish(result, error);
             });
             return operation;
+        }
+
+        internal void Complete(object result, Exception error)
+        {
+            ThreadPool.QueueUserWorkItem(_ => Finish(result, error));
         }
 
         internal static object End(IAsyncResult asyncResult)
@@ -62,6 +80,15 @@ namespace Microsoft.Lync.Model
                 ExceptionDispatchInfo.Capture(operation.m_error).Throw();
             }
             return operation.m_result;
+        }
+
+        private void Finish(object result, Exception error)
+        {
+            m_result = result;
+            m_error = error;
+            IsCompleted = true;
+            m_done.Set();
+            m_callback?.Invoke(this);
         }
     }
 }

@@ -163,7 +163,7 @@ namespace Microsoft.Lync.Model.Conversation
             {
                 throw new InvalidOperationException("The conversation has already ended.");
             }
-            Modalities[ModalityTypes.AudioVideo].SetState(ModalityState.Disconnected);
+            Modalities[ModalityTypes.AudioVideo].Hangup();
             LeaveOrbit();
             SetState(ConversationState.Terminated);
         }

@@ -94,7 +94,7 @@ namespace Microsoft.Lync.Model
 
         public ApplicationRegistration CreateApplicationRegistration(string applicationId, string applicationName)
         {
-            return new ApplicationRegistration(applicationId, applicationName);
+            return new ApplicationRegistration();
         }
 
         #region Stand-in internals
@@ -305,17 +305,14 @@ namespace Microsoft.Lync.Model
         public bool SignedInFromIntranet { get; internal set; }
     }
 
+    /// <summary>
+    /// The connector registers itself and keeps nothing of the answer.
+    /// </summary>
     public class ApplicationRegistration
     {
-        internal ApplicationRegistration(string applicationId, string applicationName)
+        internal ApplicationRegistration()
         {
-            ApplicationId = applicationId;
-            ApplicationName = applicationName;
         }
-
-        public string ApplicationId { get; }
-
-        public string ApplicationName { get; }
     }
 
     /// <summary>

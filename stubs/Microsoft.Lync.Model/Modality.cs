@@ -53,6 +53,8 @@ namespace Microsoft.Lync.Model.Conversation
     public class Modality
     {
         private readonly Conversation m_conversation;
+        private AsyncOperation m_transfer;
+        private string m_transferTarget;
 
         internal Modality(Conversation conversation)
         {
@@ -107,7 +109,7 @@ namespace Microsoft.Lync.Model.Conversation
 
         /// <summary>
         /// Calls the other participant: Connecting until the far end answers or refuses
-        /// (LyncClientDriver). A park orbit's retrieve address answers at once with the parked caller.
+        /// (LyncClientDriver). A park orbit's retrieve address whose call has gone refuses at once.
         /// </summary>
         public IAsyncResult BeginConnect(AsyncCallback callback, object state)
         {
@@ -120,26 +122,11 @@ namespace Microsoft.Lync.Model.Conversation
                 SetState(ModalityState.Connecting);
 
                 var orbit = m_conversation.Client.FindOrbit(remote.Contact.Uri);
-                if (orbit == null)
-                {
-                    return;
-                }
-                var parked = orbit.Parked;
-                if (parked == null)
+                if (orbit != null && orbit.Parked == null)
                 {
                     Hangup();
                     throw new LyncClientException("No call is parked on " + orbit.FriendlyOrbit + ".");
                 }
-                var caller = parked.Remote;
-                var pickedUp = new Participant(caller.Contact, false, null);
-                foreach (var property in caller.Properties)
-                {
-                    pickedUp.Properties[property.Key] = property.Value;
-                }
-                m_conversation.Remove(remote);
-                m_conversation.Add(pickedUp);
-                SetState(ModalityState.Connected);
-                parked.LeaveOrbit(ConversationState.Inactive, "Retrieved", m_conversation.Client.Self.Contact.Uri);
             }, callback, state);
         }
 
@@ -191,19 +178,23 @@ namespace Microsoft.Lync.Model.Conversation
             AsyncOperation.End(asyncResult);
         }
 
+        /// <summary>
+        /// Offers the other party to the contact; the transfer completes when the target answers
+        /// and fails when it refuses (LyncClientDriver). Until then the call stays as it is.
+        /// </summary>
         public IAsyncResult BeginTransfer(Contact contact, TransferOptions options, AsyncCallback callback, object state)
         {
-            return Transfer(contact, null, callback, state);
+            return Transfer(contact.Uri, callback, state);
         }
 
         public IAsyncResult BeginTransfer(ContactEndpoint endpoint, TransferOptions options, AsyncCallback callback, object state)
         {
-            return Transfer(m_conversation.Client.ContactManager.GetContactByUri(endpoint.Uri), endpoint, callback, state);
+            return Transfer(endpoint.Uri, callback, state);
         }
 
         /// <summary>
-        /// targetState is the state of the call at the target (Connecting after a blind transfer,
-        /// Connected after a consultative one); properties holds the target's address.
+        /// targetState is the state of the call at the target (Connected); properties holds the
+        /// target's address.
         /// </summary>
         public void EndTransfer(out ModalityState targetState, out IList<string> properties, IAsyncResult asyncResult)
         {
@@ -241,27 +232,69 @@ namespace Microsoft.Lync.Model.Conversation
 
         internal bool InCall => State == ModalityState.Connected || State == ModalityState.OnHold;
 
-        /// <summary>
-        /// Blind transfer: the other party goes to the target and this call ends. A target whose
-        /// availability is Offline (18500) takes no calls but on its voicemail: the call stays.
-        /// </summary>
-        private IAsyncResult Transfer(Contact target, ContactEndpoint endpoint, AsyncCallback callback, object state)
+        private IAsyncResult Transfer(string target, AsyncCallback callback, object state)
         {
-            return AsyncOperation.Start(() =>
+            lock (m_conversation.Client.Sync)
             {
-                Check(ModalityAction.Transfer, InCall);
-                var before = State;
-                var targetUri = endpoint?.Uri ?? target.Uri;
-                SetState(ModalityState.Transferring);
-                if (endpoint?.Type != ContactEndpointType.VoiceMail && Equals(target.GetContactInformation(ContactInformationType.Availability), 18500))
+                Check(ModalityAction.Transfer, InCall && m_transfer == null);
+                m_transferTarget = target;
+                return m_transfer = AsyncOperation.Pending(callback, state);
+            }
+        }
+
+        internal bool IsTransferringTo(string uri)
+        {
+            return m_transfer != null && string.Equals(m_transferTarget, uri, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The transfer target answers (the other party goes to it and this call ends) or refuses
+        /// (the call stays).
+        /// </summary>
+        internal void TargetAnswered(bool answered)
+        {
+            AsyncOperation transfer;
+            lock (m_conversation.Client.Sync)
+            {
+                transfer = m_transfer;
+                m_transfer = null;
+            }
+            if (transfer == null)
+            {
+                return;
+            }
+            if (!answered)
+            {
+                transfer.Complete(null, new LyncClientException(m_transferTarget + " did not take the call."));
+                return;
+            }
+            SetState(ModalityState.Transferring);
+            m_conversation.Client.Record(m_conversation.Client.Transfers, m_conversation.Remote.Contact.Uri, m_transferTarget);
+            Hangup();
+            transfer.Complete(new KeyValuePair<ModalityState, IList<string>>(ModalityState.Connected, new List<string> { m_transferTarget }), null);
+        }
+
+        /// <summary>
+        /// The far end of this outgoing call answers; a park orbit's retrieve address answers with
+        /// the parked caller, who leaves the orbit.
+        /// </summary>
+        internal void Answered()
+        {
+            var remote = m_conversation.Remote;
+            var parked = m_conversation.Client.FindOrbit(remote.Contact.Uri)?.Parked;
+            if (parked != null)
+            {
+                var caller = parked.Remote;
+                var pickedUp = new Participant(caller.Contact, false, null);
+                foreach (var property in caller.Properties)
                 {
-                    SetState(before);
-                    throw new LyncClientException(targetUri + " cannot take the call.");
+                    pickedUp.Properties[property.Key] = property.Value;
                 }
-                m_conversation.Client.Record(m_conversation.Client.Transfers, m_conversation.Remote.Contact.Uri, targetUri);
-                Hangup();
-                return (object)new KeyValuePair<ModalityState, IList<string>>(ModalityState.Connecting, new List<string> { targetUri });
-            }, callback, state);
+                m_conversation.Remove(remote);
+                m_conversation.Add(pickedUp);
+            }
+            SetState(ModalityState.Connected);
+            parked?.LeaveOrbit(ConversationState.Inactive, "Retrieved", m_conversation.Client.Self.Contact.Uri);
         }
 
         private void Check(ModalityAction action, bool allowed)
@@ -277,6 +310,7 @@ namespace Microsoft.Lync.Model.Conversation
         /// </summary>
         internal void Hangup()
         {
+            TargetAnswered(false);
             SetState(ModalityState.Disconnected);
             if (m_conversation.State == ConversationState.Active)
             {

@@ -34,10 +34,10 @@ namespace ApplicationCore.Authorization
 
             if (trialIsAuthorized)
             {
-                return m_authorizationStatusFactory(AuthorizationState.Trial, period.TrialDaysLeft, string.Empty);
+                return m_authorizationStatusFactory(AuthorizationState.InTrial, period.TrialDaysLeft, string.Empty);
             }
 
-            return m_authorizationStatusFactory(AuthorizationState.TrialForced, period.TrialDaysLeft, @"Trial period has expired!");
+            return m_authorizationStatusFactory(AuthorizationState.TrialExpired, period.TrialDaysLeft, @"Trial period has expired!");
         }
 
         private NonLicensedTracking ConsumeTrialDays(NonLicensedTracking period)

@@ -60,27 +60,27 @@ namespace Call.Manager.Actions
         }
 
         /// <summary>
-        /// The pick-up menu entry is registered under ActionId.Unpark with
-        /// CallActionPriority.Unpark, so DefaultAction reports Unpark for it.
+        /// The pick-up menu entry is registered under ActionId.PickUp with
+        /// CallActionPriority.PickupCall, so DefaultAction reports Unpark for it.
         /// </summary>
         public void AddPickUpAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
         {
             if (defaultAction)
             {
-                DefaultAction = ActionId.Unpark;
+                DefaultAction = ActionId.PickUp;
             }
 
-            m_actions.Add(new MenuAction(ActionId.Unpark, actionState, subtitle, action, CallActionPriority.Unpark));
+            m_actions.Add(new MenuAction(ActionId.PickUp, actionState, subtitle, action, CallActionPriority.PickupCall));
         }
 
         public void AddDropCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
         {
             if (defaultAction)
             {
-                DefaultAction = ActionId.Drop;
+                DefaultAction = ActionId.Hangup;
             }
 
-            m_actions.Add(new MenuAction(ActionId.Drop, actionState, subtitle, action, CallActionPriority.Drop));
+            m_actions.Add(new MenuAction(ActionId.Hangup, actionState, subtitle, action, CallActionPriority.Hangup));
         }
 
         public void AddHoldCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
@@ -100,7 +100,7 @@ namespace Call.Manager.Actions
                 DefaultAction = ActionId.JoinCall;
             }
 
-            m_actions.Add(new MenuAction(ActionId.JoinCall, actionState, subtitle, action, CallActionPriority.JoinCalls));
+            m_actions.Add(new MenuAction(ActionId.JoinCall, actionState, subtitle, action, CallActionPriority.Join));
         }
 
         public void AddBlindTransferCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
@@ -112,7 +112,7 @@ namespace Call.Manager.Actions
 
             // Blind transfer gets a separate priority when it is the default, so the default entry
             // can rank differently from the ordinary one.
-            m_actions.Add(new MenuAction(ActionId.BlindTransfer, actionState, subtitle, action, defaultAction ? CallActionPriority.BlindTransferAsDefault : CallActionPriority.BlindTransfer));
+            m_actions.Add(new MenuAction(ActionId.BlindTransfer, actionState, subtitle, action, defaultAction ? CallActionPriority.PriorityTransfer : CallActionPriority.LowPriorityTransfer));
         }
 
         public void AddSupervisedTransferCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
@@ -124,7 +124,7 @@ namespace Call.Manager.Actions
 
             // Like blind transfer, supervised transfer uses a separate priority when it is the
             // default.
-            m_actions.Add(new MenuAction(ActionId.SupervisedTransfer, actionState, subtitle, action, defaultAction ? CallActionPriority.SupervisedTransferAsDefault : CallActionPriority.SupervisedTransfer));
+            m_actions.Add(new MenuAction(ActionId.SupervisedTransfer, actionState, subtitle, action, defaultAction ? CallActionPriority.PriorityTransfer : CallActionPriority.LowPriorityTransfer));
         }
 
         public void AddCompleteTransferCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
@@ -161,30 +161,30 @@ namespace Call.Manager.Actions
         {
             if (defaultAction)
             {
-                DefaultAction = ActionId.VmTransfer;
+                DefaultAction = ActionId.TransferVoicemail;
             }
 
-            m_actions.Add(new MenuAction(ActionId.VmTransfer, actionState, subtitle, action, CallActionPriority.VmTransfer));
+            m_actions.Add(new MenuAction(ActionId.TransferVoicemail, actionState, subtitle, action, CallActionPriority.TransferToVoicemail));
         }
 
         public void AddMakeCallAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
         {
             if (defaultAction)
             {
-                DefaultAction = ActionId.MakeCall;
+                DefaultAction = ActionId.MakeACall;
             }
 
-            m_actions.Add(new MenuAction(ActionId.MakeCall, actionState, subtitle, action, CallActionPriority.MakeCall));
+            m_actions.Add(new MenuAction(ActionId.MakeACall, actionState, subtitle, action, CallActionPriority.MakeCall));
         }
 
         public void AddSendImAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
         {
             if (defaultAction)
             {
-                DefaultAction = ActionId.SendIm;
+                DefaultAction = ActionId.SendIM;
             }
 
-            m_actions.Add(new MenuAction(ActionId.SendIm, actionState, subtitle, action, CallActionPriority.SendIm));
+            m_actions.Add(new MenuAction(ActionId.SendIM, actionState, subtitle, action, CallActionPriority.SendIM));
         }
 
         public void AddNotifyMeAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
@@ -216,17 +216,17 @@ namespace Call.Manager.Actions
 
             // Send e-mail is the third action whose priority changes with defaultAction; the other
             // actions always use one priority.
-            m_actions.Add(new MenuAction(ActionId.SendEmail, actionState, subtitle, action, defaultAction ? CallActionPriority.SendEmailAsDefault : CallActionPriority.SendEmail));
+            m_actions.Add(new MenuAction(ActionId.SendEmail, actionState, subtitle, action, defaultAction ? CallActionPriority.SendEmailHigh : CallActionPriority.SendEmail));
         }
 
         public void AddPresenceAvailabilityAction(ActionState actionState, string subtitle, System.Action action, bool defaultAction)
         {
             if (defaultAction)
             {
-                DefaultAction = ActionId.PresenceAvailability;
+                DefaultAction = ActionId.ChangeMyAvailability;
             }
 
-            m_actions.Add(new MenuAction(ActionId.PresenceAvailability, actionState, subtitle, action, CallActionPriority.PresenceAvailability));
+            m_actions.Add(new MenuAction(ActionId.ChangeMyAvailability, actionState, subtitle, action, CallActionPriority.ChangeAvailablity));
         }
 
         public void AddParkAction(ActionState actionState, string subtitle, System.Action action, bool defaultAction)

@@ -82,7 +82,7 @@ namespace Call.Manager.Call_Repository
 
         public string SkypeConversationId
         {
-            get { return m_conversation.GetCallData(CallDataStringType.SkypeConversationId); }
+            get { return m_conversation.GetCallData(CallDataStringType.ConversationId); }
         }
 
         public CallRef CallReference
@@ -92,7 +92,7 @@ namespace Call.Manager.Call_Repository
 
         public ISkypeContact Participant
         {
-            get { return m_conversation.GetCallData(CallDataContactType.RemoteParticipant); }
+            get { return m_conversation.GetCallData(CallDataContactType.Participant); }
         }
 
         public IUIContact Contact 
@@ -108,7 +108,7 @@ namespace Call.Manager.Call_Repository
         {
             get
             {
-                return m_conversation.GetCallData(CallDataStringType.CallQueueName);
+                return m_conversation.GetCallData(CallDataStringType.QueueName);
             }
         }
 

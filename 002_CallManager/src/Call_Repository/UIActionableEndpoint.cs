@@ -32,12 +32,12 @@ namespace Call.Manager.Call_Repository
         {
             switch (type)
             {
-                case SkypeContactEndpointType.Skype:
+                case SkypeContactEndpointType.Lync:
                     NameResourceId = "PhoneNumberType_Skype";
                     Priority = 1;
                     break;
 
-                case SkypeContactEndpointType.BusinessPhone:
+                case SkypeContactEndpointType.WorkPhone:
                     NameResourceId = "PhoneNumberType_Office";
                     Priority = 2;
                     break;
@@ -57,7 +57,7 @@ namespace Call.Manager.Call_Repository
                     Priority = 5;
                     break;
 
-                case SkypeContactEndpointType.EMail:
+                case SkypeContactEndpointType.Email:
                     NameResourceId = "PhoneNumberType_Email";
                     Priority = 6;
                     break;
@@ -84,8 +84,8 @@ namespace Call.Manager.Call_Repository
         {
             switch (type)
             {
-                case SkypeContactEndpointType.Skype:
-                case SkypeContactEndpointType.BusinessPhone:
+                case SkypeContactEndpointType.Lync:
+                case SkypeContactEndpointType.WorkPhone:
                 case SkypeContactEndpointType.MobilePhone:
                 case SkypeContactEndpointType.HomePhone:
                 case SkypeContactEndpointType.OtherPhone:
@@ -98,7 +98,7 @@ namespace Call.Manager.Call_Repository
 
         public static bool IsVoicemail(SkypeContactEndpointType type)
         {
-            if (type == SkypeContactEndpointType.Voicemail)
+            if (type == SkypeContactEndpointType.VoiceMail)
             {
                 return true;
             }

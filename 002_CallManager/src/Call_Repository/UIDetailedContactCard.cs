@@ -64,7 +64,7 @@ namespace Call.Manager.Call_Repository
                 // is skipped.
                 ISkypeContactEndpoint address = m_participant.ContactEndpoints.FirstOrDefault(delegate(ISkypeContactEndpoint address1)
                 {
-                    if (address1.Type != SkypeContactEndpointType.EmailAddress)
+                    if (address1.Type != SkypeContactEndpointType.Email)
                     {
                         return true;
                     }
@@ -72,7 +72,7 @@ namespace Call.Manager.Call_Repository
                 });
 
                 // A Skype endpoint or no endpoint at all both yield an empty address.
-                if (address != null && address.Type != SkypeContactEndpointType.Skype)
+                if (address != null && address.Type != SkypeContactEndpointType.Lync)
                 {
                     return address.DisplayName.GetFormattedAddress();
                 }

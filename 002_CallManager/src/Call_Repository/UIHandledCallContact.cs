@@ -58,7 +58,7 @@ namespace Call.Manager.Call_Repository
                 // key.
                 switch (m_callType)
                 {
-                    case HandledCallType.Transfer:
+                    case HandledCallType.Transferring:
                         return "CallStateTextTransferred";
                     case HandledCallType.Parked:
                         return "CallStateTextPark";
@@ -80,7 +80,7 @@ namespace Call.Manager.Call_Repository
                         // For a plain park the third line is the caller-supplied info, which may
                         // be null.
                         return m_optionalInfo;
-                    case HandledCallType.Transfer:
+                    case HandledCallType.Transferring:
                     case HandledCallType.ParkedFor:
                         // For transfer or park-for, shows the target contact's first name, passing
                         // null on to the formatter when there is no contact.

@@ -69,7 +69,7 @@ namespace Call.Manager.Call_Repository
                 return string.Empty;
             }
 
-            if (endpoint.Type == SkypeContactEndpointType.Skype)
+            if (endpoint.Type == SkypeContactEndpointType.Lync)
             {
                 // A Skype endpoint returns a resource key for the UI to translate, not a number.
                 return "PhoneNumberType_Skype";

@@ -76,7 +76,7 @@ namespace Call.Manager.Call_Repository
                 return string.Empty;
             }
 
-            if (endpoint.Type == SkypeContactEndpointType.Skype)
+            if (endpoint.Type == SkypeContactEndpointType.Lync)
             {
                 // Resource key for the UI, not an address.
                 return "PhoneNumberType_Skype";

@@ -230,7 +230,7 @@ namespace Call.Manager.EventBroker
         /// </summary>
         public void RaiseApplicationFocus()
         {
-            if (m_notificationPreferences.AttendantPopBehavior == AttendantPopBehavior.DoNotPop)
+            if (m_notificationPreferences.AttendantPopBehavior == AttendantPopBehavior.NoPop)
             {
                 return;
             }

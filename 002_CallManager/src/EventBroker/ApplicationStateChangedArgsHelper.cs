@@ -1,7 +1,8 @@
 using Contracts;
 using Contracts.EventBroker;
 using Contracts.Skype_Connector;
-using Utilities.Windows;
+using Contracts.Help;
+using System;
 
 namespace Call.Manager.EventBroker
 {
@@ -27,7 +28,7 @@ namespace Call.Manager.EventBroker
         public static ApplicationStateChangedArgs CreateUserLoggedIn(ICallManagerInternal callManager)
         {
             return new ApplicationStateChangedArgs(
-                ApplicationState.LoggedIn,
+                ApplicationState.UserLoggedIn,
                 null,
                 null,
                 null,
@@ -38,7 +39,7 @@ namespace Call.Manager.EventBroker
         public static ApplicationStateChangedArgs CreateWaitForAuthorization()
         {
             return new ApplicationStateChangedArgs(
-                ApplicationState.WaitForAuthorisation,
+                ApplicationState.WaitForAuthorization,
                 "HealthState_UserNotLoggedIn",
                 null,
                 null,
@@ -53,7 +54,7 @@ namespace Call.Manager.EventBroker
         public static ApplicationStateChangedArgs CreateClientShutdown(ICallManagerInternal callManager, IClientStarterService starter)
         {
             return new ApplicationStateChangedArgs(
-                ApplicationState.ClientFound_NotStarted,
+                ApplicationState.ClientShutdown,
                 "HealthState_ClientShutdown",
                 null,
                 starter.CanStartClient ? "HealthState_StartSkypeLabel" : null,
@@ -68,7 +69,7 @@ namespace Call.Manager.EventBroker
         public static ApplicationStateChangedArgs CreateClientNotStarted(ICallManagerInternal callManager, IClientStarterService starter)
         {
             return new ApplicationStateChangedArgs(
-                ApplicationState.ClientNotFound,
+                ApplicationState.ClientNotStarted,
                 "HealthState_ClientShutdown",
                 null,
                 starter.CanStartClient ? "HealthState_StartSkypeLabel" : null,
@@ -82,7 +83,7 @@ namespace Call.Manager.EventBroker
         public static ApplicationStateChangedArgs CreateUserNotLoggedIn()
         {
             return new ApplicationStateChangedArgs(
-                ApplicationState.WaitForAuthorisation,
+                ApplicationState.WaitForAuthorization,
                 "HealthState_UserNotLoggedIn",
                 null,
                 null,
@@ -93,7 +94,7 @@ namespace Call.Manager.EventBroker
         public static ApplicationStateChangedArgs CreateClientVersionNotSupported()
         {
             return new ApplicationStateChangedArgs(
-                ApplicationState.VersionNotSupported,
+                ApplicationState.SkypeClientVersionNotSupported,
                 "HealthState_ClientIncompatibleSkypeVersion",
                 "HealthState_IncompatibleSkypeVersionLabel",
                 null,
@@ -104,14 +105,14 @@ namespace Call.Manager.EventBroker
         /// <summary>
         /// The action opens a fixed help topic alongside the reinstall label.
         /// </summary>
-        public static ApplicationStateChangedArgs CreateSkypeAssemblyLoadFailure()
+        public static ApplicationStateChangedArgs CreateSkypeAssemblyLoadFailure(Lazy<IHelpViewer> helpViewer)
         {
             return new ApplicationStateChangedArgs(
                 ApplicationState.SkypeAssemblyLoadFailure,
                 "HealthState_SkypeAssemblyLoadFailure",
                 null,
                 "HealthState_ReinstallSkype",
-                () => HelpManager.ShowHelp(3050),
+                () => helpViewer.Value.ShowHelp(3050),
                 null);
         }
     }

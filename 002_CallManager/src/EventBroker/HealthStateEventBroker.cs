@@ -1,13 +1,11 @@
 using Contracts.Call_Manager.Interfaces;
-using Contracts.Call_Manager.Models;
 using Contracts.EventBroker;
 using Contracts;
+using Contracts.Help;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
-using Contracts.ActionableAlarms;
 using Utilities;
-using Utilities.Windows;
 
 namespace Call.Manager.EventBroker
 {
@@ -26,11 +24,14 @@ namespace Call.Manager.EventBroker
         /// </summary>
         private ICallManagerInternal m_callManagerInternal;
         readonly IClientStarterService m_starterService;
+        // The help viewer is created on the first help request only (as 009 HelpManager does).
+        readonly Lazy<IHelpViewer> m_helpViewer;
 
-        public HealthStateEventBroker(ICallManagerInternal callManagerInternal, IClientStarterService starterService)
+        public HealthStateEventBroker(ICallManagerInternal callManagerInternal, IClientStarterService starterService, Lazy<IHelpViewer> helpViewer)
         {
             m_callManagerInternal = callManagerInternal;
             m_starterService = starterService;
+            m_helpViewer = helpViewer;
         }
 
         public void RaiseApplicationStateChanged(ApplicationState applicationState)
@@ -51,11 +52,11 @@ namespace Call.Manager.EventBroker
                     applicationStateChangedArgs =
                         ApplicationStateChangedArgsHelper.CreateClientShutdown(m_callManagerInternal, m_starterService);
                     break;
-                case ApplicationState.ClientVersionNotSupported:
+                case ApplicationState.SkypeClientVersionNotSupported:
                     applicationStateChangedArgs = ApplicationStateChangedArgsHelper.CreateClientVersionNotSupported();
                     break;
                 case ApplicationState.SkypeAssemblyLoadFailure:
-                    applicationStateChangedArgs = ApplicationStateChangedArgsHelper.CreateSkypeAssemblyLoadFailure();
+                    applicationStateChangedArgs = ApplicationStateChangedArgsHelper.CreateSkypeAssemblyLoadFailure(m_helpViewer);
                     break;
                 case ApplicationState.UserLoggedIn:
                     applicationStateChangedArgs =

@@ -1,6 +1,5 @@
 using Call.Manager.Call_Repository;
 using Call.Manager.Call_Repository.Enum;
-using Call.Manager.CallAppearances;
 using Call.Manager.LayoutStateMachine;
 using System.Collections.Generic;
 using Contracts;
@@ -140,7 +139,7 @@ namespace Call.Manager.InactiveCallManager
 
                 m_heldCalls[call.CallReference] = call;
 
-                m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.NotifiedButHeld));
+                m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.OnHold));
             }
             else if (m_ringbackCalls.Remove(call.CallReference))
             {
@@ -151,7 +150,7 @@ namespace Call.Manager.InactiveCallManager
                 if (visible)
                 {
                     m_layoutstateMachine.TransitionState(l =>
-                        l.OnSecondaryHeldCall(call, SecondaryCallType.NotifiedButHeld));
+                        l.OnSecondaryHeldCall(call, SecondaryCallType.OnHold));
                 }
             }
             else if (m_transferringCalls.Remove(call.CallReference))
@@ -164,7 +163,7 @@ namespace Call.Manager.InactiveCallManager
                 // held out of transfer is treated as a failed transfer.
                 if (call.CallInfoType == CallInformationType.Recalled)
                 {
-                    m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.Manipulated));
+                    m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.Recalled));
                 }
                 else
                 {
@@ -181,7 +180,7 @@ namespace Call.Manager.InactiveCallManager
 
                 if (visible)
                 {
-                    m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.NotifiedButHeld));
+                    m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.OnHold));
                 }
             }
         }
@@ -362,7 +361,7 @@ namespace Call.Manager.InactiveCallManager
             {
                 ISkypeCall call = m_heldCalls[callRef];
 
-                m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.Manipulated));
+                m_layoutstateMachine.TransitionState(l => l.OnSecondaryHeldCall(call, SecondaryCallType.Recalled));
             }
             else if (m_ringbackCalls.ContainsKey(callRef))
             {

@@ -36,7 +36,7 @@ namespace Call.Manager.LayoutStateMachine
 		/// Defaults to an ordinary inactive call; other types mark held calls with a different
 		/// origin.
 		/// </summary>
-		ILayoutState OnSecondaryHeldCall(ISkypeCall skypeCall, SecondaryCallType type = SecondaryCallType.InactiveCall);
+		ILayoutState OnSecondaryHeldCall(ISkypeCall skypeCall, SecondaryCallType type = SecondaryCallType.OnHold);
 		ILayoutState OnSecondaryHeldCallDueToFailedTransfer(ISkypeCall call);
 		ILayoutState OnSecondaryHeldCallRemoved(ISkypeCall skypeCall);
 		ILayoutState OnHandledCallRemoved(ISkypeCall call);

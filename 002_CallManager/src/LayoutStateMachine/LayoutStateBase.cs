@@ -1,5 +1,4 @@
 using Contracts;
-using Call.Manager.ExtensionMethods;
 using Call.Manager.LayoutStateMachine.MenuBuilder;
 using Call.Manager.State_Machine;
 using Contracts.Call_Manager.Interfaces;
@@ -87,7 +86,7 @@ namespace Call.Manager.LayoutStateMachine
         public virtual ILayoutState OnSecondaryConnectingCall(ISkypeCall skypeCall)
         {
             // Both the select and the main action of a connecting call map to ringback.
-            StateParams.ActiveRegionEventBroker.RaiseSecondaryCallAdded(skypeCall,  SecondaryCallType.Connecting,
+            StateParams.ActiveRegionEventBroker.RaiseSecondaryCallAdded(skypeCall,  SecondaryCallType.Ringback,
                 () => StateParams.CallManager.ActionRingbackSelected(skypeCall.CallReference),
                 () => StateParams.CallManager.ActionRingbackSelected(skypeCall.CallReference), string.Empty);
             return null;
@@ -123,7 +122,7 @@ namespace Call.Manager.LayoutStateMachine
         
         public virtual ILayoutState OnSecondaryHeldCallDueToFailedTransfer(ISkypeCall skypeCall)
         {
-            StateParams.ActiveRegionEventBroker.RaiseSecondaryCallAdded(skypeCall, SecondaryCallType.HeldFailedTransfer,
+            StateParams.ActiveRegionEventBroker.RaiseSecondaryCallAdded(skypeCall, SecondaryCallType.FailedTransfer,
                 () => StateParams.CallManager.ActionHeldSelected(skypeCall.CallReference),
                 () => StateParams.CallManager.ActionUnHoldCall(skypeCall.CallReference),
             string.Empty);
@@ -158,13 +157,13 @@ namespace Call.Manager.LayoutStateMachine
 
         public virtual ILayoutState OnHandledCallParked(ISkypeCall skypeCall)
         {
-            ISkypeContact toContact = skypeCall.GetCallData(CallDataContactType.ParkedForContact);
-            string parkedOrbit = skypeCall.GetCallData(CallDataStringType.ParkedOrbit);
-            string retrieveFromUri = skypeCall.GetCallData(CallDataStringType.RetrieveParkedCallUri);
+            ISkypeContact toContact = skypeCall.GetCallData(CallDataContactType.ParkForContact);
+            string parkedOrbit = skypeCall.GetCallData(CallDataStringType.ParkFriendlyOrbit);
+            string retrieveFromUri = skypeCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
 
             // No parked-for contact means the call was parked on behalf of someone else; with a
             // contact it counts as parked on your behalf.
-            HandledCallType callType = toContact == null ? HandledCallType.ParkedOnBehalf : HandledCallType.ParkedOnYourBehalf;
+            HandledCallType callType = toContact == null ? HandledCallType.Parked : HandledCallType.ParkedFor;
 
             StateParams.LayoutStateMachine.LogStateEvent(this, $"<{skypeCall}> --> CallType:<{@callType}> ParkFor:<{toContact}> ParkOrbit:<{parkedOrbit}> UriToRetrieveCall:<{retrieveFromUri}>");
 

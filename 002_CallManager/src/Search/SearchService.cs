@@ -58,7 +58,7 @@ namespace Call.Manager.Search
             }
             // The display switches to search results before the provider exists, so the UI changes
             // list even if the search later yields nothing.
-            m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.SearchResults);
+            m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.SearchContacts);
 
             // Observable.Create defers the connector search until something subscribes, and each
             // subscription starts its own search under the same id.
@@ -116,7 +116,7 @@ namespace Call.Manager.Search
             else
             {
                 // With no group to show, the display falls back to search results.
-                m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.SearchResults);
+                m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.SearchContacts);
             }
         }
 
@@ -149,7 +149,7 @@ namespace Call.Manager.Search
             m_recentGroupSearch?.RemoveSelectedGroup(selectedGoupId);
             m_recentGroupSearch?.Dispose();
 
-            m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.GroupDetailed);
+            m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.GroupContacts);
 
             m_recentGroupSearch = m_recentGroupsFactory.Invoke();
 
@@ -163,7 +163,7 @@ namespace Call.Manager.Search
             m_skpyeGroupSearch?.RemoveSelectedGroup(selectedGoupId);
             m_skpyeGroupSearch?.Dispose();
 
-            m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.GroupDetailed);
+            m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.GroupContacts);
 
             m_skpyeGroupSearch = m_skypeGroupsFactory.Invoke();
 

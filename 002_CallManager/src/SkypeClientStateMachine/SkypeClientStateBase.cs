@@ -4,7 +4,6 @@ using Contracts;
 using Contracts.Call_Manager.Interfaces;
 using Contracts.EventBroker;
 using Contracts.Skype_Connector.Interfaces;
-using SkypeConversation = Call.Manager.Location_Strategy.SkypeConversation;
 using ContactGroupType = Contracts.Call_Manager.Interfaces.ContactGroupType;
 
 namespace Call.Manager.SkypeClientStateMachine

@@ -70,16 +70,16 @@ namespace Call.Manager.Statistics
             m_totalCallCount++;
             switch (direction)
             {
-                case CallDirection.In:
+                case CallDirection.Incoming:
                     m_inboundCallCount++;
                     break;
 
-                case CallDirection.Out:
+                case CallDirection.Outgoing:
                     m_outboundCallCount++;
                     break;
             }
 
-            if (direction == CallDirection.In)
+            if (direction == CallDirection.Incoming)
             {
                 var val = 0;
                 // Calls without a queue are grouped under the empty-string key, because a
@@ -99,7 +99,7 @@ namespace Call.Manager.Statistics
 
             SendStats();
             //only do these things when the call is being handled
-            if (call.CallInfoType == CallInformationType.NotSet)
+            if (call.CallInfoType == CallInformationType.None)
             {
                 // The count query runs off the calling thread; only the broker event is marshalled
                 // back to the task sequencer.
@@ -133,7 +133,7 @@ namespace Call.Manager.Statistics
             if (!call.CheckCallFlag(CallFlag.ManagedVoice))
                 return;
 
-            var offeringHistory = new CallHistory(call.SkypeConversationId, call.Participant.Id, call.QueueName, CallDirection.In);
+            var offeringHistory = new CallHistory(call.SkypeConversationId, call.Participant.Id, call.QueueName, CallDirection.Incoming);
             m_historyStore.WriteOfferingCall(offeringHistory);
 
             // As in HandledCall, the store query runs on the thread pool and the waiting-region

@@ -43,7 +43,7 @@ namespace Contracts.Menus
         void AddSendEmailAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
         void AddPresenceAvailabilityAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
         void AddParkAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
-        void AddParkForAction(ActionState actionState, string subtitle, Action action, bool defaultAction);
+        void AddParkForAction(ActionState actionState, string subtitle, Action action, bool defaultAction = false);
     }
 
 }

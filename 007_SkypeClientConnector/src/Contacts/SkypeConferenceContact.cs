@@ -34,7 +34,7 @@ namespace SkypeClient.Connector.Contacts
         /// Every property returns a fixed neutral value (Unknown, empty string or null), so callers
         /// treat a conference like a contact with no presence or card details.
         /// </summary>
-        public SkypeContactAvailability Availability => SkypeContactAvailability.Unknown;
+        public SkypeContactAvailability Availability => SkypeContactAvailability.Invalid;
         public string           Location          => string.Empty;
         public string           Timezone          => string.Empty;
         public string           MeetingSubject    => string.Empty;

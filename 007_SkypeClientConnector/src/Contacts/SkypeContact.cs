@@ -67,7 +67,7 @@ namespace SkypeClient.Connector.Contacts
         {
             // The SDK availability value is cast straight to SkypeContactAvailability, which
             // relies on the two having matching numeric values.
-            get { try { return (SkypeContactAvailability)m_contact.GetContactInformation(ContactInformationType.Availability); } catch (Exception) { return SkypeContactAvailability.Unknown; } }
+            get { try { return (SkypeContactAvailability)m_contact.GetContactInformation(ContactInformationType.Availability); } catch (Exception) { return SkypeContactAvailability.Invalid; } }
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace SkypeClient.Connector.Contacts
         {
             // Defaults to true when availability cannot be read, so an unreadable contact is still
             // offered as callable.
-            get { try { return (SkypeContactAvailability)m_contact.GetContactInformation(ContactInformationType.Availability) == SkypeContactAvailability.Available; } catch (Exception) { return true; } }   // If the Skype contact is Available
+            get { try { return (SkypeContactAvailability)m_contact.GetContactInformation(ContactInformationType.Availability) == SkypeContactAvailability.Free; } catch (Exception) { return true; } }   // If the Skype contact is Available
         }
 
         // Help methods

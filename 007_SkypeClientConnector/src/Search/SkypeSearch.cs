@@ -57,6 +57,8 @@ namespace SkypeClient.Connector.Search
 
             // One BeginSearch per provider; the search counts as finished only when every provider
             // that started has called back.
+            // Held over the whole loop, so no answer finds the list empty before the last provider is in.
+            lock (m_outstandingSearchQueries)
             foreach (SearchProviders searchProvider in skypeCommon.LoadSearchProviders(skypeClient))
             {
                 try

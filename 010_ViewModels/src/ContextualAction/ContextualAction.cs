@@ -8,7 +8,6 @@ namespace ViewModels.ContextualAction
     using Utilities;
     using Utilities.Windows;
     using Utilities.Windows.Controls;
-    using Utilities.Windows.Controls.ContextualActions;
 
     /// <summary>
     /// Abstract <see cref="IContextualAction"/> that allows derived classes to instantiate and use an <see cref="DelegateCommand"/>

@@ -4,7 +4,6 @@ namespace ViewModels.ContextualAction
 
     using Utilities;
     using Utilities.Windows.Controls;
-    using Utilities.Windows.Controls.ContextualActions;
 
     /// <summary>
     /// Base class for items that can appear in a toolbar model.

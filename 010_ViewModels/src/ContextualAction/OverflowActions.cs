@@ -2,7 +2,6 @@ using System.Collections;
 using Contracts;
 using Utilities.Windows;
 using Utilities.Windows.Controls;
-using Utilities.Windows.Controls.ContextualActions;
 
 namespace ViewModels.ContextualAction
 {

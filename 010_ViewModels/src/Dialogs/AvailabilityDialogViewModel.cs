@@ -38,7 +38,7 @@ namespace ViewModels.Dialogs
 
             // ReSharper disable once UnusedVariable
             var availabilityTypeSubs = selfChanged.Select(x => x.LoggedInUser.Availability).ObserveOnUIDispatcher()
-                .Do(AvailabilityTypeChanged).ToReadOnlyReactiveProperty(SkypeContactAvailability.Unknown);
+                .Do(AvailabilityTypeChanged).ToReadOnlyReactiveProperty(SkypeContactAvailability.Invalid);
 
             PresenceNote.PropertyChanged += OnPresenceNoteChanged;
 
@@ -56,7 +56,7 @@ namespace ViewModels.Dialogs
             // A UI clear request closes this dialog.
             applicationEventBroker.ClearUI.ObserveOnUIDispatcher().Subscribe(x =>
             {
-                RequestClose();
+                RequestCloseEvent.Raise(this);
             });
 
             // The default view is shared with bindings, so moving its current item changes the

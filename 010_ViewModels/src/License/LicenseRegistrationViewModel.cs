@@ -8,6 +8,7 @@ using System.Windows.Input;
 using ApplicationCore.Authorization;
 using Contracts;
 using Contracts.ExitApp;
+using Contracts.Preference;
 using Contracts.ViewModel.ActiveRegion;
 using Contracts.ViewModel.Dialogs;
 using FeatureToggle;
@@ -251,9 +252,18 @@ namespace ViewModels.License
                             m_hardwareId, MaskSecret(ProductKey), CompanyName);
 
             // The key is trimmed before sending, but the untrimmed value is what gets saved.
-            var licenseRetrievalResult = await m_licenseRetrievalService.GetLicenseAsync(ProductKey.Trim(), m_hardwareId, CompanyName);
+            GetLicenseResult licenseRetrievalResult;
+            try
+            {
+                licenseRetrievalResult = await m_licenseRetrievalService.GetLicenseAsync(ProductKey.Trim(), m_hardwareId, CompanyName);
+            }
+            catch (Exception exception)
+            {
+                // A request that throws is a failed download: its message is shown as any other
+                // failure is, and the dialog's commands come back.
+                licenseRetrievalResult = new GetLicenseResult(false, exception.Message);
+            }
 
-            // Cleared only on normal completion of the awaited call.
             IsDownloading = false;
 
             if (licenseRetrievalResult.IsSuccessful)
@@ -304,28 +314,28 @@ namespace ViewModels.License
                 }
 
                 string sourceLicenseFile = openFileDialog.FileName;
-                // Both calls ensure a directory exists but each copies to the per-machine licence
-                // path.
-                WriteLicenseFile(Path.GetDirectoryName(m_runTimeAccessor.PerMachineLicenseFile), sourceLicenseFile);
-                WriteLicenseFile(Path.GetDirectoryName(m_runTimeAccessor.PerUserApplicationDataFile), sourceLicenseFile);
+                // Copied to the per-machine and the per-user licence path, as a downloaded licence is.
+                WriteLicenseFile(m_runTimeAccessor.PerMachineLicenseFile, sourceLicenseFile);
+                WriteLicenseFile(m_runTimeAccessor.PerUserLicenseFile, sourceLicenseFile);
 
                 RecordSuccessfulLicenseAndHideDialog();
             }
         }
 
-        private void WriteLicenseFile(string directoryName, string sourceLicenseFile)
+        private void WriteLicenseFile(string licenseFile, string sourceLicenseFile)
         {
+            var directoryName = Path.GetDirectoryName(licenseFile);
             if (!string.IsNullOrWhiteSpace(directoryName) && !Directory.Exists(directoryName))
             {
                 Directory.CreateDirectory(directoryName);
             }
 
-            File.Copy(sourceLicenseFile, m_runTimeAccessor.PerMachineLicenseFile, overwrite: true);
+            File.Copy(sourceLicenseFile, licenseFile, overwrite: true);
 
             // The hardware id is re-read from the copied licence file rather than from the
             // machine.
             m_hardwareId = string.Empty;
-            using (var licenseFileOwner = new LicenseFileOwner(m_runTimeAccessor.PerMachineLicenseFile))
+            using (var licenseFileOwner = new LicenseFileOwner(licenseFile))
             {
                 var sb = new StringBuilder(23);
                 m_hardwareId = BrisalixInterop.GetLicenseHwId(licenseFileOwner.Handle, sb, sb.Capacity)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Contracts;
 using Contracts.Call_Manager.Interfaces;
-using Contracts.Call_Manager.Interfaces.Calls;
 
 namespace ViewModels.MainWindow
 {

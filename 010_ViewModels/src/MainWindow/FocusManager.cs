@@ -1,6 +1,7 @@
 using System;
 using Contracts;
 using Contracts.EventBroker;
+using Reactive.Bindings.Extensions;
 using Utilities;
 
 namespace ViewModels.MainWindow

@@ -11,7 +11,7 @@ namespace ViewModels.Preference
         {
             m_preferences = preferenceManager.AdvancedPreferences;
             // Only Debug counts as excess logging; any other stored level shows as unchecked.
-            ExcessLogging = m_preferences.LoggingLevel == LoggingLevel.Debug;
+            ExcessLogging = m_preferences.LoggingLevel == LoggingLevel.Excess;
             ShowCallStats = m_preferences.ShowCallStats;
             EnableTelemetry = m_preferences.EnableTelemetry;
             DisableAnimation = m_preferences.DisableAnimation;
@@ -35,7 +35,7 @@ namespace ViewModels.Preference
                 {
                     // Unchecking always writes Normal, so any other level previously stored is
                     // lost.
-                    m_preferences.LoggingLevel = m_excessLogging ? LoggingLevel.Debug : LoggingLevel.Normal;
+                    m_preferences.LoggingLevel = m_excessLogging ? LoggingLevel.Excess : LoggingLevel.Trace;
                 }
             }
         }

@@ -12,7 +12,7 @@ namespace ViewModels.Preference
             m_preferences = preferenceManager.NotificationPreferences;
             // Any behaviour other than WhenCallWaiting shows as unchecked, and unchecking writes
             // NoPop.
-            m_popOnCallWaiting = m_preferences.AttendantPopBehavior == AttendantPopBehavior.WhenCallWaiting;
+            m_popOnCallWaiting = m_preferences.AttendantPopBehavior == AttendantPopBehavior.PopOnOffering;
         }
 
         private bool m_popOnCallWaiting;
@@ -26,7 +26,7 @@ namespace ViewModels.Preference
             {
                 if (SetAndRaiseIfChanged(ref m_popOnCallWaiting, value))
                 {
-                    m_preferences.AttendantPopBehavior = m_popOnCallWaiting ? AttendantPopBehavior.WhenCallWaiting : AttendantPopBehavior.NoPop;
+                    m_preferences.AttendantPopBehavior = m_popOnCallWaiting ? AttendantPopBehavior.PopOnOffering : AttendantPopBehavior.NoPop;
                 }
             }
         }

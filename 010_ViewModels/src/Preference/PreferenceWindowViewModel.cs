@@ -67,7 +67,7 @@ namespace ViewModels.Preference
             // Preferences are saved before the close request so that they are written even if the
             // window goes away.
             m_preferenceManager.SavePreferences();
-            RequestClose();
+            RequestCloseEvent.Raise(this);
         }
         public event EventHandler RequestCloseEvent;
         #endregion close

@@ -31,8 +31,8 @@ namespace ViewModels.Preference
             m_preferences = preferenceManager.SkypePreferences;
             // This is the same pattern as the transfer mode page: options are added first, then
             // the stored mode is loaded.
-            m_modes.Add(new BlindTransferModeOption(BlindTransferMode.SafeTransfer, resourceLookup.Lookup("Preference_SafeTransferLabel"), resourceLookup.Lookup("Preference_SafeTransferExplanation")));
-            m_modes.Add(new BlindTransferModeOption(BlindTransferMode.NonSafeTransfer, resourceLookup.Lookup("Preference_NonSafeTransferLabel"), resourceLookup.Lookup("Preference_NonSafeTransferExplanation")));
+            m_modes.Add(new BlindTransferModeOption(BlindTransferMode.Safe, resourceLookup.Lookup("Preference_SafeTransferLabel"), resourceLookup.Lookup("Preference_SafeTransferExplanation")));
+            m_modes.Add(new BlindTransferModeOption(BlindTransferMode.Standard, resourceLookup.Lookup("Preference_NonSafeTransferLabel"), resourceLookup.Lookup("Preference_NonSafeTransferExplanation")));
 
             // Setting the mode raises nothing when the stored mode equals the field default, so
             // UpdateNote is called explicitly after it.
@@ -62,7 +62,7 @@ namespace ViewModels.Preference
         public BlindTransferMode CurrentTransferMode
         {
             get { return m_currentTransferMode; }
-            private set 
+            set 
             { 
                 if(SetAndRaiseIfChanged(ref m_currentTransferMode, value))
                 {

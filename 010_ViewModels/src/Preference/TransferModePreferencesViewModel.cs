@@ -64,7 +64,7 @@ namespace ViewModels.Preference
         public PrimaryTransferType CurrentTransferMode
         {
             get { return m_currentTransferMode; }
-            private set
+            set
             {
                 if (SetAndRaiseIfChanged(ref m_currentTransferMode, value))
                 {

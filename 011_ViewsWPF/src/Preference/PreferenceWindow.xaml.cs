@@ -9,10 +9,10 @@ namespace Views.WPF.Preference
     public partial class PreferenceWindow : Window, IDialog
     {
         /// <summary>
-        /// WithKey makes Autofac inject the view model registered under the PreferenceBox key,
+        /// WithKey makes Autofac inject the view model registered under the PreferenceWindow key,
         /// rather than any IDialogBoxViewModel.
         /// </summary>
-        public PreferenceWindow([WithKey(DialogBoxViewModelType.PreferenceBox)] IDialogBoxViewModel viewModel)
+        public PreferenceWindow([WithKey(DialogBoxViewModelType.PreferenceWindow)] IDialogBoxViewModel viewModel)
         {
             InitializeComponent();
             DataContext = viewModel;

@@ -89,5 +89,31 @@ namespace Views.WPF.Windows
             // (0, 0) and direction (10, 0) give 0.5. A zero-length direction divides by zero.
             return (point - rayOrigin).Dot(rayDirection) / rayDirection.LengthSquared;
         }
+
+        /// <summary>
+        /// The element's bounds on the screen in device-independent units, the units of
+        /// Window.Left and Top. An element that is not shown has no screen position and gives
+        /// Rect.Empty.
+        /// </summary>
+        public static Rect GetScreenBoundsInDip(this FrameworkElement element)
+        {
+            var source = PresentationSource.FromVisual(element);
+            if (source == null || source.CompositionTarget == null)
+            {
+                return Rect.Empty;
+            }
+
+            // PointToScreen gives device pixels; the composition target converts them back.
+            var topLeft = source.CompositionTarget.TransformFromDevice.Transform(element.PointToScreen(new Point(0, 0)));
+            return new Rect(topLeft, new Size(element.ActualWidth, element.ActualHeight));
+        }
+
+        /// <summary>
+        /// The window's position and rendered size, all in device-independent units.
+        /// </summary>
+        public static Rect GetBoundsInDip(this Window window)
+        {
+            return new Rect(window.Left, window.Top, window.ActualWidth, window.ActualHeight);
+        }
     }
 }

@@ -147,18 +147,33 @@ namespace Microsoft.Lync.Model.StandIn
         }
 
         /// <summary>
-        /// The far end of an outgoing call that is ringing (Connecting) answers.
+        /// The target of a transfer answers (the transfer completes), or else the far end of an
+        /// outgoing call that is ringing (Connecting) answers. Calling a park orbit's SafeRetrieveUri
+        /// rings the park service, which answers with the parked caller.
         /// </summary>
         public void Answer(string remoteUri)
         {
-            Ringing(remoteUri).SetState(ModalityState.Connected);
+            var transfer = Transferring(remoteUri);
+            if (transfer != null)
+            {
+                transfer.TargetAnswered(true);
+                return;
+            }
+            Ringing(remoteUri).Answered();
         }
 
         /// <summary>
-        /// The far end of an outgoing call that is ringing (Connecting) refuses it.
+        /// The target of a transfer refuses it (the call stays), or else the far end of an outgoing
+        /// call that is ringing (Connecting) refuses it.
         /// </summary>
         public void Refuse(string remoteUri)
         {
+            var transfer = Transferring(remoteUri);
+            if (transfer != null)
+            {
+                transfer.TargetAnswered(false);
+                return;
+            }
             Ringing(remoteUri).Hangup();
         }
 
@@ -223,6 +238,11 @@ namespace Microsoft.Lync.Model.StandIn
         public IList<string> TransfersOf(string uri)
         {
             return Client.Lookup(Client.Transfers, uri);
+        }
+
+        private Modality Transferring(string targetUri)
+        {
+            return Client.AllConversations.Select(c => c.Modalities[ModalityTypes.AudioVideo]).FirstOrDefault(m => m.IsTransferringTo(targetUri));
         }
 
         private Modality Ringing(string remoteUri)

@@ -17,27 +17,18 @@ namespace AttendantConsole.Tests.Localisation
         public LocalisationTests()
         {
             // As the start joins them: the module of 005 gives the console options that the
-            // localisation start-up reads, and building starts Localisation (IStartable).
+            // localisation start-up reads, building starts Localisation (IStartable), and 002
+            // gives the call menus.
             var builder = new ContainerBuilder();
             builder.RegisterModule<global::Utilities.AutofacRegistration>();
             builder.RegisterModule<global::Localisation.AutofacRegistration>();
+            builder.RegisterModule<global::Call.Manager.AutofacRegistration>();
             m_container = builder.Build();
         }
 
         public void Dispose()
         {
             m_container.Dispose();
-        }
-
-        private class MenuAction : IAction
-        {
-            public MenuAction(ActionId actionId) { ActionId = actionId; }
-            public ActionId ActionId { get; }
-            public ActionState ActionState => ActionState.Enabled;
-            public string Subtitle => "sip:ann@example.com";
-            public Action CallAction => () => { };
-            public CallActionPriority Priority => CallActionPriority.Answer;
-            public bool Equals(IAction other) => other != null && other.ActionId == ActionId;
         }
 
         [Fact]
@@ -71,21 +62,44 @@ namespace AttendantConsole.Tests.Localisation
         {
             var provider = m_container.Resolve<IActionProvider>();
             var lookup = m_container.Resolve<IResourceLookup>();
+            // 002's collection, as its menu builders fill it; pick-up is the menu's default.
+            var menu = m_container.Resolve<IActionCollection>();
+            Action run = () => { };
+            menu.AddAnswerAction(ActionState.Enabled, "sip:ann@example.com", run, false);
+            menu.AddPickUpAction(ActionState.Enabled, "sip:ann@example.com", run, true);
+            menu.AddDropCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddHoldCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddJoinCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddBlindTransferCallAction(ActionState.Enabled, "sip:ann@example.com", run, false);
+            menu.AddSupervisedTransferCallAction(ActionState.Enabled, "sip:ann@example.com", run, false);
+            menu.AddCompleteTransferCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddSwapHeldCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddDestinationCancelCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddTransferToVoicemailCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddMakeCallAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddSendImAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddNotifyMeAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddCancelNotifyMeAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddSendEmailAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddPresenceAvailabilityAction(ActionState.Enabled, "sip:ann@example.com", run, false);
+            menu.AddParkAction(ActionState.Enabled, "sip:ann@example.com", run);
+            menu.AddParkForAction(ActionState.Enabled, "sip:ann@example.com", run);
 
-            // 002's ActionCollection adds every ActionId to some call menu.
-            foreach (ActionId id in Enum.GetValues(typeof(ActionId)).Cast<ActionId>())
+            foreach (IAction action in menu.Actions)
             {
-                IUIAction uiAction = provider.FindAction(new MenuAction(id));
+                IUIAction uiAction = provider.FindAction(action);
 
-                Assert.True(uiAction != null, id + " has no UI action");
-                Assert.Equal(id, uiAction.ActionId);
+                Assert.True(uiAction != null, action.ActionId + " has no UI action");
+                Assert.Equal(action.ActionId, uiAction.ActionId);
                 Assert.Equal("sip:ann@example.com", uiAction.Subtitle);
-                Assert.Equal((int)CallActionPriority.Answer, uiAction.Priority);
-                Assert.False(string.IsNullOrEmpty(lookup.Lookup(uiAction.TitleResourceId)), id + " has no title text");
+                Assert.Equal((int)action.Priority, uiAction.Priority);
+                Assert.False(string.IsNullOrEmpty(lookup.Lookup(uiAction.TitleResourceId)), action.ActionId + " has no title text");
             }
 
-            Assert.Equal(Key.F2, provider.FindAction(new MenuAction(ActionId.Answer)).HotKey);
-            Assert.Null(provider.FindAction(new MenuAction(ActionId.JoinCall)).HotKey);
+            Assert.Equal(19, menu.Actions.Select(a => a.ActionId).Distinct().Count());
+            Assert.Equal(menu.DefaultAction, provider.FindAction(menu.Actions.Single(a => a.ActionId == ActionId.PickUp)).ActionId);
+            Assert.Equal(Key.F2, provider.FindAction(menu.Actions.Single(a => a.ActionId == ActionId.Answer)).HotKey);
+            Assert.Null(provider.FindAction(menu.Actions.Single(a => a.ActionId == ActionId.JoinCall)).HotKey);
         }
     }
 }

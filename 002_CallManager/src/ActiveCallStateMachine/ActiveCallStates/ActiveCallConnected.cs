@@ -6,13 +6,11 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
     using Call.Manager.LayoutStateMachine;
 
     using Contracts;
-    using Contracts.Call_Manager.Events;
     using Contracts.Call_Manager.Interfaces;
     using Contracts.Skype_Connector.Enums;
 
     using Localisation;
 
-    using Utilities.Helpers;
 
     /// <summary>
     /// State entered when exactly one call is connected. Its context holds that call as ActiveCall.

@@ -196,7 +196,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates {
             // two calls are connected.
             StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(m_context.ActiveCall, StateParams.MenuBuilders.None));
 
-            return StateParams.StateFactory.CreateActiveCallMultipleConnected(new ActiveCallWithMultipleConnectedContext(skypeCall, m_context.ActiveCall));
+            return StateParams.StateFactory.CreateActiveCallMultipleConnected(new ActiveCallWithMultipleConnectedContext(new[] { skypeCall, m_context.ActiveCall }));
         }
 
         private IActiveCallState HeldCallConnected(ISkypeCall skypeCall)

@@ -8,14 +8,11 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
     using Call.Manager.LayoutStateMachine;
 
     using Contracts;
-    using Contracts.Call_Manager.Events;
     using Contracts.Call_Manager.Interfaces;
     using Contracts.Skype_Connector.Enums;
 
     using Localisation;
 
-    using Utilities.Helpers;
-    using Utilities.ObjectPoolManager;
 
     /// <summary>
     /// State entered when the tracked call is on hold and no other call is connected. Each handler
@@ -158,7 +155,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 // A parked call with a Parker contact is shown as "parked for" that contact, with
                 // the contact's first display name attached. Without one it falls back to the
                 // plain parked state.
-                var contact = newParked.GetCallData(CallDataContactType.Parker);
+                var contact = newParked.GetCallData(CallDataContactType.ParkForContact);
 
                 if (contact != null)
                 {
@@ -194,7 +191,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             {
                 // Unpark needs the stored parked address. The state stays as it is until the
                 // connector reports the call again.
-                var parkedAddress = newParked.GetCallData(CallDataStringType.ParkedAddress);
+                var parkedAddress = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
                 StateParams.Connector.UnParkCall(callReference, parkedAddress);
 
                 return null;

@@ -3,7 +3,6 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
     using Call.Manager.ActiveCallStateMachine.Contexts;
     using Call.Manager.Call_Repository;
     using Call.Manager.LayoutStateMachine;
-    using Call.Manager.StateMachine;
     using Contracts;
     using Contracts.Call_Manager.Interfaces;
     using Contracts.CallHistory.Data;
@@ -21,7 +20,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
         {
             StateParams.ActiveCallStateMachine.LogStateEvent(this, skypeContact.ToString());
             StateParams.LayoutStateMachine.TransitionState(l => l.OnDetailedContactSelected(skypeContact, StateParams.MenuBuilders.None));
-            return StateParams.StateFactory.CreateActiveCallNoActiveCallsWithContact(new ActiveCallContactContext(skypeCall: skypeContact));
+            return StateParams.StateFactory.CreateActiveCallNoActiveCallsWithContact(new ActiveCallContactContext(contact: skypeContact));
         }
 
         public override IActiveCallState OnNotified(ISkypeCall skypeCall)
@@ -57,7 +56,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             // Log the call
             StateParams.Statistics.HandledCall(
                                         skypeCall,
-                                        CallDirection.Dialled);
+                                        CallDirection.Outgoing);
 
             return StateParams.StateFactory.CreateActiveCallConnected(new ActiveCallSingleContext(skypeCall));
         }

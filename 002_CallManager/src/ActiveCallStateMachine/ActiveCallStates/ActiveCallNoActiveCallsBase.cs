@@ -102,7 +102,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             {
                 // With a parked-for contact the call becomes primary with that contact's detail
                 // shown; without one it is only shown as related.
-                var contact = newParked.GetCallData(CallDataContactType.ParkedFor);
+                var contact = newParked.GetCallData(CallDataContactType.ParkForContact);
                 if (contact != null)
                 {
                     // Only the first display name is attached; FirstOrDefault gives null when the
@@ -142,7 +142,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             var newParked = StateParams.InactiveCallInspector.FindParkedCall(callReference);
             if (newParked != null)
             {
-                var info = newParked.GetCallData(CallDataStringType.UnParkValue);
+                var info = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
                 StateParams.Connector.UnParkCall(callReference, info);
                 return null;
             }

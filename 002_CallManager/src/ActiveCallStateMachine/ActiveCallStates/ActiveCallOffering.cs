@@ -3,7 +3,6 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
     using Call.Manager.ActiveCallStateMachine.Contexts;
     using Call.Manager.Call_Repository;
     using Call.Manager.LayoutStateMachine;
-    using Call.Manager.StateMachine;
     using Contracts;
     using Contracts.Call_Manager.Interfaces;
     using Contracts.CallHistory.Data;
@@ -57,7 +56,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             // Log the call
             StateParams.Statistics.HandledCall(
                                         skypeCall,
-                                        CallDirection.Dialled);
+                                        CallDirection.Outgoing);
 
             StateParams.ApplicationEventBroker.RaiseScreenPop(skypeCall.Participant.DisplayNames.FirstOrDefault(),skypeCall.Participant.Id);
 
@@ -259,7 +258,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             {
                 // A parked call with a RetrieveByPark contact is shown with that contact and a
                 // parked-for note; without one it is shown only as related.
-                ISkypeContact contact = parkedCall.GetCallData(CallDataContactType.RetrieveByPark);
+                ISkypeContact contact = parkedCall.GetCallData(CallDataContactType.ParkForContact);
                 if (contact != null)
                 {
                     // Uses the contact's first display name, which may be null when the contact
@@ -297,7 +296,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 // the connector's call events.
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCallRemoved(m_context.ActiveCall, StateParams.MenuBuilders.None));
 
-                string handle = parkedCall.GetCallData(CallDataStringType.Retrieve);
+                string handle = parkedCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
 
                 StateParams.Connector.UnParkCall(callReference, handle);
 

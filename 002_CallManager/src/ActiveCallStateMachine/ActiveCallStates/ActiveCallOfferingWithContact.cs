@@ -5,7 +5,6 @@ using Contracts;
 using Contracts.CallHistory.Data;
 using Contracts.Call_Manager.Interfaces;
 
-using Utilities.Iteration;
 
 using Call.Manager.Call_Repository;
 using Call.Manager.Call_Repository.Enum;
@@ -96,7 +95,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             StateParams.LayoutStateMachine.TransitionState(l => l.OnRemoveDetailedContact(StateParams.MenuBuilders.None));
             StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(skypeCall, skypeCall.MenuBuilder));                    
             StateParams.ApplicationEventBroker.RaiseApplicationFocus();               
-            StateParams.Statistics.HandledCall(skypeCall, CallDirection.Answered);
+            StateParams.Statistics.HandledCall(skypeCall, CallDirection.Incoming);
             StateParams.ApplicationEventBroker.RaiseScreenPop(skypeCall.Participant.DisplayNames.FirstOrDefault(), skypeCall.Participant.Id);
 
             // The connected call need not be the one ringing here; the next state follows
@@ -298,7 +297,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 //machine to remove us once we have actually answered the call.
 
                 //if we have parked to a contact, move the search contact to that and hide the message
-                var parkedTo = parkedCall.GetCallData(Contracts.Skype_Connector.Enums.CallDataContactType.ParkedFor);
+                var parkedTo = parkedCall.GetCallData(Contracts.Skype_Connector.Enums.CallDataContactType.ParkForContact);
                 if(parkedTo != null)
                 {
                     // The parked-for contact's first display name is attached to the call, and it
@@ -337,7 +336,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 
                 // The caller line stored on the parked call is passed back so the unpark is made
                 // on the line the call arrived on.
-                var lineProvider = parkedCall.GetCallData(Contracts.Skype_Connector.Enums.CallDataStringType.CallerLine);
+                var lineProvider = parkedCall.GetCallData(Contracts.Skype_Connector.Enums.CallDataStringType.ParkSafeRetrieveUri);
                 StateParams.Connector.UnParkCall(callReference, lineProvider);
                 // Returning null keeps this state; the parked call is only brought forward later
                 // through connection events, after the layout has already been cleared.

@@ -1,15 +1,12 @@
 using System.Linq;
 using Call.Manager.Call_Repository;
 using Call.Manager.Call_Repository.Enum;
-using Call.Manager.Call_Repository.Interfaces;
 using Call.Manager.ActiveCallStateMachine.Contexts;
 using Call.Manager.LayoutStateMachine;
 using Contracts;
 using Contracts.Call_Manager.Interfaces;
 using Contracts.Skype_Connector.Enums;
 using Contracts.Skype_Connector.Interfaces;
-using Utilities.ErrorHandling;
-using Contracts.UserInterface.Interfaces;
 
 namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 {
@@ -246,7 +243,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             var parkedCall = StateParams.InactiveCallInspector.FindParkedCall(callReference);
             if (parkedCall != null)
             {
-                var skypeContact = parkedCall.GetCallData(CallDataContactType.PartnerContact);
+                var skypeContact = parkedCall.GetCallData(CallDataContactType.ParkForContact);
                 // A parked call with a partner contact moves to the "parked for" state with that
                 // contact shown; without one it stays a plain parked call and keeps the state
                 // type.
@@ -290,7 +287,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             var parkedCall = StateParams.InactiveCallInspector.FindParkedCall(callReference);
             if (parkedCall != null)
             {
-                var otherPtyId = parkedCall.GetCallData(CallDataStringType.RemotePickupPrimaryHandle);
+                var otherPtyId = parkedCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
                 // Unparking does not change state, because no event confirms the unpark; returning
                 // null leaves this state in place to take later unpark actions.
                 StateParams.Connector.UnParkCall(callReference, otherPtyId);

@@ -135,7 +135,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             {
                 // Only a parked call that carries Parked contact data can stay in this state;
                 // without it the call falls back to the plain parked state further down.
-                var contact = newParked.GetCallData(CallDataContactType.Parked);
+                var contact = newParked.GetCallData(CallDataContactType.ParkForContact);
                 if (contact != null)
                 {
                     // The first display name, or null when the contact has none, is attached as
@@ -173,7 +173,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 // The park reference is passed with the call reference so the connector can
                 // retrieve the call; the state is unchanged here and is expected to move when the
                 // call connects.
-                var parkedValue = newParked.GetCallData(CallDataStringType.ParkReference);
+                var parkedValue = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
                 StateParams.Connector.UnParkCall(callReference, parkedValue);
                 // Returning null keeps this state until the connector reports the result through
                 // OnConnected or OnDisconnected.

@@ -7,8 +7,6 @@ using Contracts.EventBroker.Enum;
 using Autofac;
 using Call.Manager.Call_Repository;
 using Utilities;
-using WPFLocalisation;
-using Call.Manager.Call_Repository.States;
 using Call.Manager.LayoutStateMachine.Contexts;
 using Call.Manager.LayoutStateMachine.MenuBuilder;
 using Call.Manager.State_Machine;
@@ -31,8 +29,8 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             StateParams.LayoutStateMachine.LogStateEvent(this, skypeCall.ToString(), "OnPrimaryCall");
             StateParams.ActiveRegionEventBroker.RaisePrimaryCallChanged(skypeCall);
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(menuBuilder.BuildCallActions(skypeCall));
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.None, skypeCall.AlertLevel);
-            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(EventBroker.StatisticsDisplayState.Expanded);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.NoRelatedContent, skypeCall.AlertLevel);
+            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(StatisticsDisplayState.Shown);
             return StateParams.StateFactory.CreatePrimaryCall(new LayoutPrimaryContext(skypeCall, menuBuilder));
         }
 
@@ -45,8 +43,8 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             StateParams.LayoutStateMachine.LogStateEvent(this, skypeCall.ToString(), "OnRelatedCall");
             StateParams.ActiveRegionEventBroker.RaiseRelatedCallChanged(skypeCall);
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(menuBuilder.BuildCallActions(skypeCall));
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Related, RelatedContent.Call, skypeCall.AlertLevel);
-            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(EventBroker.StatisticsDisplayState.Expanded);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Related, RelatedContent.RelatedCall, skypeCall.AlertLevel);
+            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(StatisticsDisplayState.Shown);
             return StateParams.StateFactory.CreateRelatedCall(new LayoutRelatedCallContext(skypeCall, menuBuilder));
         }
 
@@ -59,8 +57,8 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             StateParams.LayoutStateMachine.LogStateEvent(this, skypeContact.ToString(), "OnDetailedContactSelected");
             StateParams.ContactEventBroker.RaiseDetailedContactChanged(StateParams.ContactFactory.CreateUIDetailedContact(skypeContact));
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(menuBuilder.BuildCallActionsContactOnly(skypeContact, string.Empty));
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Related, RelatedContent.Contact, AlertLevel.None);
-            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(EventBroker.StatisticsDisplayState.Expanded);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Related, RelatedContent.DetailedContact, AlertLevel.Normal);
+            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(StatisticsDisplayState.Shown);
             return StateParams.StateFactory.CreateRelatedContact(new LayoutRelatedContactContext(skypeContact, string.Empty, menuBuilder));
         }
 

@@ -7,8 +7,6 @@ using Contracts.EventBroker;
 using Contracts.EventBroker.Enum;
 using Call.Manager.Call_Repository;
 using Utilities;
-using WPFLocalisation;
-using Call.Manager.Call_Repository.States;
 using Call.Manager.LayoutStateMachine.Contexts;
 using Call.Manager.LayoutStateMachine.MenuBuilder;
 using Call.Manager.State_Machine;
@@ -40,10 +38,10 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             StateParams.LayoutStateMachine.LogStateEvent(this, skypeCall.ToString(), "OnPrimaryCallRemoved");
             StateParams.ActiveRegionEventBroker.RaisePrimaryCallCleared(skypeCall);
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(MenuBuilderFactory.BuildEmptyMenu());
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.None, AlertLevel.None);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.NoRelatedContent, AlertLevel.Normal);
             // Only this exit collapses the statistics panel; the no-active-calls state expands it
             // again once a new call or contact arrives.
-            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(EventBroker.StatisticsDisplayState.Collapsed);
+            StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(StatisticsDisplayState.Hidden);
             return StateParams.StateFactory.CreateNoActiveCalls();
         }
 
@@ -56,7 +54,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             StateParams.LayoutStateMachine.LogStateEvent(this, skypeCall.ToString(), "OnPrimaryCall");
             StateParams.ActiveRegionEventBroker.RaisePrimaryCallChanged(skypeCall);
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(menuBuilder.BuildCallActions(skypeCall));
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.None, skypeCall.AlertLevel);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.NoRelatedContent, skypeCall.AlertLevel);
             return StateParams.StateFactory.CreatePrimaryCall(new LayoutPrimaryContext(skypeCall, menuBuilder));
         }
 
@@ -71,7 +69,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             // The primary call's alert level is kept, because the related call arrives without
             // becoming active.
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(m_context.MenuBuilder.BuildCallActionsWithRelatedCall(m_context.PrimaryCall, skypeCall));
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.Call, m_context.PrimaryCall.AlertLevel);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.RelatedCall, m_context.PrimaryCall.AlertLevel);
             return StateParams.StateFactory.CreatePrimaryWithRelatedCall(new LayoutPrimaryWithRelatedCallContext(m_context, skypeCall, m_context.MenuBuilder));
         }
 
@@ -84,7 +82,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             StateParams.LayoutStateMachine.LogStateEvent(this, skypeCall.ToString(), "OnRelatedCallActive");
             StateParams.ActiveRegionEventBroker.RaiseRelatedCallChanged(skypeCall);
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(menuBuilder.BuildCallActionsWithRelatedCall(m_context.PrimaryCall, skypeCall));
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Related, RelatedContent.Call, skypeCall.AlertLevel);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Related, RelatedContent.RelatedCall, skypeCall.AlertLevel);
             return StateParams.StateFactory.CreatePrimaryWithRelatedCall(new LayoutPrimaryWithRelatedCallContext(m_context, skypeCall, menuBuilder));
         }
 
@@ -115,7 +113,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
             StateParams.LayoutStateMachine.LogStateEvent(this, skypeContact.ToString(), "OnDetailedContactSelected");
             StateParams.ContactEventBroker.RaiseDetailedContactChanged(StateParams.ContactFactory.CreateUIDetailedContact(skypeContact));
             StateParams.ActiveRegionEventBroker.RaiseActiveRegionMenuChanged(menuBuilder.BuildCallActionsWithContact(m_context.PrimaryCall, skypeContact, string.Empty));
-            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.Contact, m_context.PrimaryCall.AlertLevel);
+            StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(ActiveContent.Primary, RelatedContent.DetailedContact, m_context.PrimaryCall.AlertLevel);
             return StateParams.StateFactory.CreatePrimaryWithRelatedContact(new LayoutPrimaryWithRelatedContactContext(m_context, skypeContact, string.Empty, menuBuilder));
         }
     }

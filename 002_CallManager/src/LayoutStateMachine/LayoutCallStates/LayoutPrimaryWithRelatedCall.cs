@@ -56,7 +56,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 this.m_context.RelatedCall.AlertLevel);
 
             return
@@ -78,7 +78,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 skypeCall.AlertLevel);
 
             return
@@ -101,7 +101,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Empty, 
+                RelatedContent.NoRelatedContent, 
                 this.m_context.PrimaryCall.AlertLevel);
 
             return
@@ -124,7 +124,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 this.m_context.PrimaryCall.AlertLevel);
 
             return
@@ -149,7 +149,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 skypeCall.AlertLevel);
 
             return
@@ -205,7 +205,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 this.m_context.PrimaryCall.AlertLevel);
 
             return

@@ -59,7 +59,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 AlertLevel.Normal);
 
             return
@@ -88,7 +88,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 skypeCall.AlertLevel);
 
             return
@@ -111,7 +111,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 skypeCall.AlertLevel);
 
             return
@@ -139,7 +139,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 this.m_context.PrimaryCall.AlertLevel);
 
             return
@@ -179,7 +179,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 this.m_context.PrimaryCall.AlertLevel);
 
             return
@@ -233,7 +233,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Empty, 
+                RelatedContent.NoRelatedContent, 
                 this.m_context.PrimaryCall.AlertLevel);
 
             return

@@ -56,11 +56,11 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Empty, 
+                RelatedContent.NoRelatedContent, 
                 AlertLevel.Normal);
 
             this.StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(
-                StatisticsDisplayState.Active);
+                StatisticsDisplayState.Shown);
 
             return this.StateParams.StateFactory.CreateNoActiveCalls();
         }
@@ -79,7 +79,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 skypeCall.AlertLevel);
 
             return
@@ -101,7 +101,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 skypeCall.AlertLevel);
 
             return
@@ -129,7 +129,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 AlertLevel.Normal);
 
             return

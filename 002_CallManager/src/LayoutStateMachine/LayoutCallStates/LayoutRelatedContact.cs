@@ -68,7 +68,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 skypeCall.AlertLevel);
 
             // The new context copies the related contact from this one and adds the call, so the
@@ -93,7 +93,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Call, 
+                RelatedContent.RelatedCall, 
                 skypeCall.AlertLevel);
 
             return
@@ -123,7 +123,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 AlertLevel.Normal);
 
             return
@@ -158,7 +158,7 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Related, 
-                RelatedContent.Contact, 
+                RelatedContent.DetailedContact, 
                 AlertLevel.Normal);
 
             return
@@ -208,11 +208,11 @@ namespace Call.Manager.LayoutStateMachine.LayoutCallStates
 
             this.StateParams.ActiveRegionEventBroker.RaiseActiveRegionActiveContentChanged(
                 ActiveContent.Primary, 
-                RelatedContent.Empty, 
+                RelatedContent.NoRelatedContent, 
                 AlertLevel.Normal);
 
             this.StateParams.ApplicationEventBroker.RaiseStatisticsDisplayStateChanged(
-                StatisticsDisplayState.Active);
+                StatisticsDisplayState.Shown);
 
             return this.StateParams.StateFactory.CreateNoActiveCalls();
         }

@@ -13,7 +13,7 @@ namespace Call.Manager.LayoutStateMachine.MenuBuilder
         public IEnumerable<IAction> Actions { get; }
         public ActionId? DefaultAction { get; }
 
-        public Menu(IEnumerable<IAction> actions, ActionId? defaultAction)
+        public Menu(IEnumerable<IAction> actions, ActionId? defaultAction = null)
         {
             Actions = actions;
             DefaultAction = defaultAction;

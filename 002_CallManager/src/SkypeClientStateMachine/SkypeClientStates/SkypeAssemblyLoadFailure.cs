@@ -33,7 +33,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeNotLoaded));
             // Closed is raised before handing over to the not-started state.
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.Closed);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientNotStarted);
             return StateFactory.CreateSkypeClientNotStarted(m_context);
         }
 

@@ -28,7 +28,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         public override ISkypeClientState OnSkypeNotLoaded()
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeNotLoaded));
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.Closed);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientNotStarted);
             return StateFactory.CreateSkypeClientNotStarted(m_context);
         }
         public override ISkypeClientState OnSkypeLoaded()
@@ -42,7 +42,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeAssemblyLoadFailure));
             // LoadingError is raised here, on first failure; the failure state does not raise it
             // again on its own retries.
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.LoadingError);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeAssemblyLoadFailure);
             // From here the retry loop runs in the failure state.
             return StateFactory.CreateSkypeAssemblyLoadFailure(m_context);
         }
@@ -51,7 +51,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeVersionNotSupported));
             // Unsupported is raised before the version-not-supported state takes over.
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.Unsupported);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeClientVersionNotSupported);
             return StateFactory.CreateSkypeClientVersionNotSupported(m_context);
         }
     }

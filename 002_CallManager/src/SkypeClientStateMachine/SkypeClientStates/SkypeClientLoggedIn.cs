@@ -43,7 +43,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         public override ISkypeClientState OnUserNotLoggedOn()
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, "", "OnUserNotLoggedOn");
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.NotLoggedIn);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.UserNotLoggedIn);
             StateParams.ApplicationEventBroker.RaiseClearUI();
             // A sign-out clears the UI and switches to the logged-out state with a fresh
             // not-connected context.
@@ -53,7 +53,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         public override ISkypeClientState OnSkypeNotLoaded()
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, "", "OnSkypeNotLoaded");
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeShuttingDown);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientShutdown);
             StateParams.ApplicationEventBroker.RaiseClearUI();
             // When the client is no longer loaded, the shutdown health state is raised and the
             // state machine moves to the shutdown state.
@@ -145,12 +145,12 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
             {
                 call.AttachCallInformation(CallInformationType.Recalled, message);
             }
-            else if (skypeConversation.CheckCallFlag(CallFlag.DELEGATION))
+            else if (skypeConversation.CheckCallFlag(CallFlag.CallIsDelegated))
             {
                 // When the home agent name is missing, the home agent id is attached instead.
                 call.AttachCallInformation(CallInformationType.Delegated, 
-                    skypeConversation.GetCallData(CallDataStringType.ClientHomeAgentName) 
-                    ?? skypeConversation.GetCallData(CallDataStringType.ClientHomeAgentId));
+                    skypeConversation.GetCallData(CallDataStringType.DelegatorName) 
+                    ?? skypeConversation.GetCallData(CallDataStringType.DelegatorUri));
             }
             else
             {
@@ -626,8 +626,8 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Format("QueueName:<{0}>", name), "OnUpdateQueue");
             // The queue entry is keyed by the conversation's call reference and built from the
             // correlation id and the masked caller's id. It is always recorded as incoming.
-            string callCorrelationId = conversation.GetCallData(CallDataStringType.CorrelationId);
-            string callerId = conversation.GetCallData(CallDataContactType.CallerWithMask).Id;
+            string callCorrelationId = conversation.GetCallData(CallDataStringType.ConversationId);
+            string callerId = conversation.GetCallData(CallDataContactType.Participant).Id;
             CallHistory call = new CallHistory(callCorrelationId, callerId, name, CallDirection.Incoming);
             StateParams.Statistics.UpdateQueue(conversation.CallReference, call);
             return null;

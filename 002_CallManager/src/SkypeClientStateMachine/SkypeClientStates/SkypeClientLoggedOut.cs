@@ -60,7 +60,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, "", "OnSkypeNotLoaded");
 
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeClientUnreachable);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientShutdown);
 
             // The shutdown state starts its own retry timer, so the client keeps being reloaded
             // from there.

@@ -58,7 +58,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, "", "OnSkypeNotLoaded");
 
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeClientUnreachable);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientShutdown);
 
             // Moving to shutdown hands retrying the load over to that state's timer.
             return StateFactory.CreateSkypeClientShutdown(m_context);

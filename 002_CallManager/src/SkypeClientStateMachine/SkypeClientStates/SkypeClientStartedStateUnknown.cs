@@ -60,7 +60,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, "", "OnSkypeNotLoaded");
 
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeClientUnreachable);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientShutdown);
 
             return StateFactory.CreateSkypeClientShutdown(m_context);
         }

@@ -42,7 +42,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
 
             // Unlike the other states, a not-loaded result here means the client stopped, so
             // polling goes back to the not-started state.
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeClientStopped);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientNotStarted);
 
             return StateFactory.CreateSkypeClientNotStarted(m_context);
         }

@@ -29,7 +29,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, $"Authorisation:<{authorisation}>", "ActionAuthorized");
 
-            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.UserAuthenticated);
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.UserLoggedIn);
 
             // start the active call state machine, will initialise the facades used by the call state machine
 

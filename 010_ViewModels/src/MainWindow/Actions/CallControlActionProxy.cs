@@ -6,7 +6,6 @@ using Localisation;
 using Localisation.Globalisation;
 using Utilities.Windows;
 using Utilities.Windows.Controls;
-using Utilities.Windows.Controls.ContextualActions;
 using ViewModels.ContextualAction;
 
 namespace ViewModels.MainWindow.Actions

@@ -19,7 +19,7 @@ namespace ViewModels.MainWindow.Actions
 					ActionEmphasis.High,
 					ActionGroup.Primary,
 					600,
-                accessibleName: "Exit Application Action",
+                trackingName: "Exit Application Action",
                 isPlaced: true,
                 isVisible: true)
 		{

@@ -16,7 +16,7 @@ namespace ViewModels.MainWindow.Actions
                     ActionEmphasis.Low,
                     ActionGroup.Primary,
                     550,
-                    accessibleName: "Register Application Action",
+                    trackingName: "Register Application Action",
                   isPlaced: true,
                   isVisible: true)
         {

@@ -192,8 +192,8 @@ namespace ViewModels.MainWindow.CallsHandled
             // still updates fall duration and animation below.
             switch (args.CallType)
             {
-                case HandledCallType.Transit:
-                case HandledCallType.Queued:
+                case HandledCallType.Parked:
+                case HandledCallType.ParkedFor:
                     var parked = m_parkedCallViewModelFactory(args.UICall, args.DestinationContact, args.CallAction, args.DefaultAction);
                     m_parkedCalls.Add(parked.Value);
 
@@ -203,7 +203,7 @@ namespace ViewModels.MainWindow.CallsHandled
                     }
                     break;
 
-                case HandledCallType.Diverted:
+                case HandledCallType.Transferring:
                     var transferred = m_transferredCallViewModelFactory(args.UICall, args.DestinationContact, args.CallAction, args.DefaultAction);
                     m_transferredCalls.Add(transferred.Value);
 

@@ -4,7 +4,6 @@ using Contracts;
 using Contracts.Call_Manager.Interfaces;
 using Localisation.Globalisation;
 using Utilities;
-using ViewModels.MainWindow.CallsHandled.CommonViewModels;
 
 namespace ViewModels.MainWindow.CallsHandled
 {

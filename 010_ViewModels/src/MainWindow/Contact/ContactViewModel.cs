@@ -40,7 +40,7 @@ namespace ViewModels.MainWindow.Contact
 
       // The description is built here, while m_line1 is still null, so it never holds the
       // contact's name.
-      SelectionCommand = new DelegateCommand(PerformAction, $"Select contact {m_line1}");
+      SelectionCommand = new DelegateCommand(PerformAction, $"Select contact {m_line1}", "Select contact");
     }
 
     private void PerformAction()

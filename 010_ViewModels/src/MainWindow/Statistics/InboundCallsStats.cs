@@ -48,9 +48,9 @@ namespace ViewModels.MainWindow.Statistics
                     return existingBar.ColorIndex;
                 }
 
-                // With usedColors zero the loop is skipped, so the first new queue of an update
-                // always gets colour 2.
-                for (int ci = 2; 0 < usedColors && ci < 10; ++ci)
+                // A colour is free when neither this update nor a kept bar of the previous list
+                // uses it.
+                for (int ci = 2; ci < 10; ++ci)
                 {
                     int thisCi = ci;
                     if (0 == ((1 << ci) & usedColors))

@@ -6,6 +6,7 @@ using Contracts.ContactNotification;
 using Contracts.Menus;
 using Contracts.Preference;
 using Contracts.Skype_Connector.Enums;
+using Contracts.Skype_Connector.Interfaces;
 using Utilities;
 using System.Linq;
 

@@ -1,3 +1,4 @@
+using Call.Manager.Call_Repository;
 using Contracts.Call_Manager.Interfaces;
 using Contracts.Skype_Connector.Interfaces;
 using System.Linq;

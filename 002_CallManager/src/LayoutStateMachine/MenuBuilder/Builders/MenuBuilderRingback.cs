@@ -26,7 +26,7 @@ namespace Call.Manager.LayoutStateMachine.MenuBuilder.Builders
 
             // Drop is flagged default here and also named as the menu default below.
             actions.AddDropCallAction(ActionState.Enabled, activeCall.GetSubTitleFromCall(), () => { m_callManager.ActionDropCall(activeCall.CallReference); }, true);
-            return new Menu(actions.Actions, ActionId.Drop);
+            return new Menu(actions.Actions, ActionId.Hangup);
         }
         public IMenu BuildCallActionsWithContact(ISkypeCall activeCall, IDetailedContact contact, string selectedEndpoint)
         {

@@ -39,7 +39,7 @@ namespace Call.Manager.LayoutStateMachine.MenuBuilder.Builders
             // This action is flagged default, yet the menu names Drop as its default, an id no
             // action in this menu carries.
             actions.AddMakeCallAction(ActionState.Enabled, address, () => m_callManager.ActionMakeCall(selectedEndpoint), true);
-            return new Menu(actions.Actions, ActionId.Drop);
+            return new Menu(actions.Actions, ActionId.Hangup);
         }
         public IMenu BuildCallActionsWithRelatedCall(ISkypeCall activeCall, ISkypeCall inActiveCall)
         {

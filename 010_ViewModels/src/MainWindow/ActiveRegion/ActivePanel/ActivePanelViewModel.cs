@@ -1,8 +1,5 @@
 using Autofac.Features.OwnedInstances;
 using Contracts;
-using Contracts.ActionBag;
-using Contracts.ApplicationInformation.V1_0;
-using Contracts.Enums;
 using Contracts.EventBroker;
 using Contracts.EventBroker.Enum;
 using Contracts.Menus;
@@ -23,7 +20,7 @@ using Utilities.Windows;
 using Utilities.Windows.Controls;
 using ViewModels.ContextualAction;
 using ViewModels.MainWindow.Actions;
-using ViewModels.MainWindow.Actions.CallControlActionProxy;
+using CallControlActionProxyFactory = ViewModels.MainWindow.Actions.CallControlActionProxy.CallControlActionProxyFactory;
 
 namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 {
@@ -116,12 +113,12 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
             // ActiveCall does.
             RelatedContent = activeRegionEvents.ActiveRegionActiveCallChanged
                 .Select(x => x.RelatedContent)
-                .ToReactiveProperty(Contracts.EventBroker.Enum.RelatedContent.Nothing);
+                .ToReactiveProperty(Contracts.EventBroker.Enum.RelatedContent.NoRelatedContent);
 
             AlertLevel = activeRegionEvents.ActiveRegionActiveCallChanged
                 .Do(x => { logger.Excess($"**** AlertLevel = {x.AlertLevel}"); })
                 .Select(x => x.AlertLevel)
-                .ToReactiveProperty(Contracts.EventBroker.Enum.AlertLevel.L0);
+                .ToReactiveProperty(Contracts.EventBroker.Enum.AlertLevel.Normal);
 
             // The same menu arriving again is ignored, so proxies are not rebuilt and the factory
             // is not replaced.
@@ -221,13 +218,13 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 
             var totalActions = new List<IContextualAction>();
 
-            // The current contents are copied under the bag's lock; the clear and re-add that
-            // follow run outside it.
+            // The main-menu actions are copied under the bag's lock; the clear and re-add that
+            // follow run outside it. The previous application menu's proxies are not kept.
             lock (m_menuActions.Sync)
             {
-                totalActions.AddRange(m_menuActions);
+                totalActions.AddRange(m_menuActions.Where(a => !(a is ICallControlActionProxy)));
             }
-            // The new actions are appended to whatever the bag already holds, then everything is
+            // The new actions are appended to the main-menu actions, then everything is
             // re-sorted by Order.
             totalActions.AddRange(actions);
 
@@ -324,7 +321,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
             foreach (var item in orderedActions)
             {
                 var kg = item.ShortCutKey;
-                if (shortCutKeys.Contains(kg))
+                if (kg != null && shortCutKeys.Any(k => k != null && k.Key == kg.Key && k.Modifiers == kg.Modifiers))
                 {
                     // Only the key gesture is cleared; the action stays in the list and can still
                     // be invoked without the shortcut.

@@ -37,7 +37,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 
             // Ticks once a second; the timer shows zero until a call with a start time is present,
             // and again after the call is cleared.
-            TimerTimeObservable = Observable
+            TimerTimeObservable = System.Reactive.Linq.Observable
                 .Interval(TimeSpan.FromSeconds(1))
                 .Timestamp()
                 .Select(x =>
@@ -61,7 +61,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 
             // Text is produced only after both a prefix and a tick have arrived, then again on
             // every tick or new call.
-            TimerString = Observable
+            TimerString = System.Reactive.Linq.Observable
                 .CombineLatest(TimerStringPrefixObservable, TimerTimeObservable, ToTimeSpanString).ToReactiveProperty();
 
 
@@ -88,7 +88,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
             }
             catch
             {
-                sb.AppendLine(formatPart + " " + timeString);
+                sb.Append(formatPart + " " + timeString);
             }
 
             return sb.ToString();

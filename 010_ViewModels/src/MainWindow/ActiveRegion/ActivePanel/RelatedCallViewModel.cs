@@ -30,7 +30,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 				.Subscribe(c =>
 				{
 					// ReSharper disable once UnusedVariable // No need to dispose - serves no purpose.
-					var contactSubscription = ContactViewModel.SetContact(c.Contact);
+					ContactViewModel.SetContact(c.Contact);
 				});
 
 			RelatedCall = RelatedCallObservable.ToReactiveProperty();
@@ -71,7 +71,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 			catch
 			{
 				//ReSharper disable once CatchAllClause
-				builder.AppendLine(formatPart + " " + timeString);
+				builder.Append(formatPart + " " + timeString);
 			}
 			return builder.ToString();
 		}

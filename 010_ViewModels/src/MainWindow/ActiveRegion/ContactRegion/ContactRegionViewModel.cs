@@ -1,6 +1,5 @@
 using System;
 using Contracts.EventBroker;
-using Contracts.MainWindow;
 using Contracts.ViewModel.ActiveRegion;
 using Reactive.Bindings;
 using Utilities;

@@ -14,7 +14,7 @@ using Localisation.Globalisation;
 using Reactive.Bindings.Extensions;
 using Utilities;
 using Utilities.Windows;
-using ViewModels.MainWindow.Contact.ContactViewModel;
+using ContactViewModelFactory = ViewModels.MainWindow.Contact.ContactViewModel.ContactViewModelFactory;
 using EventArgs = System.EventArgs;
 
 namespace ViewModels.MainWindow.ActiveRegion.ContactRegion

@@ -11,7 +11,7 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Utilities;
 using Utilities.Windows;
-using ViewModels.MainWindow.Contact.ContactViewModel;
+using ContactViewModelFactory = ViewModels.MainWindow.Contact.ContactViewModel.ContactViewModelFactory;
 using EventArgs = System.EventArgs;
 
 namespace ViewModels.MainWindow.ActiveRegion.ContactRegion

@@ -5,7 +5,6 @@ using Contracts.Call_Manager.Interfaces;
 using Contracts.EventBroker.Enum;
 using Localisation.Globalisation;
 using Utilities;
-using ViewModels.MainWindow.CallsHandled.CommonViewModels;
 
 namespace ViewModels.MainWindow.ActiveRegion.SecondaryCalls
 {

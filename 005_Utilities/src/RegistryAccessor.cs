@@ -1,0 +1,37 @@
+using Microsoft.Win32;
+
+namespace Utilities
+{
+    /// <summary>
+    /// Reads and writes the values of this application's key in the current user's hive,
+    /// HKEY_CURRENT_USER\Software\Telephony\TouchPoint Attendant (e.g. "Screenpop", the script
+    /// that builds a caller's screen-pop address).
+    /// </summary>
+    public class RegistryAccessor : IRegistryAccessor
+    {
+        private const string m_applicationKey = @"Software\Telephony\TouchPoint Attendant";
+
+        public void SetCurrentUserValue(string key, object value)
+        {
+            using (var applicationKey = Registry.CurrentUser.CreateSubKey(m_applicationKey))
+            {
+                applicationKey.SetValue(key, value);
+            }
+        }
+
+        public bool TryGetCurrentUserValue<TValue>(string key, out TValue value)
+        {
+            value = default(TValue);
+            using (var applicationKey = Registry.CurrentUser.OpenSubKey(m_applicationKey))
+            {
+                // A value of another type than asked for counts as absent.
+                if (applicationKey?.GetValue(key) is TValue stored)
+                {
+                    value = stored;
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}
