@@ -1,7 +1,6 @@
 // Stand-in for System.Windows.Interactivity.Behavior (not served), written from the callers in 011_ViewsWPF.
 // A behaviour is attached to one element at a time: Attach sets AssociatedObject and calls OnAttached,
 // Detach calls OnDetaching and clears it.
-using System;
 
 namespace System.Windows.Interactivity
 {

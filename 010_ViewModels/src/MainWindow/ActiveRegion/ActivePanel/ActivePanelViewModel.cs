@@ -329,8 +329,8 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
                 }
                 else
                 {
-                    // A null gesture is added to the set too, so later actions with no key just
-                    // have null assigned to them again.
+                    // Gestures are compared by key and modifiers (each proxy has its own instance);
+                    // a null gesture is added too but matches nothing.
                     shortCutKeys.Add(item.ShortCutKey);
                 }
                 yield return item;
