@@ -30,7 +30,7 @@ namespace ApplicationCore.Authorization
          }
 
          gracePeriod = ConsumeGraceDays(gracePeriod);
-         m_nonLicensedParameterAccessor.SaveNonLicensedParameters(gracePeriod, ContentType.Plain);
+         m_nonLicensedParameterAccessor.SaveNonLicensedParameters(gracePeriod, ContentType.PlainContent);
 
          var isAuthorized = gracePeriod.GraceDaysLeft > 0;
          m_logger.Trace($"Grace period authorization = {isAuthorized}, {gracePeriod.GraceDaysLeft} days of {NonLicensedTracking.MaximumGraceDays} left.");

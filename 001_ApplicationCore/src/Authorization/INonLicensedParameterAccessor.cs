@@ -6,6 +6,6 @@ namespace ApplicationCore.Authorization
     {
         NonLicensedTracking LoadNonLicensedParameters();
 
-        void SaveNonLicensedParameters(NonLicensedTracking period, ContentType contentType = ContentType.Encrypted);
+        void SaveNonLicensedParameters(NonLicensedTracking period, ContentType contentType = ContentType.EncryptedContent);
     }
 }

@@ -190,7 +190,7 @@ namespace ApplicationCore.Authorization
             appData.IsTimedLicensed = false;
             appData.LicenseExpiryDate = default(DateTime);
          }
-         m_applicationDataAccessor.SaveApplicationData(appData, ContentType.Plain);
+         m_applicationDataAccessor.SaveApplicationData(appData, ContentType.PlainContent);
 
          var gracePeriod = m_nonLicensedParameterAccessor.LoadNonLicensedParameters();
 
@@ -211,7 +211,7 @@ namespace ApplicationCore.Authorization
          gracePeriod.TrialDaysLeft = 0;
 
          m_logger.Trace("Save application licensing data");
-         m_nonLicensedParameterAccessor.SaveNonLicensedParameters(gracePeriod, ContentType.Plain);
+         m_nonLicensedParameterAccessor.SaveNonLicensedParameters(gracePeriod, ContentType.PlainContent);
 
          return mostRecent;
       }

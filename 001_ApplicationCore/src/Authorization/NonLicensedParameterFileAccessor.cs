@@ -59,7 +59,7 @@ namespace ApplicationCore.Authorization
             return m_graceFileEvaluator.GetMostRecentFile(perMachineTracking, perUserTracking);
         }
 
-        public void SaveNonLicensedParameters(NonLicensedTracking period, ContentType contentType = ContentType.Encrypted)
+        public void SaveNonLicensedParameters(NonLicensedTracking period, ContentType contentType = ContentType.EncryptedContent)
         {
             try
             {
@@ -90,11 +90,11 @@ namespace ApplicationCore.Authorization
 
             switch (contentType)
             {
-                case ContentType.Encrypted:
+                case ContentType.EncryptedContent:
                     repository.SaveEncryptedJson(period);
                     break;
 
-                case ContentType.Unencrypted:
+                case ContentType.PlainContent:
                     repository.SaveJson(period);
                     break;
             }

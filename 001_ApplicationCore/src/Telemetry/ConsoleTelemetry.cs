@@ -86,7 +86,7 @@ namespace ApplicationCore.Telemetry
             WriteLicenseConversion(e.AuthorizationStatus.State, m_applicationData.LicenseState);
             m_applicationData.LicenseState = e.AuthorizationStatus.State.ToString();
             // The cast assumes the injected IApplicationData is an ApplicationData instance.
-            m_applicationDataAccessor.SaveApplicationData((ApplicationData)m_applicationData, ContentType.Data);
+            m_applicationDataAccessor.SaveApplicationData((ApplicationData)m_applicationData, ContentType.EncryptedContent);
         }
         private void WriteLicenseConversion(AuthorizationState state, string licenseState)
         {

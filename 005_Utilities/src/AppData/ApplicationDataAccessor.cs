@@ -8,15 +8,7 @@ namespace Utilities.AppData
     public enum ContentType
     {
         EncryptedContent = 0,
-        PlainContent = 1,
-        // The names the callers use, one meaning each: the licence data saved encrypted
-        // (the default) or in plain text.
-        Encrypted = EncryptedContent,
-        Data = EncryptedContent,
-        User = EncryptedContent,
-        Plain = PlainContent,
-        Unencrypted = PlainContent,
-        Decrypted = PlainContent
+        PlainContent = 1
     }
 
     /// <summary>

@@ -284,7 +284,7 @@ namespace ViewModels.License
             m_applicationData.LicenseProductKey = ProductKey;
             m_applicationData.HardwareId = m_hardwareId;
             // The cast assumes the injected data is the concrete ApplicationData type.
-            m_applicationDataAccessor.SaveApplicationData((ApplicationData)m_applicationData, ContentType.User);
+            m_applicationDataAccessor.SaveApplicationData((ApplicationData)m_applicationData, ContentType.EncryptedContent);
 
             m_logger.Trace("Application data after registration: Hardware Id <{0}>, Product Key <{1}>, Company <{2}>.",
                             m_applicationData.HardwareId, MaskSecret(m_applicationData.LicenseProductKey), m_applicationData.LicenseCompanyName);

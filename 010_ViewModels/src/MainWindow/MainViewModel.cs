@@ -297,10 +297,10 @@ namespace ViewModels.MainWindow
         private void DecryptAppFiles()
         {
             ApplicationData applicationData = m_applicationDataAccessor.LoadApplicationData();
-            m_applicationDataAccessor.SaveApplicationData(applicationData, ContentType.Decrypted);
+            m_applicationDataAccessor.SaveApplicationData(applicationData, ContentType.PlainContent);
 
             NonLicensedTracking nonLicensedTracking = m_nonLicensedParameterAccessor.LoadNonLicensedParameters();
-            m_nonLicensedParameterAccessor.SaveNonLicensedParameters(nonLicensedTracking, ContentType.Decrypted);
+            m_nonLicensedParameterAccessor.SaveNonLicensedParameters(nonLicensedTracking, ContentType.PlainContent);
         }
 
         private void BackgroundClicked()
