@@ -1,8 +1,7 @@
 using Contracts;
 using Contracts.EventBroker;
 using Contracts.Skype_Connector;
-using Contracts.Help;
-using System;
+using Utilities.Windows;
 
 namespace Call.Manager.EventBroker
 {
@@ -105,14 +104,14 @@ namespace Call.Manager.EventBroker
         /// <summary>
         /// The action opens a fixed help topic alongside the reinstall label.
         /// </summary>
-        public static ApplicationStateChangedArgs CreateSkypeAssemblyLoadFailure(Lazy<IHelpViewer> helpViewer)
+        public static ApplicationStateChangedArgs CreateSkypeAssemblyLoadFailure()
         {
             return new ApplicationStateChangedArgs(
                 ApplicationState.SkypeAssemblyLoadFailure,
                 "HealthState_SkypeAssemblyLoadFailure",
                 null,
                 "HealthState_ReinstallSkype",
-                () => helpViewer.Value.ShowHelp(3050),
+                () => HelpManager.ShowHelp(3050),
                 null);
         }
     }

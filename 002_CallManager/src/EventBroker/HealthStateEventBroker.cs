@@ -1,11 +1,11 @@
 using Contracts.Call_Manager.Interfaces;
 using Contracts.EventBroker;
 using Contracts;
-using Contracts.Help;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
 using Utilities;
+using Utilities.Windows;
 
 namespace Call.Manager.EventBroker
 {
@@ -24,14 +24,11 @@ namespace Call.Manager.EventBroker
         /// </summary>
         private ICallManagerInternal m_callManagerInternal;
         readonly IClientStarterService m_starterService;
-        // The help viewer is created on the first help request only (as 009 HelpManager does).
-        readonly Lazy<IHelpViewer> m_helpViewer;
 
-        public HealthStateEventBroker(ICallManagerInternal callManagerInternal, IClientStarterService starterService, Lazy<IHelpViewer> helpViewer)
+        public HealthStateEventBroker(ICallManagerInternal callManagerInternal, IClientStarterService starterService)
         {
             m_callManagerInternal = callManagerInternal;
             m_starterService = starterService;
-            m_helpViewer = helpViewer;
         }
 
         public void RaiseApplicationStateChanged(ApplicationState applicationState)
@@ -56,7 +53,7 @@ namespace Call.Manager.EventBroker
                     applicationStateChangedArgs = ApplicationStateChangedArgsHelper.CreateClientVersionNotSupported();
                     break;
                 case ApplicationState.SkypeAssemblyLoadFailure:
-                    applicationStateChangedArgs = ApplicationStateChangedArgsHelper.CreateSkypeAssemblyLoadFailure(m_helpViewer);
+                    applicationStateChangedArgs = ApplicationStateChangedArgsHelper.CreateSkypeAssemblyLoadFailure();
                     break;
                 case ApplicationState.UserLoggedIn:
                     applicationStateChangedArgs =
