@@ -662,15 +662,10 @@ namespace SkypeClient.Connector
 				// exception from a null contact is caught here.
 				var contact = TryGetContactEndpoint(address, out var endpoint);
 
-				if (endpoint != null)
+				if (endpoint != null ? BlindTransfer(contact, endpoint) : BlindTransfer(contact))
 				{
-					BlindTransfer(contact, endpoint);
+					return contact.Uri;
 				}
-				else
-				{
-					BlindTransfer(contact);
-				}
-				return contact.Uri;
 			}
 			catch (Exception ex)
 			{
@@ -701,8 +696,10 @@ namespace SkypeClient.Connector
 					return string.Empty;
 				}
 
-				BlindTransfer(contact, endpoint);
-				return contactId;
+				if (BlindTransfer(contact, endpoint))
+				{
+					return contactId;
+				}
 			}
 			catch (Exception ex)
 			{
@@ -713,40 +710,44 @@ namespace SkypeClient.Connector
 			#endregion
 		}
 
-		private void BlindTransfer(Contact contact)
+		private bool BlindTransfer(Contact contact)
 		{
 			try
 			{
 				if (!CanInvokeFeature(CallFeature.BlindTransfer))
-					return;
+					return false;
 
 				m_logger.Trace($"BlindTransfer to contact <{contact.Uri}>");
 				// OnPreparingToTransfer is raised only after BeginTransfer returns without
 				// throwing.
 				m_avModality.BeginTransfer(contact, GetTransferOption(), OnTransferCall, m_avModality);
 				m_eventSink.OnPreparingToTransfer(this, new SkypeContact(contact));
+				return true;
 			}
 			catch (Exception ex)
 			{
 				m_logger.Error($"BlindTransfer with contact got exception - {ex.Message}");
 			}
+			return false;
 		}
 
-		private void BlindTransfer(Contact contact, ContactEndpoint endpoint)
+		private bool BlindTransfer(Contact contact, ContactEndpoint endpoint)
 		{
 			try
 			{
 				if (!CanInvokeFeature(CallFeature.BlindTransfer))
-					return;
+					return false;
 
 				m_logger.Trace($"BlindTransfer to ContactEndpoint <{endpoint.Uri}>");
 				m_avModality.BeginTransfer(endpoint, GetTransferOption(endpoint), OnTransferCall, m_avModality);
 				m_eventSink.OnPreparingToTransfer(this, new SkypeContact(contact));
+				return true;
 			}
 			catch (Exception ex)
 			{
 				m_logger.Error($"BlindTransfer with ContactEndpoint got exception - {ex.Message}");
 			}
+			return false;
 		}
 
 		private void OnTransferCall(IAsyncResult ar)

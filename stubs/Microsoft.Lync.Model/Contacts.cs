@@ -146,10 +146,11 @@ namespace Microsoft.Lync.Model
             {
                 switch (type)
                 {
+                    // Both lists hold every endpoint, the Skype one first: the console reads the Skype,
+                    // phone and voicemail endpoints (and the default) from SortedAvailablePhoneUris.
                     case ContactInformationType.ContactEndpoints:
-                        return new List<object>(m_endpoints);
                     case ContactInformationType.SortedAvailablePhoneUris:
-                        return new List<object>(m_endpoints.Where(e => e.Type <= ContactEndpointType.OtherPhone));
+                        return new List<object>(m_endpoints);
                     default:
                         object value;
                         m_information.TryGetValue(type, out value);

@@ -61,7 +61,7 @@ namespace Call.Manager.Actions
 
         /// <summary>
         /// The pick-up menu entry is registered under ActionId.PickUp with
-        /// CallActionPriority.PickupCall, so DefaultAction reports Unpark for it.
+        /// CallActionPriority.PickupCall, so DefaultAction reports PickUp for it.
         /// </summary>
         public void AddPickUpAction(ActionState actionState, string subtitle, Action action, bool defaultAction)
         {

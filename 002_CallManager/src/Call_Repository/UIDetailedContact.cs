@@ -81,7 +81,7 @@ namespace Call.Manager.Call_Repository
             var uiSkypeCallContact = obj as UISkypeCallContact;
             if (uiSkypeCallContact != null)
             {
-                return Equals(uiSkypeCallContact);
+                return uiSkypeCallContact.Equals(Contact);
             }
 
             var uiDetailedContact = obj as UIDetailedContact;

@@ -2,6 +2,7 @@ using Call.Manager.Call_Repository;
 using Call.Manager.Call_Repository.Enum;
 using Call.Manager.LayoutStateMachine;
 using System.Collections.Generic;
+using System.Linq;
 using Contracts;
 using Contracts.EventBroker;
 using Contracts.EventBroker.Enum;
@@ -198,7 +199,7 @@ namespace Call.Manager.InactiveCallManager
 
             if (transferDestination != null)
             {
-                call.AttachCallInformation(CallInformationType.Recalled, transferDestination.DisplayNames);
+                call.AttachCallInformation(CallInformationType.Recalled, transferDestination.DisplayNames.FirstOrDefault());
 
                 m_layoutstateMachine.TransitionState(l => l.OnHandledCallTransferring(call,
                     transferDestination));

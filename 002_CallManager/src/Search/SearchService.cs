@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Contracts.Call_Manager.Interfaces;
@@ -46,6 +47,10 @@ namespace Call.Manager.Search
         private IRecentGroups m_recentGroupSearch;
         private ISkypeGroups m_skpyeGroupSearch;
         private string m_groupIdForRecentTransfer;
+        /// <summary>
+        /// The type of each group the client reported, so a renamed group can be added again.
+        /// </summary>
+        private readonly Dictionary<string, ContactGroupType> m_groupTypes = new Dictionary<string, ContactGroupType>();
 
         public ISearchResultsProvider DoSearch(ISearchQuery searchQuery)
         {
@@ -122,6 +127,7 @@ namespace Call.Manager.Search
 
         public void OnGroupAdded(string id, string name, ContactGroupType type, int priority)
         {
+            m_groupTypes[id] = type;
             var obserable = PrepareSkypeGroupContacts(id);
             // The selection callback captures this group's own id, name and type, so later groups
             // do not change what it selects.
@@ -136,10 +142,17 @@ namespace Call.Manager.Search
         }
 
         /// <summary>
-        /// Name changes are ignored; the group keeps the name it was added with.
+        /// The UI keeps a group under the name it was added with, so a renamed group is removed and
+        /// added again under its new name.
         /// </summary>
         public void OnGroupNameChanged(string id, string name)
         {
+            ContactGroupType type;
+            if (m_groupTypes.TryGetValue(id, out type))
+            {
+                m_contactEventBroker.RaiseContactGroupRemoved(new ContactGroupRemovedArg(id));
+                OnGroupAdded(id, name, type, m_connector.GetPriority(type));
+            }
         }
 
         private IObservable<GroupContactsArgs> PrepareRecentGroupContacts(string selectedGoupId)

@@ -102,6 +102,9 @@ namespace SkypeClient.Connector.Search
                     return;
                 }
 
+                // Taken in before this provider counts as answered, so the last answer sees every
+                // contact found when it decides on the auto-selection.
+                var found = BuildSearcResults(results);
                 bool sendStop = false;
                 lock (m_outstandingSearchQueries)
                 {
@@ -121,7 +124,7 @@ namespace SkypeClient.Connector.Search
                     return;
                 }
 
-                m_observer.OnNext(new SearchResultsArgs(BuildSearcResults(results), m_queryId));
+                m_observer.OnNext(new SearchResultsArgs(found, m_queryId));
 
                 // Auto-selection waits until all providers have answered, since a later provider
                 // could add more contacts.

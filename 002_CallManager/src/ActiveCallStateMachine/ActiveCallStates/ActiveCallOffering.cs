@@ -56,7 +56,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             // Log the call
             StateParams.Statistics.HandledCall(
                                         skypeCall,
-                                        CallDirection.Outgoing);
+                                        CallDirection.Incoming);
 
             StateParams.ApplicationEventBroker.RaiseScreenPop(skypeCall.Participant.DisplayNames.FirstOrDefault(),skypeCall.Participant.Id);
 

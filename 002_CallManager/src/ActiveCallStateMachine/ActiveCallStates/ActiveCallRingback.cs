@@ -61,9 +61,9 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             // through unchanged.
             if (m_context.ActiveCall.CallReference == skypeCall.CallReference)
             {
-                // This path records the call as Incoming, while the mismatched path below records
-                // Outgoing.
-                StateParams.Statistics.HandledCall(skypeCall, Contracts.CallHistory.Data.CallDirection.Incoming);
+                // This path records the call as Outgoing, while the mismatched path below records
+                // Incoming.
+                StateParams.Statistics.HandledCall(skypeCall, Contracts.CallHistory.Data.CallDirection.Outgoing);
                 StateParams.Groups.DoRecents(skypeCall);
 
                 return StateParams.StateFactory.CreateActiveCallConnected(m_context);
@@ -77,7 +77,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             // The replaced ringback is handed to the inactive call list as connecting so it is
             // still tracked.
             StateParams.InactiveCallManager.OnConnecting(m_context.ActiveCall, true);
-            StateParams.Statistics.HandledCall(skypeCall, Contracts.CallHistory.Data.CallDirection.Outgoing);
+            StateParams.Statistics.HandledCall(skypeCall, Contracts.CallHistory.Data.CallDirection.Incoming);
 
             var context = new ActiveCallSingleContext(skypeCall);
             return StateParams.StateFactory.CreateActiveCallConnected(context);

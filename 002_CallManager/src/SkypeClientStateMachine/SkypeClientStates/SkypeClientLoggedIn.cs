@@ -161,10 +161,10 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
 
             StateParams.ApplicationEventBroker.RaiseApplicationFocus();
 
-            // Both operands ask the same question, so the active-call machine is driven only when
-            // it reports it can handle a notified call.
+            // As for a hold, the active-call machine is driven when the call is its active call or
+            // when it reports it can handle a notified call.
             if (StateParams.ActiveCallStateMachine.QueryState(a => a.CanHandle(call, HandleTypes.Notified))
-                || StateParams.ActiveCallStateMachine.QueryState(a => a.CanHandle(call, HandleTypes.Notified)))
+                || StateParams.ActiveCallStateMachine.QueryState(a => a.IsActiveCall(call)))
             {
                 StateParams.ActiveCallStateMachine.TransitionState(a => a.OnNotified(call));
             }
@@ -511,7 +511,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
                     // closed by the last append, and that string is handed to Process.Start as one
                     // argument. Line breaks are written pre-encoded as %0D%0A, but the caller and
                     // contact names are inserted as given.
-                    urlBuilder.Append(String.Format("\"mailto: {0}?subject={1} {2}", address,
+                    urlBuilder.Append(String.Format("\"mailto:{0}?subject={1} {2}", address,
                         StateParams.ResourceLookup.Lookup("EMailTemplate_CallFrom"),
                         info.CallerName));
 

@@ -36,10 +36,9 @@ namespace Call.Manager.LayoutStateMachine.MenuBuilder.Builders
             string address = AddressFormatter.GetDisplayAddress(selectedEndpoint, contact);
 
             IActionCollection actions = m_actionFactory.Invoke();
-            // This action is flagged default, yet the menu names Drop as its default, an id no
-            // action in this menu carries.
+            // This action is flagged default, and the menu names it as its default.
             actions.AddMakeCallAction(ActionState.Enabled, address, () => m_callManager.ActionMakeCall(selectedEndpoint), true);
-            return new Menu(actions.Actions, ActionId.Hangup);
+            return new Menu(actions.Actions, actions.DefaultAction);
         }
         public IMenu BuildCallActionsWithRelatedCall(ISkypeCall activeCall, ISkypeCall inActiveCall)
         {
