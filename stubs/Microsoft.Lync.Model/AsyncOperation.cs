@@ -1,5 +1,6 @@
 // Stand-in for the Lync client SDK, written from the calls of 007_SkypeClientConnector: the IAsyncResult of its Begin*/End* calls (no SDK type).
 using System;
+using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 
@@ -7,10 +8,15 @@ namespace Microsoft.Lync.Model
 {
     /// <summary>
     /// Completes on the thread pool, then calls the callback; End* waits for it and gives back its
-    /// result or throws its error.
+    /// result or throws its error. Like the client, which works on one thread, the operations' work
+    /// runs one at a time in the order they were begun (a call dropped, then another retrieved,
+    /// reports Disconnected before Connected); the callbacks run apart from it.
     /// </summary>
     internal sealed class AsyncOperation : IAsyncResult
     {
+        private static readonly Queue<Action> s_inOrder = new Queue<Action>();
+        private static bool s_running;
+
         private readonly ManualResetEvent m_done = new ManualResetEvent(false);
         private readonly AsyncCallback m_callback;
         private object m_result;
@@ -49,7 +55,7 @@ namespace Microsoft.Lync.Model
         internal static IAsyncResult Start(Func<object> work, AsyncCallback callback, object state)
         {
             var operation = Pending(callback, state);
-            ThreadPool.QueueUserWorkItem(_ =>
+            InOrder(() =>
             {
                 object result = null;
                 Exception error = null;
@@ -61,7 +67,7 @@ namespace Microsoft.Lync.Model
                 {
                     error = exception;
                 }
-                operation.Finish(result, error);
+                operation.Complete(result, error);
             });
             return operation;
         }
@@ -69,6 +75,39 @@ namespace Microsoft.Lync.Model
         internal void Complete(object result, Exception error)
         {
             ThreadPool.QueueUserWorkItem(_ => Finish(result, error));
+        }
+
+        /// <summary>
+        /// Queues the work behind the work begun before it; one pool thread at a time runs the queue.
+        /// </summary>
+        private static void InOrder(Action work)
+        {
+            lock (s_inOrder)
+            {
+                s_inOrder.Enqueue(work);
+                if (s_running)
+                {
+                    return;
+                }
+                s_running = true;
+            }
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                while (true)
+                {
+                    Action next;
+                    lock (s_inOrder)
+                    {
+                        if (s_inOrder.Count == 0)
+                        {
+                            s_running = false;
+                            return;
+                        }
+                        next = s_inOrder.Dequeue();
+                    }
+                    next();
+                }
+            });
         }
 
         internal static object End(IAsyncResult asyncResult)

@@ -70,6 +70,12 @@ namespace AttendantConsole.Tests.CallHistory
             store.WriteTransferContact(new CallRef(1), new OldTransfer { DateTime = DateTime.UtcNow.AddDays(-40), ConversationId = "conv-old",
                 WhoCalling = "sip:ann@example.com", TransferDestination = "sip:dora@example.com", Queue = "Sales" });
             store.WriteTransferContact(new CallRef(2), new TransferContact("conv-new", "sip:ann@example.com", "sip:carl@example.com", "Sales"));
+            // The console ends before its next start, and its connection with it: a statement its start leaves open keeps a read
+            // lock on the file, which would refuse another connection's purge.
+            store = null;
+            m_host.Container.Dispose();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
 
             using (var next = new CoreHost(m_host.Folder))
             {

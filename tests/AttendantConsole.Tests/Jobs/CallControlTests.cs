@@ -130,6 +130,8 @@ namespace AttendantConsole.Tests.Jobs
 
             Invoke(ActionId.JoinCall);
 
+            // The client joins them after the action's work: its calls leave once it has.
+            m_primaryCleared.Next(p => p.UICall.Contact.Id == Second, "the joined call leaving");
             Assert.Equal(new[] { Caller }, m_lync.TransfersOf(Second));
             Assert.Equal(1, m_statistics.Next(s => s.CallStatistics.TransferredCallCount == 1, "the transfer counted").CallStatistics.TransferredCallCount);
             Assert.Equal(1, History.CalculateTransferredCallCount());

@@ -187,6 +187,8 @@ namespace AttendantConsole.Tests.Jobs
             var lync = SignedIn();
             lync.RingIn(Carol);
             Invoke(ActionId.Answer);
+            // The client answers after the action's work: the search is made during the call.
+            MenuWith(ActionId.Hold);
             Search("bob");
 
             var menu = MenuWith(ActionId.BlindTransfer);
