@@ -143,7 +143,7 @@ namespace AttendantConsole.Tests.Jobs
             SignedIn();
             m_lync.AddContact(Second, "Dan Dialled");
             m_lync.AddEndpoint(Second, ContactEndpointType.WorkPhone, Second);
-            var results = m_console.Record(m_console.Resolve<ISearchService>().DoSearch(new Query { QueryText = "Dan" }).Results);
+            var results = m_console.Search("Dan");
             results.Next(r => r.Contacts.Any(), "search results").Contacts.Single().ContactAction();
 
             Invoke(ActionId.MakeACall);
@@ -202,11 +202,7 @@ namespace AttendantConsole.Tests.Jobs
             m_lync.AddEndpoint(Caller, ContactEndpointType.WorkPhone, Caller);
             m_lync.AddContact(Queue, "Sales");
             m_lync.UpdateContact(Queue, new Dictionary<ContactInformationType, object> { { ContactInformationType.ContactType, ContactType.RoutingGroup } });
-            m_lync.SignIn();
-            var presenceMenu = m_console.Record(m_console.Resolve<IApplicationEventBroker>().ApplicationMenuChanged);
-            m_console.Start();
-            presenceMenu.Next(m => m.ApplicationMenu != null, "the logged-in console's presence menu");
-            m_console.Drain();
+            m_console.SignInAndStart();
         }
 
         private void RingIn(string caller, string queue = null)
@@ -245,12 +241,6 @@ namespace AttendantConsole.Tests.Jobs
         private ModalityState AudioVideo(string remoteUri)
         {
             return m_lync.FindCall(remoteUri).Modalities[ModalityTypes.AudioVideo].State;
-        }
-
-        private class Query : ISearchQuery
-        {
-            public string QueryText { get; set; }
-            public uint MaxResults => 40;
         }
 
         private class Call : ICallHistory

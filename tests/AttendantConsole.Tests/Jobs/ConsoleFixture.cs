@@ -8,6 +8,7 @@ using AttendantConsole.Tests.Helpers;
 using Autofac;
 using Contracts;
 using Contracts.Call_Manager.Interfaces;
+using Contracts.EventBroker;
 using Contracts.Skype_Connector.Interfaces;
 using Microsoft.Lync.Model;
 using Microsoft.Lync.Model.StandIn;
@@ -106,6 +107,25 @@ namespace AttendantConsole.Tests.Jobs
             return Lync;
         }
 
+        /// <summary>
+        /// Signs the started client in and starts the console; returns once it is logged in and licensed (its presence
+        /// menu raised) and has run what that queued.
+        /// </summary>
+        public void SignInAndStart()
+        {
+            var presenceMenu = Record(Resolve<IApplicationEventBroker>().ApplicationMenuChanged);
+            Lync.SignIn();
+            Start();
+            presenceMenu.Next(m => m.ApplicationMenu != null, "the logged-in console's presence menu");
+            Drain();
+        }
+
+        /// <summary>Searches the directory as 010's SearchContactsViewModel does, and records the results.</summary>
+        public Recorder<SearchResultsArgs> Search(string text)
+        {
+            return Record(Resolve<ISearchService>().DoSearch(new SearchQuery { QueryText = text }).Results);
+        }
+
         /// <summary>Records what an observable delivers, from now on; see Recorder.Next.</summary>
         public Recorder<T> Record<T>(IObservable<T> source)
         {
@@ -154,6 +174,12 @@ namespace AttendantConsole.Tests.Jobs
                 try { Directory.Delete(Folder, true); } catch (IOException) { }
             }
         }
+    }
+
+    public class SearchQuery : ISearchQuery
+    {
+        public string QueryText { get; set; }
+        public uint MaxResults => 40;
     }
 
     [CollectionDefinition(ConsoleFixture.Collection, DisableParallelization = true)]

@@ -57,9 +57,9 @@ namespace AttendantConsole.Tests.Jobs
             SignedIn();
             var clear = m_console.Record(m_contacts.ClearSearch);
 
-            var both = Search("boss");
+            var both = m_console.Search("boss");
             Assert.Equal(new[] { Bella, Bob }, both.Next(r => r.Contacts.Any(), "results").Contacts.Select(c => c.Contact.Id).OrderBy(i => i));
-            var search = m_console.Resolve<ISearchService>().DoSearch(new Query("bob"));
+            var search = m_console.Resolve<ISearchService>().DoSearch(new SearchQuery { QueryText = "bob" });
             var found = m_console.Record(search.Results).Next(r => r.Contacts.Any(), "results of the second search");
 
             Assert.Equal(search.QueryId, found.QueryId);
@@ -74,7 +74,7 @@ namespace AttendantConsole.Tests.Jobs
         public void SelectContact_ShowsDetailsAndMenu_FollowsPresence_EndpointRebuildsMenu()
         {
             var lync = SignedIn();
-            Search("boss").Next(r => r.Contacts.Any(c => c.Contact.Id == Bob), "results").Contacts.Single(c => c.Contact.Id == Bob).ContactAction();
+            m_console.Search("boss").Next(r => r.Contacts.Any(c => c.Contact.Id == Bob), "results").Contacts.Single(c => c.Contact.Id == Bob).ContactAction();
 
             var bob = m_detailed.Next(d => true, "the selected contact").Contact;
             Assert.Equal("In a meeting", bob.Note1);
@@ -149,7 +149,7 @@ namespace AttendantConsole.Tests.Jobs
             var lync = SignedIn();
             var source = m_console.Resolve<INotificationSource>();
             var shown = m_console.Record(source.ShowNotification);
-            Search("bella");
+            m_console.Search("bella");
 
             Invoke(ActionId.NotifyMe);
             Invoke(ActionId.CancelNotifyMe);
@@ -173,7 +173,7 @@ namespace AttendantConsole.Tests.Jobs
             var lync = SignedIn();
             var manager = lync.Client.ConversationManager;
             var conversations = m_console.Record(Observable.FromEventPattern<ConversationManagerEventArgs>(h => manager.ConversationAdded += h, h => manager.ConversationAdded -= h));
-            Search("bob");
+            m_console.Search("bob");
 
             Invoke(ActionId.SendIM);
 
@@ -189,7 +189,7 @@ namespace AttendantConsole.Tests.Jobs
             Invoke(ActionId.Answer);
             // The client answers after the action's work: the search is made during the call.
             MenuWith(ActionId.Hold);
-            Search("bob");
+            m_console.Search("bob");
 
             var menu = MenuWith(ActionId.BlindTransfer);
             Assert.False(m_detailed.Next(d => true, "the selected contact").Contact.Equals(m_call.Next(c => true, "the call").UICall.Contact));
@@ -237,19 +237,8 @@ namespace AttendantConsole.Tests.Jobs
             lync.AddEndpoint(Bob, ContactEndpointType.WorkPhone, BobPhone);
             lync.AddContact(Bella, "Bella Boss", 6500);
             prepare?.Invoke(lync);
-            lync.SignIn();
-            m_console.Start();
-            m_applicationMenu.Next(m => m.ApplicationMenu != null, "the logged-in console's presence menu");
-            m_console.Drain();
+            m_console.SignInAndStart();
             return lync;
-        }
-
-        /// <summary>
-        /// Searches as 010's SearchContactsViewModel does, and records the results.
-        /// </summary>
-        private Recorder<SearchResultsArgs> Search(string text)
-        {
-            return m_console.Record(m_console.Resolve<ISearchService>().DoSearch(new Query(text)).Results);
         }
 
         private Contracts.Menus.IMenu MenuWith(ActionId id)
@@ -278,18 +267,6 @@ namespace AttendantConsole.Tests.Jobs
                     return reader.ReadToEnd();
                 }
             }));
-        }
-
-        private class Query : ISearchQuery
-        {
-            public Query(string text)
-            {
-                QueryText = text;
-            }
-
-            public string QueryText { get; set; }
-
-            public uint MaxResults => 40;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace AttendantConsole.Tests.Jobs
     /// Transfer and park jobs: a caller's call answered, a contact found by search, then the menu's actions.
     /// </summary>
     [Collection(ConsoleFixture.Collection)]
-    public class TransferParkTests : IDisposable, ISearchQuery
+    public class TransferParkTests : IDisposable
     {
         private const string Caller = "sip:carol@fabrikam.com";
         private const string Bob = "sip:bob@contoso.com";
@@ -39,9 +39,6 @@ namespace AttendantConsole.Tests.Jobs
         }
 
         public void Dispose() => m_console.Dispose();
-
-        public string QueryText { get; set; } = "Bob";
-        public uint MaxResults => 40;
 
         [Fact]
         public void BlindTransfer_CallGoesToTheContact_ShownTransferring_Leaves_AndIsCountedOnce()
@@ -192,15 +189,11 @@ namespace AttendantConsole.Tests.Jobs
         /// </summary>
         private IMenu Connected()
         {
-            var applicationMenu = m_console.Record(m_console.Resolve<IApplicationEventBroker>().ApplicationMenuChanged);
             var waiting = m_console.Record(m_console.Resolve<IWaitingRegionEventBroker>().WaitingCallAdded);
             m_lync = m_console.StartClient();
             m_lync.AddContact(Caller, "Carol Caller");
             m_lync.AddContact(Bob, "Bob Builder");
-            m_lync.SignIn();
-            m_console.Start();
-            applicationMenu.Next(m => m.ApplicationMenu != null, "signed in and licensed");
-            m_console.Drain();
+            m_console.SignInAndStart();
             m_lync.RingIn(Caller);
             waiting.Next(w => true, "the ringing call").DefaultAction();
             return Menu(ActionId.Hold, "the connected call");
@@ -218,7 +211,7 @@ namespace AttendantConsole.Tests.Jobs
 
         private void SelectBob()
         {
-            var results = m_console.Record(m_console.Resolve<ISearchService>().DoSearch(this).Results);
+            var results = m_console.Search("Bob");
             results.Next(r => r.Contacts.Any(), "Bob found").Contacts.Single().ContactAction();
         }
 
