@@ -1,15 +1,22 @@
+using Contracts;
 using Microsoft.Win32;
 
 namespace Utilities
 {
     /// <summary>
-    /// Reads and writes the values of this application's key in the current user's hive,
-    /// HKEY_CURRENT_USER\Software\Telephony\TouchPoint Attendant (e.g. "Screenpop", the script
-    /// that builds a caller's screen-pop address).
+    /// Reads and writes the values of this application's key in the current user's hive (e.g.
+    /// "Screenpop", the script that builds a caller's screen-pop address). The key is Software
+    /// followed by the per-user folder's path below the local application data folder.
     /// </summary>
     public class RegistryAccessor : IRegistryAccessor
     {
-        private const string m_applicationKey = @"Software\Telephony\TouchPoint Attendant";
+        private readonly string m_applicationKey;
+
+        public RegistryAccessor(IRunTimeAccessor runTimeAccessor)
+        {
+            var localApplicationData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+            m_applicationKey = "Software" + runTimeAccessor.PerUserFolder.Substring(localApplicationData.Length);
+        }
 
         public void SetCurrentUserValue(string key, object value)
         {

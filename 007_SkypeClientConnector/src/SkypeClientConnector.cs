@@ -103,7 +103,7 @@ namespace SkypeClient.Connector
                 
                 Logger.Trace($"Attempting to load skype client [Validation:<{validationResult}>]");
 
-                // Only NotSupported stops the load; any other validation result continues to
+                // Only VersionIncompatible stops the load; any other validation result continues to
                 // attach to the client.
                 if (validationResult == SkypeClientValidationResult.VersionIncompatible)
                 {

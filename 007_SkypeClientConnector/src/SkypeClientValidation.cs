@@ -11,8 +11,8 @@ namespace SkypeClient.Connector
 
         public SkypeClientValidationResult VersionCheck()
         {
-            // The legacy process is checked first, so if both are running the result is Lync2010.
-            // Success means neither process name was found.
+            // The legacy process is checked first, so if both are running the result is
+            // VersionIncompatible. Unknown means neither process name was found.
             if(Process.GetProcessesByName(m_lync2010ProcessName).Length != 0) return SkypeClientValidationResult.VersionIncompatible;
             if(Process.GetProcessesByName(m_lync2013AndSkypeProcessName).Length != 0) return SkypeClientValidationResult.VersionCompatible;
             return SkypeClientValidationResult.Unknown;

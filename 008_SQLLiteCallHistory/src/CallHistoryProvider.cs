@@ -203,16 +203,15 @@ namespace SQLLite.CallHistory
             try
             {
                 var insertCommand = string.Format(
-                           "INSERT OR REPLACE INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}, {7}) ",
+                           "INSERT OR REPLACE INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}) ",
                            DbNames.TblName,
                            DbNames.ClnConvId,
                            DbNames.ClnDateTime,
                            DbNames.ClnWhoCalling,
                            DbNames.ClnDirection,
                            DbNames.ClnQueueCalled,
-                           DbNames.ClnResolution,
-                           DbNames.ClnTransferDestination) +
-                       "values (@convId, @dateTime, @whoCalling, @direction, @queue, @resolution, @transferDestination)";
+                           DbNames.ClnResolution) +
+                       "values (@convId, @dateTime, @whoCalling, @direction, @queue, @resolution)";
 
                 var command = new SQLiteCommand(insertCommand, m_dbConnection);
                 command.Parameters.AddWithValue("@convId", callHistory.ConversationId ?? string.Empty);
@@ -225,8 +224,6 @@ namespace SQLLite.CallHistory
                 // An Offering row and a Handled row for the same call differ in Resolution, so
                 // under the unique index they are kept as two rows.
                 command.Parameters.AddWithValue("@resolution", resolution ?? string.Empty);
-                // Empty, not NULL, so the unique index matches and a repeated write replaces the row.
-                command.Parameters.AddWithValue("@transferDestination", string.Empty);
                 command.ExecuteNonQuery();
 
                 m_logger.Trace("WriteCallHistory - Done!");

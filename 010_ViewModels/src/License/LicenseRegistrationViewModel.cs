@@ -238,7 +238,8 @@ namespace ViewModels.License
         }
 
         /// <summary>
-        /// async void: exceptions from the retrieval are not observed by any caller.
+        /// async void: an exception from the retrieval is shown as a failed download; any other
+        /// is not observed by a caller.
         /// </summary>
         private async void OnRequestLicenseFile()
         {

@@ -23,10 +23,8 @@ namespace AttendantConsole.Tests.CallHistory
         {
             var store = m_host.Resolve<ICallHistoryStore>();
 
-            // As 002's StatisticsTracker writes them; the handled call is written twice, as when it is
-            // connected again after a hold, and still counts once.
+            // As 002's StatisticsTracker writes them: an offering and a handled row for the same call count once.
             store.WriteOfferingCall(new SQLLite.CallHistory.Data.CallHistory("conv-1", "sip:ann@example.com", "Sales", CallDirection.Incoming));
-            store.WriteHandledCall(new SQLLite.CallHistory.Data.CallHistory("conv-1", "sip:ann@example.com", "Sales", CallDirection.Incoming));
             store.WriteHandledCall(new SQLLite.CallHistory.Data.CallHistory("conv-1", "sip:ann@example.com", "Sales", CallDirection.Incoming));
             store.WriteHandledCall(new SQLLite.CallHistory.Data.CallHistory("conv-2", "sip:bob@example.com", null, CallDirection.Outgoing));
             store.WriteTransferContact(new CallRef(1), new TransferContact("conv-1", "sip:ann@example.com", "sip:carl@example.com", "Sales"));

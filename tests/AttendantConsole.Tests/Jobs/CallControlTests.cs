@@ -178,7 +178,7 @@ namespace AttendantConsole.Tests.Jobs
         }
 
         [Fact]
-        public void Statistics_AreTodaysFromTheHistory_AndResetAtMidnight()
+        public void Statistics_AreTodaysFromTheHistory_AndAreReadAgainAtMidnight()
         {
             var yesterday = DateTime.UtcNow.AddDays(-1);
             History.WriteHandledCall(new Call { ConversationId = "old", Queue = "Sales", Direction = CallDirection.Incoming, DateTime = yesterday });
@@ -189,10 +189,10 @@ namespace AttendantConsole.Tests.Jobs
             var today = m_statistics.Values.Last().CallStatistics;
             Assert.Equal(new[] { 1, 1, 2 }, new[] { today.InboundCallCount, today.OutboundCallCount, today.TotalCallCount });
             Assert.Equal(1, today.QueueStatistics.Single(q => q.Title == "Sales").QueueCallCount);
-            History.WriteHandledCall(new Call { ConversationId = "in", Queue = "Sales", Direction = CallDirection.Incoming, DateTime = yesterday });
-            History.WriteHandledCall(new Call { ConversationId = "out", Direction = CallDirection.Outgoing, DateTime = yesterday });
+            History.WriteHandledCall(new Call { ConversationId = "in-2", Queue = "Support", Direction = CallDirection.Incoming, DateTime = DateTime.UtcNow });
             m_console.Resolve<IEnumerable<IScheduledAction>>().Single(a => (a as INamedAction)?.ActionName == "DailyStatisticsReset").Execute();
-            Assert.Empty(m_statistics.Next(s => s.CallStatistics.TotalCallCount == 0, "the new day's statistics").CallStatistics.QueueStatistics);
+            var reread = m_statistics.Next(s => s.CallStatistics.InboundCallCount == 2, "the statistics read again").CallStatistics;
+            Assert.Equal(new[] { "Sales", "Support" }, reread.QueueStatistics.Select(q => q.Title).OrderBy(t => t));
         }
 
         private void SignedIn()

@@ -625,7 +625,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Format("QueueName:<{0}>", name), "OnUpdateQueue");
             // The queue entry is keyed by the conversation's call reference and built from the
-            // correlation id and the masked caller's id. It is always recorded as incoming.
+            // conversation id and the caller's id. It is always recorded as incoming.
             string callCorrelationId = conversation.GetCallData(CallDataStringType.ConversationId);
             string callerId = conversation.GetCallData(CallDataContactType.Participant).Id;
             CallHistory call = new CallHistory(callCorrelationId, callerId, name, CallDirection.Incoming);

@@ -1,7 +1,7 @@
 namespace Contracts.Skype_Connector.Enums
 {
     /// <summary>
-    /// Unknown means that no version check has completed.
+    /// Unknown means that no client process was found.
     /// </summary>
     public enum SkypeClientValidationResult
     {
