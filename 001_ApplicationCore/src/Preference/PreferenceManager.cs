@@ -9,7 +9,7 @@ namespace ApplicationCore.Preference
     /// <summary>
     /// Loads the preferences of the current user from IRunTimeAccessor.PreferenceFile once, when it is
     /// built (defaults when there is no file), and writes them back on SavePreferences, which then
-    /// raises Changed. Every group is the same loaded object, so a change made through one group is
+    /// raises Changed, and when the imminent licence expiry warning is suppressed or no longer is. Every group is the same loaded object, so a change made through one group is
     /// seen by every reader at once.
     /// </summary>
     public class PreferenceManager : IPreferenceManager
@@ -23,6 +23,8 @@ namespace ApplicationCore.Preference
             m_runTimeAccessor = runTimeAccessor;
             m_repository = repositoryFactory(runTimeAccessor.PreferenceFile);
             m_preferences = m_repository.LoadJson();
+            // No window saves this one, so it is written when it changes.
+            m_preferences.ImminentLicenseExpiryCheckChanged += (sender, e) => SavePreferences();
         }
 
         public IApplicationPreferences ApplicationPreferences => m_preferences;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Contracts.Preference;
 
@@ -11,7 +12,27 @@ namespace ApplicationCore.Preference
         ICallManagerPreferences, ISkypePreferences, IWpfPreferences
     {
         public int HistoricalDataRetentionDays { get; set; } = 30;
-        public bool IsImminentLicenseExpiryCheckDialogSuppressed { get; set; }
+        private bool m_isImminentLicenseExpiryCheckDialogSuppressed;
+
+        /// <summary>
+        /// Set outside the preference window (the expiry warning's "do not show again", a new
+        /// licence, an unlicensed status), so a change raises ImminentLicenseExpiryCheckChanged.
+        /// </summary>
+        public bool IsImminentLicenseExpiryCheckDialogSuppressed
+        {
+            get { return m_isImminentLicenseExpiryCheckDialogSuppressed; }
+            set
+            {
+                if (m_isImminentLicenseExpiryCheckDialogSuppressed == value)
+                {
+                    return;
+                }
+                m_isImminentLicenseExpiryCheckDialogSuppressed = value;
+                ImminentLicenseExpiryCheckChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler ImminentLicenseExpiryCheckChanged;
 
         public AttendantPopBehavior AttendantPopBehavior { get; set; } = AttendantPopBehavior.PopOnOffering;
 

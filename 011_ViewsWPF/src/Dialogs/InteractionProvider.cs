@@ -37,11 +37,16 @@ namespace Views.WPF.Dialogs
         }
 
         /// <summary>
-        /// Nothing is shown until this is called, because it subscribes to the requests.
+        /// Nothing is shown until this is called, because it subscribes to the requests. The
+        /// availability and licence registration view models take what opens their dialog (the
+        /// presence request, the authorisation status) from their own subscriptions, so those two
+        /// dialogs and their view models are created here, before the first request.
         /// </summary>
         public void Initialize(Window mainWindow)
         {
             m_mainWindow = mainWindow;
+            HookDialog((Window) m_dialogs[DialogType.AvailabilityDialog]);
+            HookDialog((Window) m_dialogs[DialogType.LicenseRegistrationDialog]);
 
             m_interactionRequestService.RequestChangeAvailabilityEvent += OnRequestChangeAvailability;
             m_interactionRequestService.RequestChangePreferencesEvent += OnRequestChangePreferences;
@@ -50,8 +55,8 @@ namespace Views.WPF.Dialogs
         }
 
         /// <summary>
-        /// The availability view model takes the items and the note action from the same request
-        /// on its own subscription, so only the dialog is shown here.
+        /// The availability view model, created in Initialize, takes the items and the note action
+        /// from the same request on its own subscription, so only the dialog is shown here.
         /// </summary>
         private void OnRequestChangeAvailability(object sender, PresenceArgs e)
         {

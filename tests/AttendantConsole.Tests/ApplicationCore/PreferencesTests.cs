@@ -30,5 +30,20 @@ namespace AttendantConsole.Tests.ApplicationCore
                 }
             }
         }
+
+        [Fact]
+        public void ImminentExpiryWarningSuppressed_OutsideThePreferenceWindow_StillHoldsOnTheNextStart()
+        {
+            using (var first = new CoreHost())
+            {
+                // As 010's ImminentLicenseExpiryViewModel does for "do not show this warning again": no save follows.
+                first.Resolve<IApplicationPreferences>().IsImminentLicenseExpiryCheckDialogSuppressed = true;
+
+                using (var next = new CoreHost(first.Folder))
+                {
+                    Assert.True(next.Resolve<IPreferenceManager>().ApplicationPreferences.IsImminentLicenseExpiryCheckDialogSuppressed);
+                }
+            }
+        }
     }
 }
