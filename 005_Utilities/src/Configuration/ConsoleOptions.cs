@@ -5,8 +5,9 @@ using Contracts;
 namespace Utilities.Configuration
 {
     /// <summary>
-    /// The options given on the command line. "--language=fr-FR" picks the interface language
-    /// (an IETF tag); without it Language is null and the system's language stays.
+    /// The options given on the command line. "--language=fr" picks the interface language (an
+    /// IETF tag of a language that ships, such as fr); without it Language is null and the
+    /// system's language stays. A language that does not ship stops the start.
     /// </summary>
     public class ConsoleOptions : IConsoleOptions
     {

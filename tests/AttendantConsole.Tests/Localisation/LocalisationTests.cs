@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
 using Autofac;
@@ -6,6 +8,7 @@ using Contracts;
 using Contracts.Menus;
 using Localisation;
 using Localisation.Globalisation;
+using Utilities.Configuration;
 using Xunit;
 
 namespace AttendantConsole.Tests.Localisation
@@ -43,6 +46,39 @@ namespace AttendantConsole.Tests.Localisation
             Assert.Null(lookup.Lookup("NoSuchKey"));
             Assert.Equal("!![OtherGroup MISSING]!!", lookup.Lookup("OtherGroup:Action_Answer", "fallback"));
             Assert.Throws<ArgumentException>(() => lookup.Lookup("a:b:c"));
+        }
+
+        private class CommandLine : ICommandLineAccessor
+        {
+            public IEnumerable<string> Arguments { get; set; }
+        }
+
+        [Fact]
+        public void LanguageOption_SwitchesToAShippedLanguage_AnUnknownOneStopsTheStart()
+        {
+            // As the start is given "--language=fr": building the container starts Localisation (IStartable).
+            var builder = new ContainerBuilder();
+            builder.RegisterModule<global::Utilities.AutofacRegistration>();
+            builder.RegisterModule<global::Localisation.AutofacRegistration>();
+            builder.RegisterInstance(new CommandLine { Arguments = new[] { "AttendantConsole.exe", "--language=fr" } }).As<ICommandLineAccessor>();
+            try
+            {
+                using (var container = builder.Build())
+                {
+                    Assert.Equal("fr", container.Resolve<ILanguageSwitcher>().CurrentLanguage.IetfCode);
+                    Assert.Equal("Répondre", container.Resolve<IResourceLookup>().Lookup("Action_Answer"));
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentUICulture = null;
+            }
+
+            builder = new ContainerBuilder();
+            builder.RegisterModule<global::Utilities.AutofacRegistration>();
+            builder.RegisterModule<global::Localisation.AutofacRegistration>();
+            builder.RegisterInstance(new CommandLine { Arguments = new[] { "AttendantConsole.exe", "--language=en-GB" } }).As<ICommandLineAccessor>();
+            Assert.ThrowsAny<Exception>(() => builder.Build());
         }
 
         [Fact]
