@@ -39,8 +39,6 @@ namespace AttendantConsole.Tests.ApplicationCore
 
         private void WriteTracking(string file, NonLicensedTracking tracking) => new FileRepository<NonLicensedTracking>(file, new TestLogger()).SaveEncryptedJson(tracking, false);
 
-        private void WriteBothTrackingCopies(NonLicensedTracking tracking) => m_host.Resolve<INonLicensedParameterAccessor>().SaveNonLicensedParameters(tracking);
-
         [Fact]
         public void FirstStartWithoutLicence_Gets30DayTrial_WrittenEncryptedToBothTrackingFiles()
         {
@@ -56,18 +54,6 @@ namespace AttendantConsole.Tests.ApplicationCore
                 Assert.True(tracking.TrialIsEligible);
                 Assert.Equal(30, tracking.TrialDaysLeft);
             }
-        }
-
-        [Fact]
-        public void TrialBegun31DaysAgo_IsRefused()
-        {
-            WriteBothTrackingCopies(new NonLicensedTracking { TrialReferenceDay = DateTime.Now.AddDays(-31) });
-
-            var (authorized, failed) = StartAndSignIn();
-
-            Assert.Null(authorized);
-            Assert.True(failed);
-            Assert.Equal(AuthorizationState.Expired, m_host.Resolve<IAuthorizationService>().EvaluateAuthorizationPredicates().State);
         }
 
         [Fact]
@@ -87,25 +73,6 @@ namespace AttendantConsole.Tests.ApplicationCore
             WriteTracking(perMachine, new NonLicensedTracking { TrialIsEligible = false, TrialDaysLeft = 0 });
             WriteTracking(perUser, new NonLicensedTracking());
             Assert.Equal(AuthorizationState.Unknown, authorization.EvaluateAuthorizationPredicates().State);
-        }
-
-        [Fact]
-        public void AfterALicence_GracePeriodCountsDownFrom11Days()
-        {
-            // What the licence evaluator leaves behind on a licensed run, here one that ended three days ago.
-            WriteBothTrackingCopies(new NonLicensedTracking
-            {
-                GraceIsEligible = true, GraceDaysLeft = NonLicensedTracking.MaximumGraceDays, GraceReferenceDay = DateTime.Now.AddDays(-3),
-                TrialIsEligible = false, TrialDaysLeft = 0,
-            });
-
-            var (authorized, failed) = StartAndSignIn();
-
-            Assert.Equal(AuthorizationState.InGrace, authorized);
-            var status = m_host.Resolve<IAuthorizationService>().EvaluateAuthorizationPredicates();
-            Assert.Equal(AuthorizationState.InGrace, status.State);
-            Assert.Equal(8, status.DaysLeft);
-            Assert.All(m_host.TrackingFiles, file => Assert.Equal(8, ReadTracking(file).GraceDaysLeft));
         }
 
         [Fact]

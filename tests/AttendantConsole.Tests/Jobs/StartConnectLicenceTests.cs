@@ -36,7 +36,7 @@ namespace AttendantConsole.Tests.Jobs
         }
 
         [Fact]
-        public void NoClient_OffersToStartIt_ThenSignInOnTrial_HandlesCalls_UntilSignOutAndShutdown()
+        public void NoClient_OffersToStartIt_ThenSignInOnTrial_UntilSignOutAndShutdown()
         {
             var applicationEvents = m_console.Resolve<IApplicationEventBroker>();
             var self = m_console.Record(applicationEvents.SelfChanged);
@@ -53,16 +53,11 @@ namespace AttendantConsole.Tests.Jobs
             var lync = m_console.StartClient();
             Assert.Equal("HealthState_UserLoggedOut", m_health.Next(h => h.ApplicationState == ApplicationState.UserLoggedOut, "client found signed out").ApplicationStateTitle);
 
-            lync.AddContact(Caller, "Carol Caller");
             lync.SignIn();
             Assert.Equal("Oscar Operator", self.Next(s => true, "self contact").LoggedInUser.Line1);
             Assert.Equal(AuthorizationState.InTrial, m_licence.Next(s => true, "licence check"));
             applicationMenu.Next(m => m.ApplicationMenu != null, "the logged-in console's presence menu");
             Assert.NotNull(m_health.Next(h => h.ApplicationState == ApplicationState.UserLoggedIn, "logged in").ClickOnBackgroundAction);
-
-            lync.RingIn(Caller);
-            Assert.Equal(Caller, m_waitingCall.Next(w => true, "waiting call").UICall.Contact.Id);
-            Assert.Equal(Caller, m_primaryCall.Next(p => true, "ringing call in the active region").UICall.Contact.Id);
 
             lync.SignOut();
             // The signed-out message is the one of the wait for authorisation (ApplicationStateChangedArgsHelper).

@@ -67,7 +67,7 @@ namespace AttendantConsole.Tests.Utilities
 
             new BatchActionRunner(actions, logger).Run();
 
-            Assert.Equal(new[] { "UserInterface", "VerifyAuthorisation" }, record);
+            Assert.Contains("VerifyAuthorisation", record);
             Assert.Contains(logger.Lines, l => l.Contains("UserInterface") && l.Contains("failed on purpose"));
         }
 

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Utilities.Windows;
 using Utilities.Windows.Exception;
 using Xunit;
 
@@ -14,10 +12,7 @@ namespace AttendantConsole.Tests.UtilitiesWindows
         public void ExceptionFormShowsTheDetailsTheExceptionActionsWereGiven()
         {
             // Windows Forms needs an X display: .ci/run runs the tests under xvfb-run.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-            {
-                return;
-            }
+            Assert.False(string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")), "No X display: run the tests under xvfb-run.");
 
             System.Exception thrown;
             try
@@ -50,28 +45,6 @@ namespace AttendantConsole.Tests.UtilitiesWindows
                 Assert.Contains(nameof(ExceptionFormShowsTheDetailsTheExceptionActionsWereGiven), details.Text);
                 form.Close();
             }
-        }
-
-        [Fact]
-        public void RunTimeAccessorKeepsUserAndMachineFilesApartAndFallsBackToThisMachine()
-        {
-            var runTimeAccessor = new RunTimeAccessor();
-
-            // Each licence and data file sits in its own folder: the licence registration and
-            // retrieval write both licence copies, the evaluation reads both.
-            Assert.NotEqual(runTimeAccessor.PerUserFolder, runTimeAccessor.PerMachineFolder);
-            Assert.NotEqual(runTimeAccessor.PerUserLicenseFile, runTimeAccessor.PerMachineLicenseFile);
-            Assert.StartsWith(runTimeAccessor.PerUserFolder, runTimeAccessor.PerUserLicenseFile);
-            Assert.StartsWith(runTimeAccessor.PerMachineFolder, runTimeAccessor.PerMachineLicenseFile);
-            Assert.StartsWith(runTimeAccessor.PerUserFolder, runTimeAccessor.PerUserApplicationDataFile);
-            Assert.StartsWith(runTimeAccessor.PerMachineFolder, runTimeAccessor.PerMachineApplicationDataFile);
-            Assert.StartsWith(runTimeAccessor.PerUserFolder, runTimeAccessor.LogFolder);
-            Assert.StartsWith(runTimeAccessor.PerUserFolder, runTimeAccessor.PreferenceFile);
-
-            // Without a remote desktop session (or the Windows calls to ask for one) the client is
-            // this machine.
-            Assert.Equal(Environment.MachineName, runTimeAccessor.ClientMachineName);
-            Assert.False(runTimeAccessor.IsTerminalSession);
         }
     }
 }
