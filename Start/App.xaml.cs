@@ -50,11 +50,13 @@ namespace AttendantConsole
             // The main view model is resolved with the window, before it is shown.
             var window = m_container.Resolve<Views.WPF.MainWindow.MainWindow>();
             MainWindow = window;
-            m_container.Resolve<IInteractionProvider>().Initialize(window);
             m_container.Resolve<ISkypeToastWindowSuppressor>().Initialize(window);
             window.Show();
 
             m_container.Resolve<BatchActionRunner>().Run();
+            // After the batch actions, which load the application data that the licence registration
+            // view model reads; before anything raises a request (a status check, the user).
+            m_container.Resolve<IInteractionProvider>().Initialize(window);
             m_container.Resolve<ScheduledActionRunner>().Start();
             m_container.Resolve<IMainViewModel>().Start();
         }

@@ -40,7 +40,8 @@ namespace Views.WPF.Dialogs
         /// Nothing is shown until this is called, because it subscribes to the requests. The
         /// availability and licence registration view models take what opens their dialog (the
         /// presence request, the authorisation status) from their own subscriptions, so those two
-        /// dialogs and their view models are created here, before the first request.
+        /// dialogs and their view models are created here, before the first request. The start
+        /// calls it after its batch actions, once the application data is loaded.
         /// </summary>
         public void Initialize(Window mainWindow)
         {
