@@ -9,8 +9,9 @@ namespace ApplicationCore.Preference
     /// <summary>
     /// Loads the preferences of the current user from IRunTimeAccessor.PreferenceFile once, when it is
     /// built (defaults when there is no file), and writes them back on SavePreferences, which then
-    /// raises Changed, and when the imminent licence expiry warning is suppressed or no longer is. Every group is the same loaded object, so a change made through one group is
-    /// seen by every reader at once.
+    /// raises Changed, and when the imminent licence expiry warning is suppressed or no longer is.
+    /// Every group is the same loaded object, so a change made through one group is seen by every
+    /// reader at once.
     /// </summary>
     public class PreferenceManager : IPreferenceManager
     {

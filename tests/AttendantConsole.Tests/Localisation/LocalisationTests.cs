@@ -56,14 +56,19 @@ namespace AttendantConsole.Tests.Localisation
         [Fact]
         public void LanguageOption_SwitchesToAShippedLanguage_AnUnknownOneStopsTheStart()
         {
-            // As the start is given "--language=fr": building the container starts Localisation (IStartable).
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<global::Utilities.AutofacRegistration>();
-            builder.RegisterModule<global::Localisation.AutofacRegistration>();
-            builder.RegisterInstance(new CommandLine { Arguments = new[] { "AttendantConsole.exe", "--language=fr" } }).As<ICommandLineAccessor>();
+            // As the start is given "--language=...": building the container starts Localisation (IStartable).
+            IContainer StartWith(string language)
+            {
+                var builder = new ContainerBuilder();
+                builder.RegisterModule<global::Utilities.AutofacRegistration>();
+                builder.RegisterModule<global::Localisation.AutofacRegistration>();
+                builder.RegisterInstance(new CommandLine { Arguments = new[] { "AttendantConsole.exe", "--language=" + language } }).As<ICommandLineAccessor>();
+                return builder.Build();
+            }
+
             try
             {
-                using (var container = builder.Build())
+                using (var container = StartWith("fr"))
                 {
                     Assert.Equal("fr", container.Resolve<ILanguageSwitcher>().CurrentLanguage.IetfCode);
                     Assert.Equal("Répondre", container.Resolve<IResourceLookup>().Lookup("Action_Answer"));
@@ -74,11 +79,7 @@ namespace AttendantConsole.Tests.Localisation
                 CultureInfo.DefaultThreadCurrentUICulture = null;
             }
 
-            builder = new ContainerBuilder();
-            builder.RegisterModule<global::Utilities.AutofacRegistration>();
-            builder.RegisterModule<global::Localisation.AutofacRegistration>();
-            builder.RegisterInstance(new CommandLine { Arguments = new[] { "AttendantConsole.exe", "--language=en-GB" } }).As<ICommandLineAccessor>();
-            Assert.ThrowsAny<Exception>(() => builder.Build());
+            Assert.ThrowsAny<Exception>(() => StartWith("en-GB"));
         }
 
         [Fact]
