@@ -164,6 +164,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                     // The address callback is a no-op, so selecting an address on this detailed
                     // contact does nothing here.
                     var detailedContact = StateParams.ContactFactory.CreateDetailedContact(contact, address => { });
+                    StateParams.LayoutStateMachine.TransitionState(state => state.OnRelatedCallRemoved(m_context.ActiveCall));
                     // OnPrimaryCall runs before OnDetailedContactSelected so the contact view is
                     // laid over the parked call.
                     StateParams.LayoutStateMachine.TransitionState(state => state.OnPrimaryCall(newParked, newParked.MenuBuilder));
