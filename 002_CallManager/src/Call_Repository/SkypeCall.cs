@@ -392,8 +392,8 @@ namespace Call.Manager.Call_Repository
 
         public void AttachCallInformation(CallInformationType type, object param)
         {
-            // Participant is read here without a null check, unlike ToString above.
-            m_logger.Trace("AttachCallCount=> Caller:<{0}> Queue:<{1}> InfoType:<{2}> InfoParam:<{3}>", Participant.Id, QueueName, type, param);
+            // Participant may be null here, as checked in ToString above.
+            m_logger.Trace("AttachCallCount=> Caller:<{0}> Queue:<{1}> InfoType:<{2}> InfoParam:<{3}>", Participant?.Id, QueueName, type, param);
 
             CallInfoType = type;
             switch (type)
