@@ -41,10 +41,10 @@ namespace Call.Manager.TaskSequencer
                 {
                     try
                     {
-                        // DynamicInvoke passes the stored parameters to the delegate, so an
-                        // exception thrown inside the action arrives wrapped in a
+                        // Action takes no arguments, so DynamicInvoke is called without the stored
+                        // parameters; an exception thrown inside the action arrives wrapped in a
                         // TargetInvocationException.
-                        m_action.DynamicInvoke(m_parameters);
+                        m_action.DynamicInvoke();
                     }
                     catch (Exception ex)
                     {
@@ -93,8 +93,7 @@ namespace Call.Manager.TaskSequencer
             /// <param name="task">The task to execute on the worker thread</param>
             public void Execute(Action task)
             {
-                // An empty parameter array is needed because DynamicInvoke is given the action's
-                // arguments, and Action takes none.
+                // An empty parameter array is stored, as Action takes no arguments.
                 AddTask(null, task, new object[] { }, DateTime.UtcNow);
             }
 
