@@ -81,6 +81,7 @@ namespace Microsoft.Lync.Model
 
     public enum SearchProviderStatusType
     {
+        SyncSucceeded,
         SyncSucceededForInternalOnly,
         SyncSucceededForExternalOnly
     }
@@ -313,13 +314,15 @@ namespace Microsoft.Lync.Model
         }
 
         /// <summary>
-        /// Every source is synced for where the user signed in from.
+        /// The status the driver set for every source, else synced for where the user signed in from.
         /// </summary>
+        internal SearchProviderStatusType? SyncStatus { get; set; }
+
         public SearchProviderStatusType GetSearchProviderStatus(SearchProviders provider)
         {
-            return m_client.SignInConfiguration.SignedInFromIntranet
+            return SyncStatus ?? (m_client.SignInConfiguration.SignedInFromIntranet
                 ? SearchProviderStatusType.SyncSucceededForInternalOnly
-                : SearchProviderStatusType.SyncSucceededForExternalOnly;
+                : SearchProviderStatusType.SyncSucceededForExternalOnly);
         }
 
         /// <summary>

@@ -18,44 +18,44 @@ namespace SkypeClient.Connector.Common
             var searchProviders = new List<SearchProviders>();
 
             var contactManager = skypeClient.ContactManager;
-            // Inside the network only sources synced for internal use are kept, outside only those
-            // synced for external use; a source with any other status is left out.
+            // Inside the network sources synced for internal use are kept, outside those synced for
+            // external use; sources synced for both are kept either way, any other status is left out.
             if (skypeClient.SignInConfiguration.SignedInFromIntranet)
             {
-                if (contactManager.GetSearchProviderStatus(SearchProviders.GlobalAddressList) ==
-                    SearchProviderStatusType.SyncSucceededForInternalOnly)
+                if (IsSynced(contactManager.GetSearchProviderStatus(SearchProviders.GlobalAddressList),
+                    SearchProviderStatusType.SyncSucceededForInternalOnly))
                 {
                     searchProviders.Add(SearchProviders.GlobalAddressList);
                 }
 
-                if (contactManager.GetSearchProviderStatus(SearchProviders.Custom) ==
-                    SearchProviderStatusType.SyncSucceededForInternalOnly)
+                if (IsSynced(contactManager.GetSearchProviderStatus(SearchProviders.Custom),
+                    SearchProviderStatusType.SyncSucceededForInternalOnly))
                 {
                     searchProviders.Add(SearchProviders.Custom);
                 }
 
-                if (contactManager.GetSearchProviderStatus(SearchProviders.ExchangeService) ==
-                    SearchProviderStatusType.SyncSucceededForInternalOnly)
+                if (IsSynced(contactManager.GetSearchProviderStatus(SearchProviders.ExchangeService),
+                    SearchProviderStatusType.SyncSucceededForInternalOnly))
                 {
                     searchProviders.Add(SearchProviders.ExchangeService);
                 }
             }
             else
             {
-                if (contactManager.GetSearchProviderStatus(SearchProviders.GlobalAddressList) ==
-                    SearchProviderStatusType.SyncSucceededForExternalOnly)
+                if (IsSynced(contactManager.GetSearchProviderStatus(SearchProviders.GlobalAddressList),
+                    SearchProviderStatusType.SyncSucceededForExternalOnly))
                 {
                     searchProviders.Add(SearchProviders.GlobalAddressList);
                 }
 
-                if (contactManager.GetSearchProviderStatus(SearchProviders.Custom) ==
-                    SearchProviderStatusType.SyncSucceededForExternalOnly)
+                if (IsSynced(contactManager.GetSearchProviderStatus(SearchProviders.Custom),
+                    SearchProviderStatusType.SyncSucceededForExternalOnly))
                 {
                     searchProviders.Add(SearchProviders.Custom);
                 }
 
-                if (contactManager.GetSearchProviderStatus(SearchProviders.ExchangeService) ==
-                    SearchProviderStatusType.SyncSucceededForExternalOnly)
+                if (IsSynced(contactManager.GetSearchProviderStatus(SearchProviders.ExchangeService),
+                    SearchProviderStatusType.SyncSucceededForExternalOnly))
                 {
                     searchProviders.Add(SearchProviders.ExchangeService);
                 }
@@ -76,6 +76,11 @@ namespace SkypeClient.Connector.Common
         {
             // Every contact field is searched, not a chosen subset.
             return SearchFields.AllFields;
+        }
+
+        private static bool IsSynced(SearchProviderStatusType status, SearchProviderStatusType scoped)
+        {
+            return status == scoped || status == SearchProviderStatusType.SyncSucceeded;
         }
     }
 }

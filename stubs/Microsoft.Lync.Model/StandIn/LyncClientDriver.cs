@@ -78,6 +78,15 @@ namespace Microsoft.Lync.Model.StandIn
             Client.ContactManager.GetContactByUri(contactUri).AddEndpoint(new ContactEndpoint(endpointUri, type, endpointUri));
         }
 
+        /// <summary>
+        /// Sets the sync status every directory source reports, e.g. SyncSucceeded: synced for both
+        /// internal and external use.
+        /// </summary>
+        public void SetSearchProviderStatus(SearchProviderStatusType status)
+        {
+            Client.ContactManager.SyncStatus = status;
+        }
+
         public void SetPresence(string uri, int availability)
         {
             UpdateContact(uri, new Dictionary<ContactInformationType, object> { { ContactInformationType.Availability, availability } });

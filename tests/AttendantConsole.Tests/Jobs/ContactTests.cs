@@ -54,7 +54,7 @@ namespace AttendantConsole.Tests.Jobs
         [Fact]
         public void DirectorySearch_FindsMatches_SelectsALoneHit_BlankSearchClears()
         {
-            SignedIn();
+            var lync = SignedIn();
             var clear = m_console.Record(m_contacts.ClearSearch);
 
             var both = m_console.Search("boss");
@@ -68,6 +68,10 @@ namespace AttendantConsole.Tests.Jobs
             m_console.Resolve<ISearchService>().OnSearchCleared(search.QueryId);
             clear.Next(c => true, "search cleared");
             m_menu.Next(m => !m.Menu.Actions.Any(), "the contact's menu cleared");
+
+            // The directory synced for both internal and external use is searched as well.
+            lync.SetSearchProviderStatus(SearchProviderStatusType.SyncSucceeded);
+            Assert.Equal(Bob, m_console.Search("bob").Next(r => r.Contacts.Any(), "results from the directory synced for both").Contacts.Single().Contact.Id);
         }
 
         [Fact]
