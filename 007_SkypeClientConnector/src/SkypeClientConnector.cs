@@ -1110,9 +1110,16 @@ namespace SkypeClient.Connector
                 ar =>
                 {
                     // EndPublishContactInformation rethrows publish errors inside the callback,
-                    // outside the surrounding task.
-                    this.SkypeClient.Self.EndPublishContactInformation(ar);
-                    Logger.Trace($"PublishPresenceAvailability => Availablity:<{availability}> has been published");
+                    // outside the surrounding task, so they are caught and logged here.
+                    try
+                    {
+                        this.SkypeClient.Self.EndPublishContactInformation(ar);
+                        Logger.Trace($"PublishPresenceAvailability => Availablity:<{availability}> has been published");
+                    }
+                    catch (Exception exception)
+                    {
+                        Logger.Error($"PublishPresenceAvailability => {exception}");
+                    }
                 }, 
                 null));
         }
@@ -1126,8 +1133,15 @@ namespace SkypeClient.Connector
                     var values = new Dictionary<PublishableContactInformationType, object>() { { PublishableContactInformationType.PersonalNote, notes } };
                     this.SkypeClient.Self.BeginPublishContactInformation(values, ar =>
                     {
-                        this.SkypeClient.Self.EndPublishContactInformation(ar);
-                        Logger.Trace($"PublishPresenceNotes => Notes:<{notes}> has been published");
+                        try
+                        {
+                            this.SkypeClient.Self.EndPublishContactInformation(ar);
+                            Logger.Trace($"PublishPresenceNotes => Notes:<{notes}> has been published");
+                        }
+                        catch (Exception exception)
+                        {
+                            Logger.Error($"PublishPresenceNotes => {exception}");
+                        }
                     }, null);
                 }
                 catch (ItemNotFoundException itemNotFound)
