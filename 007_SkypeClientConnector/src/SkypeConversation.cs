@@ -221,8 +221,8 @@ namespace SkypeClient.Connector
 		private void SendModalityState(ModalityState modalityState)
 		{
 			// Repeated states are dropped, so each distinct modality state reaches the console
-			// only once. ResendState goes through here too, so it only emits when the stored state
-			// differs from the live one.
+			// only once. ResendState clears the stored state before coming here, so it always
+			// emits the live one.
 			if (m_modalityState == modalityState)
 			{
 				// No change, so don't propagate anything
@@ -784,6 +784,7 @@ namespace SkypeClient.Connector
 		{
 			// The hold state isn't preserved obey the instant messaging conversation disconnection - when this conversation is teh active 
 			// one we need to rebroadcast the state in order to enable the media control buttons for eg.
+			m_modalityState = ModalityState.Invalid;
 			SendModalityState(m_avModality.State);
 		}
 
