@@ -161,6 +161,11 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
       // is found.
       contactGroup.GroupName = m_lookup.Lookup(contactGroup.GroupName, contactGroup.GroupName);
 
+      if (ContactGroups.FirstOrDefault(g => string.Equals(groupId, g.GroupId, StringComparison.Ordinal)) != null)
+      {
+        ContactGroups.RemoveWhere(g => string.Equals(g.GroupId, groupId, StringComparison.Ordinal), true);
+      }
+
       ContactGroups.Add(contactGroup);
 
       IDisposable oldSubscription;
