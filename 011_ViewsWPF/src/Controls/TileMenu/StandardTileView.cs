@@ -31,6 +31,7 @@ namespace Views.WPF.Controls.TileMenu
         public static DependencyProperty ActionAutomationIdProperty = DependencyProperty.Register("ActionAutomationId", typeof(string), typeof(StandardTileView), new PropertyMetadata("aidUnknownAction"));
 
         private KeyGesture m_registeredGesture;
+        private ICommand m_registeredCommand;
         private UIElement m_hotKeyFrame;
 
         static StandardTileView()
@@ -149,7 +150,7 @@ namespace Views.WPF.Controls.TileMenu
         private void UpdateHotKey()
         {
             // Nothing to do
-            if (m_registeredGesture == ActionKey)
+            if ((m_registeredGesture == ActionKey) && (m_registeredCommand == ActionCommand))
             {
                 // KeyGesture is compared by reference, so an equal but newly created gesture still
                 // goes through re-registration.
@@ -192,8 +193,9 @@ namespace Views.WPF.Controls.TileMenu
             }
 
             // Add new bindings and reset gesture tracker.  
-            // Note does not track the ActionCommand
+            // Note also tracks the ActionCommand
             m_registeredGesture = ActionKey;
+            m_registeredCommand = ActionCommand;
 
             // if it is a real gesture, then register
             if (m_registeredGesture != null)
