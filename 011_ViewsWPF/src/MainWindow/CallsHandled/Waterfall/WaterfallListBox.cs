@@ -114,6 +114,21 @@ namespace Views.WPF.MainWindow.CallsHandled.Waterfall
         {
             Unloaded -= OnUnloaded;
             PreviewMouseLeftButtonUp -= OnMouseUp;
+            Loaded -= OnLoaded;
+            Loaded += OnLoaded;
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= OnLoaded;
+            if (m_panel == null)
+            {
+                return;
+            }
+            Unloaded -= OnUnloaded;
+            Unloaded += OnUnloaded;
+            PreviewMouseLeftButtonUp -= OnMouseUp;
+            PreviewMouseLeftButtonUp += OnMouseUp;
         }
 
         private void OnMouseUp(object sender, MouseButtonEventArgs e)
