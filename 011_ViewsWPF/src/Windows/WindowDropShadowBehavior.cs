@@ -269,7 +269,16 @@ namespace Views.WPF.Windows
             }
 
             //get the window rect
-            var windowRect = new Rect(this.AssociatedObject.Left, this.AssociatedObject.Top, this.AssociatedObject.Width, this.AssociatedObject.Height);
+            var topLeft = new Point(this.AssociatedObject.Left, this.AssociatedObject.Top);
+            if (this.AssociatedObject.WindowState == WindowState.Maximized)
+            {
+                var source = PresentationSource.FromVisual(this.AssociatedObject);
+                if (source != null && source.CompositionTarget != null)
+                {
+                    topLeft = source.CompositionTarget.TransformFromDevice.Transform(this.AssociatedObject.PointToScreen(new Point(0, 0)));
+                }
+            }
+            var windowRect = new Rect(topLeft.X, topLeft.Y, this.AssociatedObject.ActualWidth, this.AssociatedObject.ActualHeight);
 
             //get the shadow rect
             var shadowRect = windowRect;
