@@ -1,5 +1,5 @@
 // Stand-in for the WithAttributeFilter registration extension of Autofac.Extras.AttributeMetadata (not served),
-// written from its callers in 011_ViewsWPF. Hands on to Autofac's own WithAttributeFiltering, which resolves
+// written from its callers in Views.WPF. Hands on to Autofac's own WithAttributeFiltering, which resolves
 // every constructor parameter marked with a filter attribute (such as WithKey) through that attribute.
 using Autofac.Builder;
 using Autofac.Features.AttributeFilters;

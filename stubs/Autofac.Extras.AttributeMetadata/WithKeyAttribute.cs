@@ -1,5 +1,5 @@
 // Stand-in for Autofac.Extras.AttributeMetadata.WithKeyAttribute (not served), written from its caller in
-// 011_ViewsWPF: a constructor parameter marked with it receives the service registered under the key.
+// Views.WPF: a constructor parameter marked with it receives the service registered under the key.
 // Hands on to Autofac's own KeyFilterAttribute.
 using System.Reflection;
 using Autofac.Features.AttributeFilters;

@@ -1,4 +1,4 @@
-// Stand-in for the Lync client SDK, written from the calls of 007_SkypeClientConnector: the IAsyncResult of its Begin*/End* calls (no SDK type).
+// Stand-in for the Lync client SDK, written from the calls of SkypeClient.Connector: the IAsyncResult of its Begin*/End* calls (no SDK type).
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;

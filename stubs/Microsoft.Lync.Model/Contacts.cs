@@ -1,4 +1,4 @@
-// Stand-in for the Lync client SDK (Microsoft.Lync.Model), written from the calls of 007_SkypeClientConnector.
+// Stand-in for the Lync client SDK (Microsoft.Lync.Model), written from the calls of SkypeClient.Connector.
 // Contacts, their information and endpoints, subscriptions and the directory that BeginSearch searches.
 using System;
 using System.Collections.Generic;

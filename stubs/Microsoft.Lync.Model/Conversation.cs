@@ -1,4 +1,4 @@
-// Stand-in for the Lync client SDK (Microsoft.Lync.Model.Conversation), written from the calls of 007_SkypeClientConnector.
+// Stand-in for the Lync client SDK (Microsoft.Lync.Model.Conversation), written from the calls of SkypeClient.Connector.
 // Conversations with their participants, properties and park; the modalities are in Modality.cs.
 using System;
 using System.Collections.Generic;

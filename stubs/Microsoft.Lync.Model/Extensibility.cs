@@ -1,5 +1,5 @@
 // Stand-in for the Lync client SDK (Microsoft.Lync.Model.Extensibility and .Internal), written from the calls of
-// 007_SkypeClientConnector: starting a conversation as the client's own window would, and the one .Internal type it reads.
+// SkypeClient.Connector: starting a conversation as the client's own window would, and the one .Internal type it reads.
 using System;
 using System.Collections.Generic;
 using LyncConversation = Microsoft.Lync.Model.Conversation.Conversation;

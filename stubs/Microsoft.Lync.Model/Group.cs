@@ -1,4 +1,4 @@
-// Stand-in for the Lync client SDK (Microsoft.Lync.Model.Group), written from the calls of 007_SkypeClientConnector.
+// Stand-in for the Lync client SDK (Microsoft.Lync.Model.Group), written from the calls of SkypeClient.Connector.
 // The user's contact groups.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Stand-in for the Lync client SDK (Microsoft.Lync.Model), written from the calls of 007_SkypeClientConnector.
+// Stand-in for the Lync client SDK (Microsoft.Lync.Model), written from the calls of SkypeClient.Connector.
 // The client itself: at most one runs in the process, started and driven by StandIn.LyncClientDriver.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the Lync client SDK (Microsoft.Lync.Model.Conversation), written from the calls of 007_SkypeClientConnector.
+// Stand-in for the Lync client SDK (Microsoft.Lync.Model.Conversation), written from the calls of SkypeClient.Connector.
 // The audio/video modality (its state moves as the connector and the far ends act) and instant messages.
 using System;
 using System.Collections.Generic;

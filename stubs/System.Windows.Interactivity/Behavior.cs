@@ -1,4 +1,4 @@
-// Stand-in for System.Windows.Interactivity.Behavior (not served), written from the callers in 011_ViewsWPF.
+// Stand-in for System.Windows.Interactivity.Behavior (not served), written from the callers in Views.WPF.
 // A behaviour is attached to one element at a time: Attach sets AssociatedObject and calls OnAttached,
 // Detach calls OnDetaching and clears it.
 

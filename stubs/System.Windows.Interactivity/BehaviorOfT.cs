@@ -1,4 +1,4 @@
-// Stand-in for System.Windows.Interactivity.Behavior<T> (not served), written from the callers in 011_ViewsWPF:
+// Stand-in for System.Windows.Interactivity.Behavior<T> (not served), written from the callers in Views.WPF:
 // the typed form of Behavior, whose AssociatedObject is the element it is attached to.
 namespace System.Windows.Interactivity
 {

@@ -1,4 +1,4 @@
-// Stand-in for System.Windows.Interactivity.TriggerBase (not served), written from the callers in 011_ViewsWPF,
+// Stand-in for System.Windows.Interactivity.TriggerBase (not served), written from the callers in Views.WPF,
 // which only hold triggers in a list and attach them: attaching and detaching work as for Behavior, to any element.
 namespace System.Windows.Interactivity
 {

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native licence library zlcv (zlcv_64 / zlcv_32), which is not served here.
- * It exports the entry points 012_BrisalixLicensing/src/BrisalixInterop.cs declares (Cdecl, ANSI
+ * It exports the entry points Brisalix.Licensing/src/BrisalixInterop.cs declares (Cdecl, ANSI
  * strings, BOOL results). GetHWID computes a hardware id from this machine; the licence file format
  * is not known here, so every licence file is invalid: OpenLicenseFile gives NULL, and every other
  * call answers "no" with empty outputs, whatever handle it is given.
