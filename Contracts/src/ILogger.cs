@@ -21,8 +21,8 @@ namespace Contracts
         /// Start and End bracket the handling of one state machine event; the first argument names
         /// the event or state.
         /// </summary>
-        void Start(string raisetimerevent, string format, params object[] arguments);
-        void End(string raisetimerevent, string format, params object[] arguments);
+        void Start(string eventName, string format, params object[] arguments);
+        void End(string eventName, string format, params object[] arguments);
 
         /// <summary>
         /// The prefix applies to the lines written by the calling thread only.

@@ -851,7 +851,7 @@ namespace SkypeClient.Connector
 
         #region Contacts
 
-        public ISkypeContactSubscription CreateSubscriptionToContacts(IEnumerable<string> contactUri, Action<ISkypeContact> contactInformationChanged)
+        public ISkypeContactSubscription CreateSubscriptionToContacts(IEnumerable<string> contactUris, Action<ISkypeContact> contactInformationChanged)
         {
             if (this.SkypeClient == null)
             {
@@ -870,7 +870,7 @@ namespace SkypeClient.Connector
                 return null;
             }
 
-            return new SkypeContactSubscription(contactManager, contactUri, contactInformationChanged, Logger);
+            return new SkypeContactSubscription(contactManager, contactUris, contactInformationChanged, Logger);
         }
 
         #endregion

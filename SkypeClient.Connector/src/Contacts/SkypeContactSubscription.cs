@@ -54,10 +54,10 @@ namespace SkypeClient.Connector.Contacts
         /// Initializes a new instance of the <see cref="SkypeContactSubscription"/> class.
         /// </summary>
         /// <param name="contactManager">The Skype client contact manager.</param>
-        /// <param name="contactUri">The list of contact Uri to subscribe for.</param>
+        /// <param name="contactUris">The list of contact Uri to subscribe for.</param>
         /// <param name="contactInformationChanged">Contact information changed callback.</param>
         /// <param name="logger">The ILogger.</param>
-        public SkypeContactSubscription(ContactManager contactManager, IEnumerable<string> contactUri, Action<ISkypeContact> contactInformationChanged, ILogger logger)
+        public SkypeContactSubscription(ContactManager contactManager, IEnumerable<string> contactUris, Action<ISkypeContact> contactInformationChanged, ILogger logger)
         {
             m_contactManager           = contactManager;
             m_contactInformationChanged = contactInformationChanged;
@@ -68,7 +68,7 @@ namespace SkypeClient.Connector.Contacts
             {
                 m_contactSubscriptions = new Dictionary<string, Contact>();
             }
-            AddContacts(contactUri);
+            AddContacts(contactUris);
         }
 
         /// <summary>

@@ -114,7 +114,7 @@ namespace Utilities.Serilog
         /// Builds the template and its argument list together; each placeholder appended must be
         /// matched by one parameter in the same order, or Serilog binds values to the wrong names.
         /// </summary>
-        public void Start(string raisetimerevent, string format, params object[] arguments)
+        public void Start(string eventName, string format, params object[] arguments)
         {
             List<object> parameters = new List<object>();
             StringBuilder stringOutput = new StringBuilder();
@@ -128,10 +128,10 @@ namespace Utilities.Serilog
             // With no state the output is "Start:[]"; the brackets are always written.
             stringOutput.Append("Start:[");
 
-            if (!string.IsNullOrWhiteSpace(raisetimerevent))
+            if (!string.IsNullOrWhiteSpace(eventName))
             {
                 stringOutput.Append("{StartState:l}");
-                parameters.Add(raisetimerevent);
+                parameters.Add(eventName);
             }
 
             stringOutput.Append("]");
@@ -146,7 +146,7 @@ namespace Utilities.Serilog
             m_logger.Information(stringOutput.ToString(), parameters.ToArray());
         }
 
-        public void End(string raisetimerevent, string format, params object[] arguments)
+        public void End(string eventName, string format, params object[] arguments)
         {
             List<object> parameters = new List<object>();
             StringBuilder stringOutput = new StringBuilder();
@@ -160,10 +160,10 @@ namespace Utilities.Serilog
             // The two spaces after "End" line it up with "Start:" in the log.
             stringOutput.Append("End  :[");
 
-            if (!string.IsNullOrWhiteSpace(raisetimerevent))
+            if (!string.IsNullOrWhiteSpace(eventName))
             {
                 stringOutput.Append("{EndState:l}");
-                parameters.Add(raisetimerevent);
+                parameters.Add(eventName);
             }
 
             stringOutput.Append("]");

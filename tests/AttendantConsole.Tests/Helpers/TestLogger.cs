@@ -27,8 +27,8 @@ namespace AttendantConsole.Tests.Helpers
         public void Warning(string format, params object[] arguments) => Add(format, arguments);
         public void Error(string format, params object[] arguments) => Add(format, arguments);
         public void Error(Exception exception, string format, params object[] arguments) => Add(format + " " + exception.Message, arguments);
-        public void Start(string raisetimerevent, string format, params object[] arguments) => Add(format, arguments);
-        public void End(string raisetimerevent, string format, params object[] arguments) => Add(format, arguments);
+        public void Start(string eventName, string format, params object[] arguments) => Add(format, arguments);
+        public void End(string eventName, string format, params object[] arguments) => Add(format, arguments);
         public void SetThreadPrefix(string prefix) { }
         public bool CanLog(LoggingLevel level) => true;
         public void SetLoggingLevel(LoggingLevel level) { }

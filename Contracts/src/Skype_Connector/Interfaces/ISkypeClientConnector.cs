@@ -43,7 +43,7 @@ namespace Contracts.Skype_Connector.Interfaces
         /// <summary>
         /// The callback fires on contact changes. Disposing the subscription stops the updates.
         /// </summary>
-        ISkypeContactSubscription CreateSubscriptionToContacts(System.Collections.Generic.IEnumerable<string> contactUri, System.Action<ISkypeContact> contactInformationChanged);
+        ISkypeContactSubscription CreateSubscriptionToContacts(System.Collections.Generic.IEnumerable<string> contactUris, System.Action<ISkypeContact> contactInformationChanged);
         void MakeImCall(string address);
         void ImNotifyOnParkOrbit(ISkypeConversation parkedConversation);
         void ImNotifyOffParkOrbit(ISkypeConversation parkedConversation);
