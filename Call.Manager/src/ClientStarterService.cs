@@ -11,7 +11,7 @@ namespace Call.Manager
     /// </summary>
     internal class ClientStarterService : IClientStarterService
     {
-        private readonly string m_skypeClientExeName;
+        private readonly string m_skypeClientExePath;
 
         /// <summary>
         /// Searched in this order; each entry is a registry key, a value name holding a folder, and
@@ -53,14 +53,14 @@ namespace Call.Manager
 
         public ClientStarterService()
         {
-            m_skypeClientExeName = FindSkypeClientExecutable();
+            m_skypeClientExePath = FindSkypeClientExecutable();
         }
 
         /// <summary>
         /// False when no entry matched, or when entries name different files, so the client is never launched
         /// from an ambiguous path.
         /// </summary>
-        public bool CanStartClient => !string.IsNullOrWhiteSpace(m_skypeClientExeName);
+        public bool CanStartClient => !string.IsNullOrWhiteSpace(m_skypeClientExePath);
 
         public void StartClient()
         {
@@ -70,7 +70,7 @@ namespace Call.Manager
             try
             {
                 // Failures to launch are swallowed, so callers get no signal that starting failed.
-                Process.Start(m_skypeClientExeName);
+                Process.Start(m_skypeClientExePath);
             }
             catch (Exception)
             {
@@ -118,14 +118,14 @@ namespace Call.Manager
                 // The 64-bit view is opened explicitly so the Wow6432Node keys are read as listed,
                 // whatever the process bitness.
                 using (var environmentKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
-                using (var sk = environmentKey.OpenSubKey(key, false))
+                using (var subKey = environmentKey.OpenSubKey(key, false))
                 {
-                    if (sk == null)
+                    if (subKey == null)
                         return false;
 
                     // A missing value makes GetValue return null, and the resulting exception is
                     // caught below and reported as false.
-                    value = sk.GetValue(entry).ToString();
+                    value = subKey.GetValue(entry).ToString();
                 }
 
                 return !string.IsNullOrWhiteSpace(value);

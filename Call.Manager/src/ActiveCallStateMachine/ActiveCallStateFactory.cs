@@ -38,7 +38,7 @@ namespace Call.Manager.ActiveCallStateMachine
 		private readonly Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnHoldPrimaryRingbackConsultative> m_activeCallSupervisedTransferOnHoldPrimaryRingbackConsultativeFactory;
 		private readonly Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnHoldPrimaryConnectedConsultative> m_activeCallSupervisedTransferOnHoldPrimaryConnectedConsultativeFactory;
 		private readonly Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnConnectedPrimaryHeldConsultative> m_activeCallSupervisedTransferOnConnectedPrimaryHeldConsultativeFactory;
-		private readonly Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnSwapHeld> m_activeCallSupervisedTransferOnOnSwapHeldFactory;
+		private readonly Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnSwapHeld> m_activeCallSupervisedTransferOnSwapHeldFactory;
 
 		/// <summary>
 		/// The constructor parameter order differs from the field order. With delegate injection
@@ -61,7 +61,7 @@ namespace Call.Manager.ActiveCallStateMachine
 			Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnHoldPrimaryRingbackConsultative> activeCallSupervisedTransferOnHoldPrimaryRingbackConsultativeFactory,
 			Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnHoldPrimaryConnectedConsultative> activeCallSupervisedTransferOnHoldPrimaryConnectedConsultativeFactory,
 			Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnConnectedPrimaryHeldConsultative> activeCallSupervisedTransferOnConnectedPrimaryHeldConsultativeFactory,
-			Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnSwapHeld> activeCallSupervisedTransferOnOnSwapHeldFactory,
+			Func<ActiveCallWithSupervisedTransferContext, ActiveCallSupervisedTransferOnSwapHeld> activeCallSupervisedTransferOnSwapHeldFactory,
 			Func<ActiveCallWithMultipleConnectedContext, ActiveCallMultipleConnected> activeCallMultipleConnectedFactory,
 			Func<ActiveCallWithContactContext, ActiveCallOfferingWithContact> activeCallOfferingWithContactFactory)
 		{
@@ -80,7 +80,7 @@ namespace Call.Manager.ActiveCallStateMachine
 			m_activeCallSupervisedTransferOnHoldPrimaryRingbackConsultativeFactory = activeCallSupervisedTransferOnHoldPrimaryRingbackConsultativeFactory;
 			m_activeCallSupervisedTransferOnHoldPrimaryConnectedConsultativeFactory = activeCallSupervisedTransferOnHoldPrimaryConnectedConsultativeFactory;
 			m_activeCallSupervisedTransferOnConnectedPrimaryHeldConsultativeFactory = activeCallSupervisedTransferOnConnectedPrimaryHeldConsultativeFactory;
-			m_activeCallSupervisedTransferOnOnSwapHeldFactory = activeCallSupervisedTransferOnOnSwapHeldFactory;
+			m_activeCallSupervisedTransferOnSwapHeldFactory = activeCallSupervisedTransferOnSwapHeldFactory;
 			m_activeCallMultipleConnectedFactory = activeCallMultipleConnectedFactory;
 			m_activeCallOfferingWithContactFactory = activeCallOfferingWithContactFactory;
 		}
@@ -174,7 +174,7 @@ namespace Call.Manager.ActiveCallStateMachine
 
 		public IActiveCallState CreateActiveCallSupervisedTransferOnSwapHeld(ActiveCallWithSupervisedTransferContext context)
 		{
-			return m_activeCallSupervisedTransferOnOnSwapHeldFactory(context);
+			return m_activeCallSupervisedTransferOnSwapHeldFactory(context);
 		}
 
 		public IActiveCallState CreateActiveCallMultipleConnected(ActiveCallWithMultipleConnectedContext context)

@@ -11,13 +11,13 @@ namespace Call.Manager.Call_Repository
     internal class CallRepository : ICallRepository
     {
         private readonly ILogger m_logger;
-        private readonly Func<ISkypeConversation, string, object, ISkypeCall> m_createSkypeConversation;
+        private readonly Func<ISkypeConversation, string, object, ISkypeCall> m_createSkypeCall;
         private readonly Dictionary<CallRef, ISkypeCall> m_calls;
 
-        public CallRepository(ILogger logger, Func<ISkypeConversation, string, object, ISkypeCall> createSkypeConversation)
+        public CallRepository(ILogger logger, Func<ISkypeConversation, string, object, ISkypeCall> createSkypeCall)
         {
             m_logger = logger;
-            m_createSkypeConversation = createSkypeConversation;
+            m_createSkypeCall = createSkypeCall;
             m_calls = new Dictionary<CallRef, ISkypeCall>();
         }
 
@@ -36,7 +36,7 @@ namespace Call.Manager.Call_Repository
 
             m_logger.Trace("Creating a new call for call reference:<{0}>", conversation.CallReference);
             // The resource key and argument array are passed as given to the call factory.
-            skypeCall = m_createSkypeConversation(conversation, "AgentDetails_LoginInfo", new object[] { "foo", "bar" });
+            skypeCall = m_createSkypeCall(conversation, "AgentDetails_LoginInfo", new object[] { "foo", "bar" });
             m_calls[conversation.CallReference] = skypeCall;
             return skypeCall;
         }

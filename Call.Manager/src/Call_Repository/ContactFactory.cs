@@ -11,29 +11,25 @@ namespace Call.Manager.Call_Repository
     {
         private readonly Func<ISkypeContact, UISkypeSearchContact> m_uiSkypeSearchContactFactory;
         private readonly Func<ISkypeContact, UISkypeSelfContact> m_uiSkypeSelfContactFactory;
-        /// <summary>
-        /// The fields with the "Fctory" spelling are named that way consistently, and only inside
-        /// this class.
-        /// </summary>
-        private readonly UIActionableContact.UIActionableContactFactory m_actionableContactFctory;
-        private readonly Func<ISkypeContact, Action<string>, IDetailedContact> m_detailedContactFctory;
-        private readonly Func<IDetailedContact, IUIDetailedContact> m_uiDetailedContactFctory;
+        private readonly UIActionableContact.UIActionableContactFactory m_actionableContactFactory;
+        private readonly Func<ISkypeContact, Action<string>, IDetailedContact> m_detailedContactFactory;
+        private readonly Func<IDetailedContact, IUIDetailedContact> m_uiDetailedContactFactory;
 
         /// <summary>
         /// The parameter order does not match the field order: the self-contact factory comes last,
         /// so check the order when wiring this up.
         /// </summary>
         public ContactFactory(Func<ISkypeContact, UISkypeSearchContact> uiSkypeSearchContactFactory,
-            UIActionableContact.UIActionableContactFactory actionableContactFctory,
-            Func<ISkypeContact, Action<string>, IDetailedContact> detailedContactFctory,
-            Func<IDetailedContact, IUIDetailedContact> uiDetailedContactFctory,
+            UIActionableContact.UIActionableContactFactory actionableContactFactory,
+            Func<ISkypeContact, Action<string>, IDetailedContact> detailedContactFactory,
+            Func<IDetailedContact, IUIDetailedContact> uiDetailedContactFactory,
             Func<ISkypeContact, UISkypeSelfContact> uiSkypeSelfContactFactory
             )
         {
             m_uiSkypeSearchContactFactory = uiSkypeSearchContactFactory;
-            m_actionableContactFctory = actionableContactFctory;
-            m_detailedContactFctory = detailedContactFctory;
-            m_uiDetailedContactFctory = uiDetailedContactFctory;
+            m_actionableContactFactory = actionableContactFactory;
+            m_detailedContactFactory = detailedContactFactory;
+            m_uiDetailedContactFactory = uiDetailedContactFactory;
             m_uiSkypeSelfContactFactory = uiSkypeSelfContactFactory;
         }
 
@@ -50,17 +46,17 @@ namespace Call.Manager.Call_Repository
 
         public IDetailedContact CreateDetailedContact(ISkypeContact contact, Action<string> action)
         {
-            return m_detailedContactFctory(contact, action);
+            return m_detailedContactFactory(contact, action);
         }
 
         public IUIDetailedContact CreateUIDetailedContact(IDetailedContact contact)
         {
-            return m_uiDetailedContactFctory(contact);
+            return m_uiDetailedContactFactory(contact);
         }
 
         public IUIActionableContact CreateActionableContact(IUIContact uiContact, Action contactAction)
         {
-            return m_actionableContactFctory(uiContact, contactAction);
+            return m_actionableContactFactory(uiContact, contactAction);
         }
         #endregion
     }

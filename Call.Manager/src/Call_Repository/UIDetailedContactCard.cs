@@ -62,9 +62,9 @@ namespace Call.Manager.Call_Repository
             {
                 // Takes the first endpoint that is not an email address, so an email listed first
                 // is skipped.
-                ISkypeContactEndpoint address = m_participant.ContactEndpoints.FirstOrDefault(delegate(ISkypeContactEndpoint address1)
+                ISkypeContactEndpoint endpoint = m_participant.ContactEndpoints.FirstOrDefault(delegate(ISkypeContactEndpoint candidate)
                 {
-                    if (address1.Type != SkypeContactEndpointType.Email)
+                    if (candidate.Type != SkypeContactEndpointType.Email)
                     {
                         return true;
                     }
@@ -72,9 +72,9 @@ namespace Call.Manager.Call_Repository
                 });
 
                 // A Skype endpoint or no endpoint at all both yield an empty address.
-                if (address != null && address.Type != SkypeContactEndpointType.Lync)
+                if (endpoint != null && endpoint.Type != SkypeContactEndpointType.Lync)
                 {
-                    return address.DisplayName.GetFormattedAddress();
+                    return endpoint.DisplayName.GetFormattedAddress();
                 }
 
                 return string.Empty;
@@ -105,10 +105,10 @@ namespace Call.Manager.Call_Repository
 
         public override bool Equals(object obj)
         {
-            UIDetailedContactCard uiSkypeCallContact = obj as UIDetailedContactCard;
+            UIDetailedContactCard card = obj as UIDetailedContactCard;
             // The object overload only matches this same class, unlike the interface overload
             // above.
-            return uiSkypeCallContact != null && Equals(uiSkypeCallContact);
+            return card != null && Equals(card);
         }
 
         public override string ToString()

@@ -116,8 +116,8 @@ namespace Call.Manager.Call_Repository
 
         public override bool Equals(object obj) 
         {
-            UISkypeSearchContact uiSkypeCallContact = obj as UISkypeSearchContact;
-            return uiSkypeCallContact != null && Equals(uiSkypeCallContact);
+            UISkypeSearchContact searchContact = obj as UISkypeSearchContact;
+            return searchContact != null && Equals(searchContact);
         }
 
         public override string ToString()

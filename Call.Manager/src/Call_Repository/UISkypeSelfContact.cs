@@ -94,8 +94,8 @@ namespace Call.Manager.Call_Repository
         public override bool Equals(object obj)
         {
             // Only another self contact matches through the object overload.
-            UISkypeSelfContact uiSkypeCallContact = obj as UISkypeSelfContact;
-            return uiSkypeCallContact != null && Equals(uiSkypeCallContact);
+            UISkypeSelfContact selfContact = obj as UISkypeSelfContact;
+            return selfContact != null && Equals(selfContact);
         }
 
         public override string ToString()

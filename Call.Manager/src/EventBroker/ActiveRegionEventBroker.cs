@@ -25,7 +25,7 @@ namespace Call.Manager.EventBroker
             m_logger = logger;
         }
 
-        #region IActiveRegionEventBroker prector
+        #region IActiveRegionEventBroker
 
         /// <summary>
         /// Each get builds a fresh observable. Nothing attaches to the event until Subscribe, and
@@ -61,7 +61,7 @@ namespace Call.Manager.EventBroker
 
         #endregion
 
-        #region IActiveRegionEventBroker prector
+        #region IActiveRegionEventBroker
 
         public IObservable<PrimaryCallChangedEventArgs> PrimaryCallChanged
         {
@@ -88,7 +88,7 @@ namespace Call.Manager.EventBroker
 
         #endregion
 
-        #region IActiveRegionEventBroker prector
+        #region IActiveRegionEventBroker
 
         public IObservable<ActiveRegionMenuEventArgs> ActiveRegionMenuChanged
         {
@@ -157,7 +157,7 @@ namespace Call.Manager.EventBroker
 
 
 
-        #region IActiveRegionEventBroker prector
+        #region IActiveRegionEventBroker
 
         public IObservable<RelatedCallChangedEventArgs> RelatedCallChanged
         {
@@ -184,7 +184,7 @@ namespace Call.Manager.EventBroker
 
         #endregion
 
-        #region IActiveRegionEventBroker prector
+        #region IActiveRegionEventBroker
 
         public IObservable<RelatedCallClearedEventArgs> RelatedCallCleared
         {
@@ -212,7 +212,7 @@ namespace Call.Manager.EventBroker
         #endregion
 
 
-        #region IActiveRegionEventBroker prector
+        #region IActiveRegionEventBroker
 
         public IObservable<SecondaryCallAddedEventArgs> SecondaryCallAdded
         {
@@ -246,7 +246,7 @@ namespace Call.Manager.EventBroker
 
         #endregion
 
-        #region IActiveRegionEventBroker prector
+        #region IActiveRegionEventBroker
 
         public IObservable<SecondaryCallRemovedEventArgs> SecondaryCallRemoved
         {

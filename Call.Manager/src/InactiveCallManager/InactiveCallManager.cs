@@ -288,14 +288,14 @@ namespace Call.Manager.InactiveCallManager
         public ISkypeCall NextOffering(ISkypeCall excludeCall)
         {
             ISkypeCall offeringCall = null;
-            foreach (ISkypeCall temp in m_offeringCalls.Values)
+            foreach (ISkypeCall call in m_offeringCalls.Values)
             {
-                if (excludeCall != null && temp.CallReference == excludeCall.CallReference)
+                if (excludeCall != null && call.CallReference == excludeCall.CallReference)
                     continue;
 
-                if (offeringCall == null || temp.CurrentStartTime < offeringCall.CurrentStartTime)
+                if (offeringCall == null || call.CurrentStartTime < offeringCall.CurrentStartTime)
                 {
-                    offeringCall = temp;
+                    offeringCall = call;
                 }
             }
             return offeringCall;
@@ -306,18 +306,18 @@ namespace Call.Manager.InactiveCallManager
         /// </summary>
         public ISkypeCall NextHeld(ISkypeCall excludeCall)
         {
-            ISkypeCall offeringCall = null;
-            foreach (ISkypeCall temp in m_heldCalls.Values)
+            ISkypeCall heldCall = null;
+            foreach (ISkypeCall call in m_heldCalls.Values)
             {
-                if (excludeCall != null && temp.CallReference == excludeCall.CallReference)
+                if (excludeCall != null && call.CallReference == excludeCall.CallReference)
                     continue;
 
-                if (offeringCall == null || temp.CurrentStartTime < offeringCall.CurrentStartTime)
+                if (heldCall == null || call.CurrentStartTime < heldCall.CurrentStartTime)
                 {
-                    offeringCall = temp;
+                    heldCall = call;
                 }
             }
-            return offeringCall;
+            return heldCall;
         }
 
         #endregion

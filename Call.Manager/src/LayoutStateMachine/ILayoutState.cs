@@ -21,7 +21,7 @@ namespace Call.Manager.LayoutStateMachine
 		/// This menu builder is used for the starting supervised transfer actions once the related
 		/// call becomes active.
 		/// </summary>
-		ILayoutState OnRelatedCallActive(ISkypeCall skypeCall, IMenuBuilder startingSupervisedTransfer);
+		ILayoutState OnRelatedCallActive(ISkypeCall skypeCall, IMenuBuilder menuBuilder);
 		ILayoutState OnRelatedCallRemoved(ISkypeCall skypeCall);
 		ILayoutState OnDetailedContactSelected(IDetailedContact skypeContact, IMenuBuilder menuBuilder);
 		ILayoutState OnDetailedContactChanged(IDetailedContact skypeContact);

@@ -49,7 +49,7 @@ namespace Call.Manager.LayoutStateMachine
             return StateParams.UnHandled.UnHandledStateTransition<ILayoutState>(StateName, nameof(OnRelatedCall));
         }
 
-        public virtual ILayoutState OnRelatedCallActive(ISkypeCall skypeCall, IMenuBuilder startingSupervisedTransfer)
+        public virtual ILayoutState OnRelatedCallActive(ISkypeCall skypeCall, IMenuBuilder menuBuilder)
         {
             return StateParams.UnHandled.UnHandledStateTransition<ILayoutState>(StateName, nameof(OnRelatedCallActive));
         }

@@ -23,7 +23,7 @@ namespace Call.Manager.Search
         /// <summary>
         /// The returned handle ends the UI subscription when disposed.
         /// </summary>
-        IDisposable UIHasSubscribed(IObserver<GroupContactsArgs> oberver);
+        IDisposable UIHasSubscribed(IObserver<GroupContactsArgs> observer);
         void RemoveSelectedGroup(string selectedGroupId);
     }
 

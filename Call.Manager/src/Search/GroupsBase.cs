@@ -29,7 +29,7 @@ namespace Call.Manager.Search
         /// A new Guid per instance, used only to tell searches apart in the trace log.
         /// </summary>
         protected readonly string QueryId;
-        protected string GroupdId;
+        protected string GroupId;
         protected string GroupName;
 
         protected GroupsBase(ILogger logger, ICallManagerInternal callManager, IContactFactory contactFactory, IContactEventBrokerInternal contactEventBrokerInternal)
@@ -46,9 +46,9 @@ namespace Call.Manager.Search
         /// Only one observer is kept; a later subscription replaces the earlier one. Disposing the
         /// returned value disposes this whole group.
         /// </summary>
-        public IDisposable UIHasSubscribed(IObserver<GroupContactsArgs> oberver)
+        public IDisposable UIHasSubscribed(IObserver<GroupContactsArgs> observer)
         {
-            m_observer = oberver;
+            m_observer = observer;
 
             CanSendOnObservable = true;
             // Sent on a worker thread so the subscriber is not called back inside its own
@@ -77,14 +77,14 @@ namespace Call.Manager.Search
                 list.Add(m_contactFactory.CreateActionableContact(m_contactFactory.CreateSearchContact(contact), () => SelectSearchContact(contact.Id)));
             }
 
-            Logger.Trace($"GroupContact:[{QueryId}] - Send for GroupId:<{GroupdId}>");
+            Logger.Trace($"GroupContact:[{QueryId}] - Send for GroupId:<{GroupId}>");
 
-            m_observer.OnNext(new GroupContactsArgs(list, GroupdId));
+            m_observer.OnNext(new GroupContactsArgs(list, GroupId));
         }
 
         /// <summary>
         /// Called for each changed contact; sends only that one contact, and the UI is expected to
-        /// merge it into the group by GroupdId.
+        /// merge it into the group by GroupId.
         /// </summary>
         protected void ContactInformationChanged(ISkypeContact contact)
         {
@@ -100,7 +100,7 @@ namespace Call.Manager.Search
             }
 
             IUIActionableContact[] contacts = { m_contactFactory.CreateActionableContact(m_contactFactory.CreateSearchContact(contact), () => SelectSearchContact(contact.Id)) };
-            m_observer.OnNext(new GroupContactsArgs(contacts, GroupdId));
+            m_observer.OnNext(new GroupContactsArgs(contacts, GroupId));
 
             // If the changed contact is the selected one, the detailed view is refreshed so it
             // does not show old presence.
@@ -184,7 +184,7 @@ namespace Call.Manager.Search
                 return;
             }
 
-            Logger.Trace($"GroupContact:[{QueryId}] - Disposing of old search with GroupId:<{GroupdId}>");
+            Logger.Trace($"GroupContact:[{QueryId}] - Disposing of old search with GroupId:<{GroupId}>");
 
             // The flag is set before the subscription is disposed, so callbacks arriving during
             // disposal see it and stop.

@@ -35,29 +35,29 @@ namespace Call.Manager.Search
 
             // The group from a previous call is removed first so the UI never shows two recent
             // groups.
-            if (!string.IsNullOrWhiteSpace(GroupdId))
+            if (!string.IsNullOrWhiteSpace(GroupId))
             {
-                ContactEventBrokerInternal.RaiseContactGroupRemoved(new ContactGroupRemovedArg(GroupdId));
+                ContactEventBrokerInternal.RaiseContactGroupRemoved(new ContactGroupRemovedArg(GroupId));
             }
             
             // The participant id is the group id, so searching twice for the same caller reuses
             // the same id; a blank id is replaced by a Guid.
-            GroupdId = skypeCall.Participant.Id;
-            if (string.IsNullOrWhiteSpace(GroupdId))
+            GroupId = skypeCall.Participant.Id;
+            if (string.IsNullOrWhiteSpace(GroupId))
             {
-                GroupdId = Guid.NewGuid().ToString();
+                GroupId = Guid.NewGuid().ToString();
             }
 
             // History queries run on a worker thread; the group id is returned at once so the
             // caller can match later events to it.
             Task.Run(()=> FindRecents(skypeCall, observable));
 
-            return GroupdId;
+            return GroupId;
         }
 
         private Task FindRecents(ISkypeCall skypeCall, IObservable<GroupContactsArgs> observable)
         {
-            Logger.Trace($"FindRecents:[{QueryId}] - Start recent search for GroupId:<{GroupdId}> SkypeCall:<{skypeCall}>");
+            Logger.Trace($"FindRecents:[{QueryId}] - Start recent search for GroupId:<{GroupId}> SkypeCall:<{skypeCall}>");
 
             GroupName = "RecentTransferDestinationsListHeader";
             IEnumerable<IRecentTransfer> recentTransfers = null;
@@ -91,8 +91,8 @@ namespace Call.Manager.Search
 
             // The group is announced and made current before its contacts exist; they are sent
             // when the subscription is ready or when the UI subscribes.
-            ContactEventBrokerInternal.RaiseContactGroupAdded(new ContactGroupAddedArg(observable, GroupdId, GroupName, () => CallManager.OnRecentGroupSelected(skypeCall), ContactGroupType.RecentTransfer, 2));
-            ContactEventBrokerInternal.RaiseCurrentContactGroupChanged(new CurrentContactGroupChangedArg(GroupdId));
+            ContactEventBrokerInternal.RaiseContactGroupAdded(new ContactGroupAddedArg(observable, GroupId, GroupName, () => CallManager.OnRecentGroupSelected(skypeCall), ContactGroupType.RecentTransfer, 2));
+            ContactEventBrokerInternal.RaiseCurrentContactGroupChanged(new CurrentContactGroupChangedArg(GroupId));
 
             ContactCollection = m_connector.CreateSubscriptionToContacts(recentTransfers.Select(c => c.ContactId), ContactInformationChanged);
 

@@ -45,7 +45,7 @@ namespace Call.Manager.Search
         /// </summary>
         private static int m_nextQueryId;
         private IRecentGroups m_recentGroupSearch;
-        private ISkypeGroups m_skpyeGroupSearch;
+        private ISkypeGroups m_skypeGroupSearch;
         private string m_groupIdForRecentTransfer;
         /// <summary>
         /// The type of each group the client reported, so a renamed group can be added again.
@@ -128,10 +128,10 @@ namespace Call.Manager.Search
         public void OnGroupAdded(string id, string name, ContactGroupType type, int priority)
         {
             m_groupTypes[id] = type;
-            var obserable = PrepareSkypeGroupContacts(id);
+            var observable = PrepareSkypeGroupContacts(id);
             // The selection callback captures this group's own id, name and type, so later groups
             // do not change what it selects.
-            m_contactEventBroker.RaiseContactGroupAdded(new ContactGroupAddedArg(obserable, id, name, () => m_callManager.OnContactGroupSelected(id, name, type), type, priority));
+            m_contactEventBroker.RaiseContactGroupAdded(new ContactGroupAddedArg(observable, id, name, () => m_callManager.OnContactGroupSelected(id, name, type), type, priority));
             ShowContactGroup();
         }
 
@@ -155,11 +155,11 @@ namespace Call.Manager.Search
             }
         }
 
-        private IObservable<GroupContactsArgs> PrepareRecentGroupContacts(string selectedGoupId)
+        private IObservable<GroupContactsArgs> PrepareRecentGroupContacts(string selectedGroupId)
         {
             // The old search is told to drop its group before disposal, and it is swapped only
             // after the display switches to the detailed view.
-            m_recentGroupSearch?.RemoveSelectedGroup(selectedGoupId);
+            m_recentGroupSearch?.RemoveSelectedGroup(selectedGroupId);
             m_recentGroupSearch?.Dispose();
 
             m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.GroupContacts);
@@ -168,27 +168,27 @@ namespace Call.Manager.Search
 
             // The lambda reads the field when subscribed, not now, so a later call to this method
             // redirects subscribers to the newer search object.
-            return Observable.Create<GroupContactsArgs>(oberver => m_recentGroupSearch.UIHasSubscribed(oberver));
+            return Observable.Create<GroupContactsArgs>(observer => m_recentGroupSearch.UIHasSubscribed(observer));
         }
 
-        public IObservable<GroupContactsArgs> PrepareSkypeGroupContacts(string selectedGoupId)
+        public IObservable<GroupContactsArgs> PrepareSkypeGroupContacts(string selectedGroupId)
         {
-            m_skpyeGroupSearch?.RemoveSelectedGroup(selectedGoupId);
-            m_skpyeGroupSearch?.Dispose();
+            m_skypeGroupSearch?.RemoveSelectedGroup(selectedGroupId);
+            m_skypeGroupSearch?.Dispose();
 
             m_contactEventBroker.RaiseDisplayedContactListChanged(DisplayedContactList.GroupContacts);
 
-            m_skpyeGroupSearch = m_skypeGroupsFactory.Invoke();
+            m_skypeGroupSearch = m_skypeGroupsFactory.Invoke();
 
-            return Observable.Create<GroupContactsArgs>(oberver => m_skpyeGroupSearch.UIHasSubscribed(oberver));
+            return Observable.Create<GroupContactsArgs>(observer => m_skypeGroupSearch.UIHasSubscribed(observer));
         }
 
         public void SetCurrentContactGroup(string id, string name, ContactGroupType type)
         {
-            // This replaces m_skpyeGroupSearch, so enumeration must use the new instance on the
+            // This replaces m_skypeGroupSearch, so enumeration must use the new instance on the
             // next line.
-            IObservable<GroupContactsArgs> obserable = PrepareSkypeGroupContacts(id);
-            m_skpyeGroupSearch.EnumerateGroupContacts(id, name, type, obserable);
+            IObservable<GroupContactsArgs> observable = PrepareSkypeGroupContacts(id);
+            m_skypeGroupSearch.EnumerateGroupContacts(id, name, type, observable);
         }
 
 

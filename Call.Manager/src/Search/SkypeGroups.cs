@@ -27,15 +27,15 @@ namespace Call.Manager.Search
             // State is set before the background enumeration starts so DoEnumerateGroupContacts
             // sees this group's values.
             Observable = observable;
-            GroupdId = id;
+            GroupId = id;
             GroupName = name;
 
             // Enumeration runs in the background; the group-added and current-group events below
             // may fire before any contacts are loaded.
             Task.Run(() => DoEnumerateGroupContacts(id, GroupName, type));
        
-            ContactEventBrokerInternal.RaiseContactGroupAdded(new ContactGroupAddedArg(observable, GroupdId, GroupName, () => CallManager.OnContactGroupSelected(GroupdId, GroupName, type), type, m_connector.GetPriority(type)));
-            ContactEventBrokerInternal.RaiseCurrentContactGroupChanged(new CurrentContactGroupChangedArg(GroupdId));
+            ContactEventBrokerInternal.RaiseContactGroupAdded(new ContactGroupAddedArg(observable, GroupId, GroupName, () => CallManager.OnContactGroupSelected(GroupId, GroupName, type), type, m_connector.GetPriority(type)));
+            ContactEventBrokerInternal.RaiseCurrentContactGroupChanged(new CurrentContactGroupChangedArg(GroupId));
         }
 
         private void DoEnumerateGroupContacts(string id, string name, ContactGroupType type)

@@ -80,7 +80,7 @@ namespace Call.Manager.SkypeClientStateMachine
 		//contacts and groups
 		ISkypeClientState OnContactGroupSelected(string id, string name, ContactGroupType type);
 		ISkypeClientState OnRecentGroupSelected(ISkypeCall skypeCall);
-		ISkypeClientState OnGroupAdded(string id, string name, ContactGroupType convertFromSkypeGroupType, int getPriority);
+		ISkypeClientState OnGroupAdded(string id, string name, ContactGroupType type, int priority);
 		ISkypeClientState OnGroupRemoved(string id);
 		ISkypeClientState OnGroupNameChanged(string id, string name);
 		ISkypeClientState OnUpdateQueue(ISkypeConversation conversation, string name);

@@ -292,7 +292,7 @@ namespace Call.Manager.SkypeClientStateMachine
                 StateName, nameof(OnRecentGroupSelected));
         }
 
-        public virtual ISkypeClientState OnGroupAdded(string id, string name, ContactGroupType convertFromSkypeGroupType, int getPriority)
+        public virtual ISkypeClientState OnGroupAdded(string id, string name, ContactGroupType type, int priority)
         {
             return StateParams.UnHandled.UnHandledStateTransition<ISkypeClientState>(
                 StateName, nameof(OnGroupAdded));

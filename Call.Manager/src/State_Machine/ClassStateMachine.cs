@@ -35,10 +35,10 @@ namespace Call.Manager.State_Machine
             m_currentState = newState;
         }
 
-        public ITimerContextWithState<TStateInterface> RequestTimerEvent(IState<TStateInterface> currentState, IRunTimeAccessor runimeAccessor, uint timeDelayInMilliseconds)
+        public ITimerContextWithState<TStateInterface> RequestTimerEvent(IState<TStateInterface> currentState, IRunTimeAccessor runtimeAccessor, uint timeDelayInMilliseconds)
         {
             // Ids go up with each request, so every timer can be told apart in the logs.
-            var context = new TimerContext<TStateInterface>(++m_timerContextId, runimeAccessor, timeDelayInMilliseconds, currentState);
+            var context = new TimerContext<TStateInterface>(++m_timerContextId, runtimeAccessor, timeDelayInMilliseconds, currentState);
 
             // The callback runs on the sequencer thread after the delay and is not cancelled if
             // the state changes in the meantime.

@@ -10,7 +10,7 @@ namespace Call.Manager.State_Machine
 		/// The timer remembers the state that asked for it, so the event can be routed back to that
 		/// state later.
 		/// </summary>
-		ITimerContextWithState<TStateInterface> RequestTimerEvent(IState<TStateInterface> currentState, IRunTimeAccessor runimeAccessor, uint timeDelayInMilliseconds);
+		ITimerContextWithState<TStateInterface> RequestTimerEvent(IState<TStateInterface> currentState, IRunTimeAccessor runtimeAccessor, uint timeDelayInMilliseconds);
 		void CallState(Action<TStateInterface> func);
 		/// <summary>
 		/// The function returns the next state, which the machine stores as current.

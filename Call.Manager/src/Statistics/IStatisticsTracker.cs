@@ -12,7 +12,7 @@ namespace Call.Manager.Statistics
     /// </summary>
     internal interface IStatisticsTracker
 	{
-		void TransferedCall(ISkypeCall call, string transferDestination);
+		void TransferredCall(ISkypeCall call, string transferDestination);
 		/// <summary>
 		/// The direction is recorded with the handled call so inbound and outbound totals can be
 		/// told apart.

@@ -47,7 +47,7 @@ namespace Call.Manager.Statistics
             RefreshStatistics();
         }
 
-        public void TransferedCall(ISkypeCall call, string transferDestination)
+        public void TransferredCall(ISkypeCall call, string transferDestination)
         {
             // Counted before the ManagedVoice check used by other events, so every transfer is
             // counted.

@@ -192,8 +192,8 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             {
                 // Unpark needs the stored parked address. The state stays as it is until the
                 // connector reports the call again.
-                var parkedAddress = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
-                StateParams.Connector.UnParkCall(callReference, parkedAddress);
+                var safeRetrieveUri = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
+                StateParams.Connector.UnParkCall(callReference, safeRetrieveUri);
 
                 return null;
             }

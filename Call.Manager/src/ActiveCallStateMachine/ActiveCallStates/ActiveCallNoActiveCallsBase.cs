@@ -142,8 +142,8 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             var newParked = StateParams.InactiveCallInspector.FindParkedCall(callReference);
             if (newParked != null)
             {
-                var info = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
-                StateParams.Connector.UnParkCall(callReference, info);
+                var safeRetrieveUri = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
+                StateParams.Connector.UnParkCall(callReference, safeRetrieveUri);
                 return null;
             }
             else

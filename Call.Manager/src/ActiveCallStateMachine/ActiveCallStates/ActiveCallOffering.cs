@@ -296,9 +296,9 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 // the connector's call events.
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCallRemoved(m_context.ActiveCall, StateParams.MenuBuilders.None));
 
-                string handle = parkedCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
+                string safeRetrieveUri = parkedCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
 
-                StateParams.Connector.UnParkCall(callReference, handle);
+                StateParams.Connector.UnParkCall(callReference, safeRetrieveUri);
 
                 return null;
             }

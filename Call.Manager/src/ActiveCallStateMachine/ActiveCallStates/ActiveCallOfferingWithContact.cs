@@ -334,10 +334,10 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCallRemoved(m_context.ActiveCall, StateParams.MenuBuilders.None));     
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnRemoveDetailedContact(StateParams.MenuBuilders.None));                 
 
-                // The caller line stored on the parked call is passed back so the unpark is made
-                // on the line the call arrived on.
-                var lineProvider = parkedCall.GetCallData(Contracts.Skype_Connector.Enums.CallDataStringType.ParkSafeRetrieveUri);
-                StateParams.Connector.UnParkCall(callReference, lineProvider);
+                // The retrieve address stored on the parked call is passed back so the connector
+                // can retrieve that call from park.
+                var safeRetrieveUri = parkedCall.GetCallData(Contracts.Skype_Connector.Enums.CallDataStringType.ParkSafeRetrieveUri);
+                StateParams.Connector.UnParkCall(callReference, safeRetrieveUri);
                 // Returning null keeps this state; the parked call is only brought forward later
                 // through connection events, after the layout has already been cleared.
                 return null;

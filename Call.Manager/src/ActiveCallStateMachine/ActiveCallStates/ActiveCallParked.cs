@@ -287,10 +287,10 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             var parkedCall = StateParams.InactiveCallInspector.FindParkedCall(callReference);
             if (parkedCall != null)
             {
-                var otherPtyId = parkedCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
+                var safeRetrieveUri = parkedCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
                 // Unparking does not change state, because no event confirms the unpark; returning
                 // null leaves this state in place to take later unpark actions.
-                StateParams.Connector.UnParkCall(callReference, otherPtyId);
+                StateParams.Connector.UnParkCall(callReference, safeRetrieveUri);
 
                 return null;
             }

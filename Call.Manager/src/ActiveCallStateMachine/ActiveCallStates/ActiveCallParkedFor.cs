@@ -143,13 +143,13 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                     newParked.AttachCallInformation(Call_Repository.Enum.CallInformationType.ParkedFor, contact.DisplayNames.FirstOrDefault());
                     // The address callback is empty, so choosing an address on this contact does
                     // nothing.
-                    var dContact = StateParams.ContactFactory.CreateDetailedContact(contact, address => { });
+                    var detailedContact = StateParams.ContactFactory.CreateDetailedContact(contact, address => { });
                     // The new call is shown as primary before its contact is selected, and the old
                     // contact is not removed first; the contact selection is assumed to replace
                     // it.
                     StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(newParked, newParked.MenuBuilder));
-                    StateParams.LayoutStateMachine.TransitionState(l => l.OnDetailedContactSelected(dContact, newParked.MenuBuilder));
-                    return StateParams.StateFactory.CreateActiveCallParkedFor(new ActiveCallWithContactContext(newParked, dContact));
+                    StateParams.LayoutStateMachine.TransitionState(l => l.OnDetailedContactSelected(detailedContact, newParked.MenuBuilder));
+                    return StateParams.StateFactory.CreateActiveCallParkedFor(new ActiveCallWithContactContext(newParked, detailedContact));
                 }
 
                 // Without contact data the current contact and primary call are cleared and the
@@ -173,8 +173,8 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 // The park reference is passed with the call reference so the connector can
                 // retrieve the call; the state is unchanged here and is expected to move when the
                 // call connects.
-                var parkedValue = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
-                StateParams.Connector.UnParkCall(callReference, parkedValue);
+                var safeRetrieveUri = newParked.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
+                StateParams.Connector.UnParkCall(callReference, safeRetrieveUri);
                 // Returning null keeps this state until the connector reports the result through
                 // OnConnected or OnDisconnected.
                 return null;

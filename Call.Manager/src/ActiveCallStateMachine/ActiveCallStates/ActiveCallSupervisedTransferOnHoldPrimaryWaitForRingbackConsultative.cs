@@ -40,7 +40,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 
             // Transfer statistics are recorded here, once the consultative call actually exists,
             // not when the transfer was requested.
-            StateParams.Statistics.TransferedCall(m_context.ActiveCall, m_context.Destination);
+            StateParams.Statistics.TransferredCall(m_context.ActiveCall, m_context.Destination);
             StateParams.InactiveCallManager.OnSupervisedTransferStarted(m_context.ActiveCall, skypeCall);
 
             // From here on both the primary call and the consultative call are tracked.

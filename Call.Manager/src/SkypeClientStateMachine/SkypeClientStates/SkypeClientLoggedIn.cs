@@ -316,7 +316,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
                 Logger.Trace(string.Format("Writing call history for conversation:<{0}> for participant:<{1}> joinning to:<{2}>",
                     activeCall.SkypeConversationId, activeCall.Participant.Id, heldCall.Participant.Id));
 
-                StateParams.Statistics.TransferedCall(activeCall, heldCall.Participant.Id);
+                StateParams.Statistics.TransferredCall(activeCall, heldCall.Participant.Id);
             }
         }
 
@@ -349,7 +349,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
             Logger.Trace(string.Format("Writing call log for conversation:<{0}> for participant:<{1}> tranferring to:<{2}>",
                 call.SkypeConversationId, call.Participant.Id, transferAddress));
 
-            StateParams.Statistics.TransferedCall(call, transferAddress);
+            StateParams.Statistics.TransferredCall(call, transferAddress);
         }
 
         public override void ActionTransferToVoicemail(CallRef callReference, string contactId)
@@ -374,7 +374,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
 
             Logger.Trace(string.Format("Writing call log for conversation:<{0}> for participant:<{1}> tranferring to:<{2}>",
                call.SkypeConversationId, call.Participant.Id, transferAddress));
-            StateParams.Statistics.TransferedCall(call, transferAddress);
+            StateParams.Statistics.TransferredCall(call, transferAddress);
         }
 
         public override void ActionSupervisedTransfer(CallRef callReference, string address)

@@ -149,8 +149,8 @@ namespace Call.Manager.LayoutStateMachine.MenuBuilder.Builders
         /// </summary>
         private ActionState GetStateOnAvailability(ISkypeContact contact)
         {
-            SkypeContactAvailability availabilty = contact.Availability;
-            if (availabilty == SkypeContactAvailability.DoNotDisturb || availabilty == SkypeContactAvailability.Offline)
+            SkypeContactAvailability availability = contact.Availability;
+            if (availability == SkypeContactAvailability.DoNotDisturb || availability == SkypeContactAvailability.Offline)
             {
                 return ActionState.Selected;
             }
