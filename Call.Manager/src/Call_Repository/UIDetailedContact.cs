@@ -54,8 +54,7 @@ namespace Call.Manager.Call_Repository
             // Materialising the list stops the sort from repeating, and the e-mail is appended
             // after the sort so it comes after every number, even though its priority is 6.
             var listWithEmail = actionableEndpoints.ToList();
-            var emailToAdd = new UIActionableEndpoint(email, SkypeContactEndpointType.Email, () => { contact.ContactEndpointAction(email); });
-            listWithEmail.Add(emailToAdd);
+            listWithEmail.Add(new UIActionableEndpoint(email, SkypeContactEndpointType.Email, () => { contact.ContactEndpointAction(email); }));
             return listWithEmail;
         }
 

@@ -29,7 +29,7 @@ namespace Call.Manager.InactiveCallManager
             }
 
             // A reference that is in neither pair is answered with CallRef(0), not null.
-            return new CallRef(0);
+            return CallRef.None;
         }
     }
 }

@@ -147,9 +147,7 @@ namespace Call.Manager.LayoutStateMachine
             HandledCallType type = HandledCallType.Transferring;
             StateParams.LayoutStateMachine.LogStateEvent(this, $"<{skypeCall}> --> CallType:<{@type}> Contact:<{contact}>");
 
-            var dataItem = new UIHandledCallContact(skypeCall, contact, type, string.Empty);
-
-            StateParams.HandledRegionEventBroker.RaiseHandledCallAdded(skypeCall, dataItem, type,                  
+            StateParams.HandledRegionEventBroker.RaiseHandledCallAdded(skypeCall, new UIHandledCallContact(skypeCall, contact, type, string.Empty), type,                  
                 () => StateParams.CallManager.ActionRingbackSelected(skypeCall.CallReference),
                 () => { });
             return null;
@@ -167,9 +165,7 @@ namespace Call.Manager.LayoutStateMachine
 
             StateParams.LayoutStateMachine.LogStateEvent(this, $"<{skypeCall}> --> CallType:<{@callType}> ParkFor:<{toContact}> ParkOrbit:<{parkedOrbit}> UriToRetrieveCall:<{retrieveFromUri}>");
 
-            var dataItem = new UIHandledCallContact(skypeCall, toContact, callType, parkedOrbit);
-
-            StateParams.HandledRegionEventBroker.RaiseHandledCallAdded(skypeCall, dataItem, callType,                  
+            StateParams.HandledRegionEventBroker.RaiseHandledCallAdded(skypeCall, new UIHandledCallContact(skypeCall, toContact, callType, parkedOrbit), callType,                  
                 () => StateParams.CallManager.ActionParkedSelected(skypeCall.CallReference),
                 () => StateParams.CallManager.ActionUnPark(skypeCall.CallReference));
             return null;

@@ -67,8 +67,7 @@ namespace Call.Manager.Search
 
             // Observable.Create defers the connector search until something subscribes, and each
             // subscription starts its own search under the same id.
-            var searchResults = m_searchResultFactory.Invoke(id, Observable.Create<SearchResultsArgs>(observer => m_connector.DoSearch(id, searchQuery, observer)));
-            return searchResults;
+            return m_searchResultFactory.Invoke(id, Observable.Create<SearchResultsArgs>(observer => m_connector.DoSearch(id, searchQuery, observer)));
         }
 
         public void OnSearchCleared(int queryId)

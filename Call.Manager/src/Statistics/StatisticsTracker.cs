@@ -53,9 +53,7 @@ namespace Call.Manager.Statistics
             // counted.
             m_transferredCallCount++;
 
-            var transfercontact = new TransferContact(call.SkypeConversationId, call.Participant.Id, transferDestination, call.QueueName);
-
-            m_historyStore.WriteTransferContact(call.CallReference, transfercontact);
+            m_historyStore.WriteTransferContact(call.CallReference, new TransferContact(call.SkypeConversationId, call.Participant.Id, transferDestination, call.QueueName));
 
             SendStats();
         }
@@ -93,9 +91,7 @@ namespace Call.Manager.Statistics
                 m_queueStatistics[queueName] = ++val;
             }
 
-            var callingHistory = new CallHistory(call.SkypeConversationId, call.Participant.Id, call.QueueName, direction);
-
-            m_historyStore.WriteHandledCall(callingHistory);
+            m_historyStore.WriteHandledCall(new CallHistory(call.SkypeConversationId, call.Participant.Id, call.QueueName, direction));
 
             SendStats();
             //only do these things when the call is being handled
@@ -120,7 +116,7 @@ namespace Call.Manager.Statistics
             {
                 call.AttachCallInformation(CallInformationType.CallCount, callCount);
 
-                ((IAxisExecutionContext)m_taskSequencer).Execute(() =>
+                m_taskSequencer.Execute(() =>
                  {
                      m_activeBroker.RaisePrimaryCallChanged(call);
                  });
@@ -133,8 +129,7 @@ namespace Call.Manager.Statistics
             if (!call.CheckCallFlag(CallFlag.ManagedVoice))
                 return;
 
-            var offeringHistory = new CallHistory(call.SkypeConversationId, call.Participant.Id, call.QueueName, CallDirection.Incoming);
-            m_historyStore.WriteOfferingCall(offeringHistory);
+            m_historyStore.WriteOfferingCall(new CallHistory(call.SkypeConversationId, call.Participant.Id, call.QueueName, CallDirection.Incoming));
 
             // As in HandledCall, the store query runs on the thread pool and the waiting-region
             // event is raised on the sequencer thread.
@@ -156,7 +151,7 @@ namespace Call.Manager.Statistics
             if (callCount > 2)
             {
                 call.AttachCallInformation(CallInformationType.CallCount, callCount);
-                ((IAxisExecutionContext)m_taskSequencer).Execute(() =>
+                m_taskSequencer.Execute(() =>
                  {
                      m_waitingBroker.RaiseWaitingCallChanged(call);
                  });

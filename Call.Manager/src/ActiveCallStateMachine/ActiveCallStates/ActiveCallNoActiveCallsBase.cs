@@ -40,8 +40,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 
             StateParams.LayoutStateMachine.TransitionState(l => l.OnRelatedCall(skypeCall, skypeCall.MenuBuilder));
 
-            var context = new ActiveCallSingleContext(skypeCall);
-            return StateParams.StateFactory.CreateActiveCallHeld(context);
+            return StateParams.StateFactory.CreateActiveCallHeld(new ActiveCallSingleContext(skypeCall));
         }
 
         #endregion
@@ -62,8 +61,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             {
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnRelatedCall(newHeld, newHeld.MenuBuilder));
                 
-                var context = new ActiveCallSingleContext(newHeld);
-                return StateParams.StateFactory.CreateActiveCallHeld(context);
+                return StateParams.StateFactory.CreateActiveCallHeld(new ActiveCallSingleContext(newHeld));
             }
 
             Logger.Warning("Call:<{0}> is not a held call, ignoring selection", callReference);
@@ -85,8 +83,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 				StateParams.LayoutStateMachine.TransitionState(l => l.OnRelatedCall(newHeld, newHeld.MenuBuilder));
                 StateParams.Connector.UnHoldCall(callReference);
 
-                var context = new ActiveCallSingleContext(newHeld);
-                return StateParams.StateFactory.CreateActiveCallHeld(context);
+                return StateParams.StateFactory.CreateActiveCallHeld(new ActiveCallSingleContext(newHeld));
             }
 
 			Logger.Warning("Call:<{0}> is not a held call, ignoring selection", callReference);
@@ -115,15 +112,13 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                     StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(newParked, newParked.MenuBuilder));
                     StateParams.LayoutStateMachine.TransitionState(l => l.OnDetailedContactSelected(detailedContact, newParked.MenuBuilder));
 
-                    var context = new ActiveCallWithContactContext(newParked, detailedContact);
-                    return StateParams.StateFactory.CreateActiveCallParkedFor(context);
+                    return StateParams.StateFactory.CreateActiveCallParkedFor(new ActiveCallWithContactContext(newParked, detailedContact));
                 }
                 else
                 {
                     StateParams.LayoutStateMachine.TransitionState(l => l.OnRelatedCall(newParked, newParked.MenuBuilder));
 
-                    var context = new ActiveCallSingleContext(newParked);
-                    return StateParams.StateFactory.CreateActiveCallParked(context);
+                    return StateParams.StateFactory.CreateActiveCallParked(new ActiveCallSingleContext(newParked));
                 }
             }
 

@@ -50,8 +50,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 
             StateParams.LayoutStateMachine.TransitionState(l => l.OnDetailedContactSelected(skypeContact, StateParams.MenuBuilders.None));
 
-            var context = new ActiveCallContactContext(skypeContact);
-            return StateParams.StateFactory.CreateActiveCallNoActiveCallsWithContact(context);
+            return StateParams.StateFactory.CreateActiveCallNoActiveCallsWithContact(new ActiveCallContactContext(skypeContact));
         }
 
         /// <summary>
@@ -117,8 +116,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(skypeCall, skypeCall.MenuBuilder));
             StateParams.Groups.DoRecents(skypeCall);
 
-            var context = new ActiveCallWithContactContext(skypeCall, m_context.Contact);
-            return StateParams.StateFactory.CreateActiveCallOfferingWithContact(context);
+            return StateParams.StateFactory.CreateActiveCallOfferingWithContact(new ActiveCallWithContactContext(skypeCall, m_context.Contact));
         }
 
         /// <summary>
@@ -132,8 +130,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             StateParams.LayoutStateMachine.TransitionState(l => l.OnRemoveDetailedContact(StateParams.MenuBuilders.None));
             StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(skypeCall, skypeCall.MenuBuilder));
 
-            var context = new ActiveCallSingleContext(skypeCall);
-            return StateParams.StateFactory.CreateActiveCallRingback(context);
+            return StateParams.StateFactory.CreateActiveCallRingback(new ActiveCallSingleContext(skypeCall));
         }
 
         /// <summary>
@@ -147,8 +144,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(skypeCall, skypeCall.MenuBuilder));
             StateParams.Statistics.HandledCall(skypeCall, Contracts.CallHistory.Data.CallDirection.Outgoing);
 
-            var context = new ActiveCallWithContactContext(skypeCall, m_context.Contact);
-            return StateParams.StateFactory.CreateActiveCallConnectedWithContact(context);
+            return StateParams.StateFactory.CreateActiveCallConnectedWithContact(new ActiveCallWithContactContext(skypeCall, m_context.Contact));
         }
 
         #endregion
@@ -172,8 +168,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 
                 StateParams.Groups.DoRecents(newOffer);
 
-                var context = new ActiveCallSingleContext(newOffer);
-                return StateParams.StateFactory.CreateActiveCallOffering(context);
+                return StateParams.StateFactory.CreateActiveCallOffering(new ActiveCallSingleContext(newOffer));
             }
             
             Logger.Warning("Call:<{0}> is not an offering call, ignoring selection", callReference);
@@ -191,8 +186,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(newRingback, newRingback.MenuBuilder));
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnRemoveDetailedContact(newRingback.MenuBuilder));
                 
-                var context = new ActiveCallSingleContext(newRingback);
-                return StateParams.StateFactory.CreateActiveCallRingback(context);
+                return StateParams.StateFactory.CreateActiveCallRingback(new ActiveCallSingleContext(newRingback));
             }
 
             Logger.Warning("Call:<{0}> is not a ringback call, ignoring selection", callReference);
@@ -217,8 +211,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
 
                 StateParams.Groups.DoRecents(newOffer);
 
-                var context = new ActiveCallSingleContext(newOffer);
-                return StateParams.StateFactory.CreateActiveCallOffering(context);
+                return StateParams.StateFactory.CreateActiveCallOffering(new ActiveCallSingleContext(newOffer));
             }
 
             Logger.Warning("Call:<{0}> is not an offering call, ignoring selection", callReference);

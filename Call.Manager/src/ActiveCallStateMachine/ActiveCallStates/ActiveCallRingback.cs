@@ -79,8 +79,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             StateParams.InactiveCallManager.OnConnecting(m_context.ActiveCall, true);
             StateParams.Statistics.HandledCall(skypeCall, Contracts.CallHistory.Data.CallDirection.Incoming);
 
-            var context = new ActiveCallSingleContext(skypeCall);
-            return StateParams.StateFactory.CreateActiveCallConnected(context);
+            return StateParams.StateFactory.CreateActiveCallConnected(new ActiveCallSingleContext(skypeCall));
         }
 
         public override IActiveCallState OnDisconnected(ISkypeCall skypeCall)
@@ -95,8 +94,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(next, next.MenuBuilder));
                 StateParams.Groups.DoRecents(next);
 
-                var context = new ActiveCallSingleContext(next);
-                return StateParams.StateFactory.CreateActiveCallOffering(context);
+                return StateParams.StateFactory.CreateActiveCallOffering(new ActiveCallSingleContext(next));
             }
 
             // With nothing offering, the call is removed from layout before the search is cleared;
@@ -139,8 +137,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 StateParams.InactiveCallManager.OnConnecting(m_context.ActiveCall, true);
                 StateParams.Groups.DoRecents(newOffer);
 
-                var context = new ActiveCallSingleContext(newOffer);
-                return StateParams.StateFactory.CreateActiveCallOffering(context);
+                return StateParams.StateFactory.CreateActiveCallOffering(new ActiveCallSingleContext(newOffer));
             }
             
             Logger.Warning("Call:<{0}> is not an offering call, ignoring selection", callReference);
@@ -167,8 +164,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
                 StateParams.LayoutStateMachine.TransitionState(l => l.OnPrimaryCall(newRingback, newRingback.MenuBuilder));
 
                 StateParams.InactiveCallManager.OnConnecting(m_context.ActiveCall, true);
-                var context = new ActiveCallSingleContext(newRingback);
-                return StateParams.StateFactory.CreateActiveCallRingback(context);
+                return StateParams.StateFactory.CreateActiveCallRingback(new ActiveCallSingleContext(newRingback));
             }
 
             Logger.Warning("Call:<{0}> is not a ringback call, ignoring selection", callReference);

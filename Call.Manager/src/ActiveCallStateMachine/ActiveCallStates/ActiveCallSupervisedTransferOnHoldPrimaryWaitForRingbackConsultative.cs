@@ -44,8 +44,7 @@ namespace Call.Manager.ActiveCallStateMachine.ActiveCallStates
             StateParams.InactiveCallManager.OnSupervisedTransferStarted(m_context.ActiveCall, skypeCall);
 
             // From here on both the primary call and the consultative call are tracked.
-            var transferContext = new ActiveCallWithSupervisedTransferContext(m_context.ActiveCall, skypeCall, m_context.Destination);
-            return StateParams.StateFactory.CreateActiveCallSupervisedTransferOnHoldPrimaryRingbackConsultative(transferContext);
+            return StateParams.StateFactory.CreateActiveCallSupervisedTransferOnHoldPrimaryRingbackConsultative(new ActiveCallWithSupervisedTransferContext(m_context.ActiveCall, skypeCall, m_context.Destination));
         }
 
         /// <summary>

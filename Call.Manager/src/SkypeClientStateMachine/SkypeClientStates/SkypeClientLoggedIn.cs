@@ -628,8 +628,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
             // conversation id and the caller's id. It is always recorded as incoming.
             string callCorrelationId = conversation.GetCallData(CallDataStringType.ConversationId);
             string callerId = conversation.GetCallData(CallDataContactType.Participant).Id;
-            CallHistory call = new CallHistory(callCorrelationId, callerId, name, CallDirection.Incoming);
-            StateParams.Statistics.UpdateQueue(conversation.CallReference, call);
+            StateParams.Statistics.UpdateQueue(conversation.CallReference, new CallHistory(callCorrelationId, callerId, name, CallDirection.Incoming));
             return null;
         }
 
