@@ -116,7 +116,7 @@ namespace SQLLite.CallHistory
                 // removed; both statements share the same WHERE text.
                 var sqlQuery = string.Format("SELECT COUNT(*) AS {0} {1}", DbNames.CountContactId, selection);
 
-                var count = ExcuteCountQuery(sqlQuery);
+                var count = ExecuteCountQuery(sqlQuery);
                 if (count > 0)
                 {
                     var command = new SQLiteCommand(string.Format("DELETE {0}", selection), m_dbConnection);
@@ -247,7 +247,7 @@ namespace SQLLite.CallHistory
                 CallDirection.Incoming,
                 DbNames.ClnDateTime);
 
-            return (int)ExcuteCountQuery(sqlQuery);
+            return (int)ExecuteCountQuery(sqlQuery);
         }
 
         public int CalculateOutboundCallCount()
@@ -261,7 +261,7 @@ namespace SQLLite.CallHistory
                 CallDirection.Outgoing,
                 DbNames.ClnDateTime);
 
-            return (int)ExcuteCountQuery(sqlQuery);
+            return (int)ExecuteCountQuery(sqlQuery);
         }
 
         public int CalculateTransferredCallCount()
@@ -273,7 +273,7 @@ namespace SQLLite.CallHistory
                 DbNames.ClnResolution,
                 DbNames.ClnDateTime);
 
-            return (int)ExcuteCountQuery(sqlQuery);
+            return (int)ExecuteCountQuery(sqlQuery);
         }
 
         public IDictionary<string, int> CalculateQueueCallCounts()
@@ -291,7 +291,7 @@ namespace SQLLite.CallHistory
                 DbNames.ClnQueueCalled,
                 DbNames.CountContactId);
 
-            return ExcuteQueueCountQuery(sqlQuery);
+            return ExecuteQueueCountQuery(sqlQuery);
         }
 
         public int CalculateOfferingCallCount(string whoCalling)
@@ -318,12 +318,12 @@ namespace SQLLite.CallHistory
             {
                 // This updates the queue on every row of the conversation, whatever its
                 // resolution.
-                var insertCommand = string.Format(
+                var updateCommand = string.Format(
                             "UPDATE {0} SET {1}=@queue WHERE {2}=@convId",
                             DbNames.TblName, DbNames.ClnQueueCalled,
                             DbNames.ClnConvId);
 
-                var command = new SQLiteCommand(insertCommand, m_dbConnection);
+                var command = new SQLiteCommand(updateCommand, m_dbConnection);
                 command.Parameters.AddWithValue("@queue", callHistory.Queue ?? string.Empty);
                 command.Parameters.AddWithValue("@convId", callHistory.ConversationId ?? string.Empty);
                 command.ExecuteNonQuery();
@@ -369,7 +369,7 @@ namespace SQLLite.CallHistory
                 DbNames.CountContactId,
                 maxCount);
 
-            return ExcuteQueryTransfer(sqlQuery,
+            return ExecuteQueryTransfer(sqlQuery,
                 new SQLiteParameter("@whoCalling", whoCalling),
                 new SQLiteParameter("@queueCalled", queueCalled));
         }
@@ -394,16 +394,16 @@ namespace SQLLite.CallHistory
                 DbNames.CountContactId,
                 maxCount);
 
-            return ExcuteQueryTransfer(sqlQuery, new SQLiteParameter("@queue", queue));
+            return ExecuteQueryTransfer(sqlQuery, new SQLiteParameter("@queue", queue));
         }
 
-        private IEnumerable<IRecentTransfer> ExcuteQueryTransfer(string sqlQuery, params SQLiteParameter[] parameters)
+        private IEnumerable<IRecentTransfer> ExecuteQueryTransfer(string sqlQuery, params SQLiteParameter[] parameters)
         {
             IList<IRecentTransfer> recentTransfers = new List<IRecentTransfer>();
 
             try
             {
-                m_logger.Trace("ExcuteQueryTransfer -{0}", sqlQuery);
+                m_logger.Trace("ExecuteQueryTransfer -{0}", sqlQuery);
                 SQLiteCommand command = new SQLiteCommand(sqlQuery, m_dbConnection);
                 command.Parameters.AddRange(parameters);
                 // On any failure the rows read so far are still returned, so a partial list is
@@ -411,29 +411,29 @@ namespace SQLLite.CallHistory
                 var reader = command.ExecuteReader();
                 while (reader.Read())
                 {
-                    var rcd = new RecentTransfer();
-                    rcd.ContactId = reader[DbNames.ClnTransferDestination] as string;
+                    var recentTransfer = new RecentTransfer();
+                    recentTransfer.ContactId = reader[DbNames.ClnTransferDestination] as string;
                     // SQLite returns COUNT as a 64-bit integer, so the cell has to be unboxed as
                     // long before any narrowing.
-                    rcd.Count = (long)reader[DbNames.CountContactId];
-                    recentTransfers.Add(rcd);
+                    recentTransfer.Count = (long)reader[DbNames.CountContactId];
+                    recentTransfers.Add(recentTransfer);
                 }
             }
             catch (Exception ex)
             {
-                m_logger.Error("ExcuteQueryTransfer - got exception saying: {0}", ex);
+                m_logger.Error("ExecuteQueryTransfer - got exception saying: {0}", ex);
             }
 
             return recentTransfers;
         }
 
-        private IDictionary<string, int> ExcuteQueueCountQuery(string sqlQuery)
+        private IDictionary<string, int> ExecuteQueueCountQuery(string sqlQuery)
         {
             IDictionary<string, int> queueCallCounts = new Dictionary<string, int>();
 
             try
             {
-                m_logger.Trace("ExcuteQueryTransfer -{0}", sqlQuery);
+                m_logger.Trace("ExecuteQueueCountQuery -{0}", sqlQuery);
                 SQLiteCommand command = new SQLiteCommand(sqlQuery, m_dbConnection);
                 var reader = command.ExecuteReader();
                 while (reader.Read())
@@ -449,17 +449,17 @@ namespace SQLLite.CallHistory
             }
             catch (Exception ex)
             {
-                m_logger.Error("ExcuteQueryTransfer - got exception saying: {0}", ex);
+                m_logger.Error("ExecuteQueueCountQuery - got exception saying: {0}", ex);
             }
 
             return queueCallCounts;
         }
 
-        private long ExcuteCountQuery(string sqlQuery)
+        private long ExecuteCountQuery(string sqlQuery)
         {
             try
             {
-                m_logger.Trace("ExcuteCountQuery -{0}", sqlQuery);
+                m_logger.Trace("ExecuteCountQuery -{0}", sqlQuery);
                 SQLiteCommand command = new SQLiteCommand(sqlQuery, m_dbConnection);
                 var reader = command.ExecuteReader();
                 // The loop returns on the first row. An empty result, a failed query or a null
@@ -471,7 +471,7 @@ namespace SQLLite.CallHistory
             }
             catch (Exception ex)
             {
-                m_logger.Error("ExcuteCountQuery - got exception saying: {0}", ex);
+                m_logger.Error("ExecuteCountQuery - got exception saying: {0}", ex);
             }
 
             return 0;

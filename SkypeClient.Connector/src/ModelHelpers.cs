@@ -27,11 +27,11 @@
 
                 // Representation info is checked before Contact, and its inner object is rendered
                 // recursively.
-                RepresentationInfo contact1 = value as RepresentationInfo;
-                if (contact1 != null)
+                RepresentationInfo representationInfo = value as RepresentationInfo;
+                if (representationInfo != null)
                 {
                     StringBuilder sb = new StringBuilder();
-                    sb.Append(string.Format("Uri:<{0}>:type:<{1}>:Inner:<{2}>", contact1.Uri, contact1.Type, GetObjectAsString(contact1.InnerObject)));
+                    sb.Append(string.Format("Uri:<{0}>:type:<{1}>:Inner:<{2}>", representationInfo.Uri, representationInfo.Type, GetObjectAsString(representationInfo.InnerObject)));
                     return sb.ToString();
                 }
 
@@ -101,13 +101,13 @@
                     sb.AppendLine(string.Format("{0}[{1}][{2}]", indent, key, str)); return;
                 }
 
-                RepresentationInfo contact1 = value as RepresentationInfo;
-                if (contact1 != null)
+                RepresentationInfo representationInfo = value as RepresentationInfo;
+                if (representationInfo != null)
                 {
                     // Uses Append rather than AppendLine, so the inner object's output continues
                     // on this line.
-                    sb.Append(string.Format("{0}Uri:<{1}>:type:<{2}>:Inner:", indent, contact1.Uri, contact1.Type));
-                    GetObjectAsString(key, sb, indent + "  ", contact1.InnerObject);
+                    sb.Append(string.Format("{0}Uri:<{1}>:type:<{2}>:Inner:", indent, representationInfo.Uri, representationInfo.Type));
+                    GetObjectAsString(key, sb, indent + "  ", representationInfo.InnerObject);
                     return;
                 }
 

@@ -722,8 +722,8 @@ namespace SkypeClient.Connector
 
         public void JoinCalls(CallRef activeCallRef, CallRef heldCallRef)
         {
-            var acticeConversation = FindConversation(activeCallRef);
-            if (acticeConversation == null)
+            var activeConversation = FindConversation(activeCallRef);
+            if (activeConversation == null)
             {
                 Logger.Warning("No conversation exists for active call reference:[{0}]", activeCallRef);
                 return;
@@ -736,7 +736,7 @@ namespace SkypeClient.Connector
                 return;
             }
 
-            acticeConversation.JoinCalls(heldConversation);
+            activeConversation.JoinCalls(heldConversation);
         }
 
         public void MakeAudioVideoCall(string address)

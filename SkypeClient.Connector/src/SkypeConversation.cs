@@ -358,14 +358,14 @@ namespace SkypeClient.Connector
 		private void ProcessActiveParkedCall()
 		{
 			m_newConversation = false;
-			var cpo = m_conversation.Properties[ConversationProperty.CallParkOrbit] as CallParkOrbit;
-			m_logger.Trace($"[{CallReference}]Call has been parked on FriendlyOrbit:<{cpo?.FriendlyOrbit}> SafeRetrieveUri:<{cpo?.SafeRetrieveUri}>");
+			var callParkOrbit = m_conversation.Properties[ConversationProperty.CallParkOrbit] as CallParkOrbit;
+			m_logger.Trace($"[{CallReference}]Call has been parked on FriendlyOrbit:<{callParkOrbit?.FriendlyOrbit}> SafeRetrieveUri:<{callParkOrbit?.SafeRetrieveUri}>");
 			// A ParkFor started here already holds a context with the park-for contact. That
 			// contact is carried over, and the status and orbit details are replaced.
 			if (m_parkContextData == null)
-				m_parkContextData = new ParkContextData(ParkStatus.Parked, m_participant.DisplayNames.FirstOrDefault(), cpo?.FriendlyOrbit, cpo?.SafeRetrieveUri);
+				m_parkContextData = new ParkContextData(ParkStatus.Parked, m_participant.DisplayNames.FirstOrDefault(), callParkOrbit?.FriendlyOrbit, callParkOrbit?.SafeRetrieveUri);
 			else
-				m_parkContextData = new ParkContextData(ParkStatus.Parked, m_parkContextData.Caller, cpo?.FriendlyOrbit, cpo?.SafeRetrieveUri, m_parkContextData.ParkForContact);
+				m_parkContextData = new ParkContextData(ParkStatus.Parked, m_parkContextData.Caller, callParkOrbit?.FriendlyOrbit, callParkOrbit?.SafeRetrieveUri, m_parkContextData.ParkForContact);
 
 			m_eventSink.OnParkOrbit(this);
 			m_logger.Trace($"[{CallReference}]ProcessActiveParkedCall - {m_parkContextData}");

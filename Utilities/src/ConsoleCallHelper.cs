@@ -31,16 +31,16 @@ namespace Utilities
 
             //  Exceeds X seconds = max drawing priority of 9 
             //  Goes from 0 to X seconds
-            var secondsWaiting = DateTimeOffset.UtcNow.Subtract(startTime).TotalMilliseconds;
+            var millisecondsWaiting = DateTimeOffset.UtcNow.Subtract(startTime).TotalMilliseconds;
 
-            if (secondsWaiting >= maxToastTimeInMs)
+            if (millisecondsWaiting >= maxToastTimeInMs)
             {
                 return m_maxPriority;
             }
 
             // Scales linearly toward 9. For example, 15000 ms waited with a 30000 ms limit gives 9
             // × 0.5 = 4.5. A limit of 0 returns 9 at the check above.
-            var priority = m_maxPriority * (secondsWaiting / maxToastTimeInMs);
+            var priority = m_maxPriority * (millisecondsWaiting / maxToastTimeInMs);
             return priority;
         }
     }

@@ -31,9 +31,9 @@ namespace SkypeClient.Connector.Contacts
         }
 
         // Observable properties
-        public string Id => FromatUri(m_contact?.Uri);
+        public string Id => FormatUri(m_contact?.Uri);
 
-        private string FromatUri(string uri)
+        private string FormatUri(string uri)
         {
             if (string.IsNullOrWhiteSpace(uri))
             {

@@ -93,9 +93,9 @@ namespace SkypeClient.Connector.Queue
             }
         }
 
-        public void Subscribe(ContactSubscription subscribtion, string potentialNameToUse, SkypeConversation conv)
+        public void Subscribe(ContactSubscription subscription, string potentialNameToUse, SkypeConversation conv)
         {
-            if (subscribtion == null)
+            if (subscription == null)
                 return;
 
             try
@@ -111,8 +111,8 @@ namespace SkypeClient.Connector.Queue
                 if (m_taskSequencer != null)
                     m_taskSequencer.Schedule(20 * 1000, new Action(CheckStatus));
 
-                subscribtion.AddContact(m_contact);
-                subscribtion.Subscribe(ContactSubscriptionRefreshRate.High, SkypeContact.GetContactInformationTypes());
+                subscription.AddContact(m_contact);
+                subscription.Subscribe(ContactSubscriptionRefreshRate.High, SkypeContact.GetContactInformationTypes());
 
                 // Left unchanged if AddContact or Subscribe throws; the timer scheduled above
                 // still resolves the queue.

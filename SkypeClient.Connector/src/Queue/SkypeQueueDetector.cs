@@ -23,14 +23,14 @@ namespace SkypeClient.Connector.Queue
         private readonly ITaskSequencer m_taskSequencer;
         private readonly ILogger m_logger;
 
-        private ContactSubscription m_subscribtion;
+        private ContactSubscription m_subscription;
     
         public SkypeQueueDetector(ISkypeCommon skypeCommon, ITaskSequencer taskSequencer, ILogger logger)
         {
             m_skypeCommon = skypeCommon;
             m_taskSequencer = taskSequencer;
             m_logger = logger;
-            m_subscribtion = null;
+            m_subscription = null;
 
             m_queueContacts = new List<QueueContact>();
         }
@@ -193,13 +193,13 @@ namespace SkypeClient.Connector.Queue
                     if (string.IsNullOrWhiteSpace(queueName))
                         return;
 
-                    var queueContact1 = new QueueContact(contact, m_taskSequencer, m_logger);
+                    var newQueueContact = new QueueContact(contact, m_taskSequencer, m_logger);
                     // Contains uses reference equality, so this new object is always added; the
                     // lookup above is what prevents duplicates.
-                    if (!m_queueContacts.Contains(queueContact1))
-                        m_queueContacts.Add(queueContact1);
+                    if (!m_queueContacts.Contains(newQueueContact))
+                        m_queueContacts.Add(newQueueContact);
 
-                    if (queueContact1.Status != QueueContactStatus.Resolved)
+                    if (newQueueContact.Status != QueueContactStatus.Resolved)
                     {
                         // When the display name equals the URI after a three letter scheme, e.g.
                         // "sip:q@x" with name "q@x", the caller's localized calling group name is
@@ -214,12 +214,12 @@ namespace SkypeClient.Connector.Queue
 
 
                         // One subscription is created lazily and shared by all queue contacts.
-                        if (m_subscribtion == null)
+                        if (m_subscription == null)
                         {
-                            m_subscribtion = qSearchPassOnData.SkypeClient.ContactManager.CreateSubscription();
+                            m_subscription = qSearchPassOnData.SkypeClient.ContactManager.CreateSubscription();
                         }
 
-                        queueContact1.Subscribe(m_subscribtion, queueName, conversation);
+                        newQueueContact.Subscribe(m_subscription, queueName, conversation);
                     }
                 }
 

@@ -104,7 +104,7 @@ namespace SkypeClient.Connector.Search
 
                 // Taken in before this provider counts as answered, so the last answer sees every
                 // contact found when it decides on the auto-selection.
-                var found = BuildSearcResults(results);
+                var found = BuildSearchResults(results);
                 bool sendStop = false;
                 lock (m_outstandingSearchQueries)
                 {
@@ -161,7 +161,7 @@ namespace SkypeClient.Connector.Search
         /// Holds the subscription lock for the whole batch so presence updates and selections don't
         /// see a half-filled dictionary.
         /// </summary>
-        private IEnumerable<IUIActionableContact> BuildSearcResults(SearchResults results)
+        private IEnumerable<IUIActionableContact> BuildSearchResults(SearchResults results)
         {
             var uiResults=new List<IUIActionableContact>();
             lock (m_subscription)

@@ -18,14 +18,14 @@ namespace Utilities.Environment
         public void Execute()
         {
             // Process holds a native handle, so it is disposed after each sample.
-            using (var currentProcces = Process.GetCurrentProcess())
+            using (var currentProcess = Process.GetCurrentProcess())
             {
                 // Integer division truncates to whole megabytes, e.g. 5,767,168 bytes becomes 5.
-                int privateMemoryMegaBytes = (int)(currentProcces.PrivateMemorySize64 / (1024 * 1024));
-                int virtualMemoryMegaBytes = (int)(currentProcces.VirtualMemorySize64 / (1024 * 1024));
-                int workingSetMegaBytes = (int)(currentProcces.WorkingSet64 / (1024 * 1024));
-                int handleCount = currentProcces.HandleCount;
-                int threadCount = currentProcces.Threads.Count;
+                int privateMemoryMegaBytes = (int)(currentProcess.PrivateMemorySize64 / (1024 * 1024));
+                int virtualMemoryMegaBytes = (int)(currentProcess.VirtualMemorySize64 / (1024 * 1024));
+                int workingSetMegaBytes = (int)(currentProcess.WorkingSet64 / (1024 * 1024));
+                int handleCount = currentProcess.HandleCount;
+                int threadCount = currentProcess.Threads.Count;
 
                 // Short property names keep the line compact: H handles, P private, T threads, V
                 // virtual, W working set, memory in MB.
