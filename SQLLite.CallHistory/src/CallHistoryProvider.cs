@@ -51,10 +51,9 @@ namespace SQLLite.CallHistory
                     Directory.CreateDirectory( callHistoryDir );
                 }
 
-                var dataSource = string.Format("Data Source={0}", dbPath);
                 // SQLite creates the file on open if it does not exist, which is why only the
                 // directory has to be created first.
-                m_dbConnection = new SQLiteConnection(dataSource);
+                m_dbConnection = new SQLiteConnection(string.Format("Data Source={0}", dbPath));
                 m_dbConnection.Open();
                 var command = new SQLiteCommand(string.Format(
                     "CREATE TABLE IF NOT EXISTS {0} (id INTEGER PRIMARY KEY, {1} VARCHAR(64), {2} datetime, {3} VARCHAR(64), {4} VARCHAR(128), {5} VARCHAR(128), {6} VARCHAR(128), {7} VARCHAR(64))",

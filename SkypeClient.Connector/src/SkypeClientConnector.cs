@@ -242,9 +242,7 @@ namespace SkypeClient.Connector
 
         private void SkypeConversationAdded(object sender, ConversationManagerEventArgs e)
         {
-            Conversation conversation = e.Conversation;
-
-            AddConversation(conversation);
+            AddConversation(e.Conversation);
         }
 
         internal SkypeConversation AddConversation(Conversation conversation)

@@ -950,8 +950,7 @@ namespace SkypeClient.Connector
 				sb.SafeAppendLine(()=> $"  properties");
 				foreach (var p in m_conversation?.SelfParticipant?.Properties)
 				{
-					var key = p.Key;
-					ModelHelpers.GetObjectAsString(key.ToString(), sb, "    ", p.Value);
+					ModelHelpers.GetObjectAsString(p.Key.ToString(), sb, "    ", p.Value);
 				}
 				sb.SafeAppendLine(()=> $"  Settings");
 				foreach (var s in m_conversation.SelfParticipant?.Contact?.Settings)
@@ -967,8 +966,7 @@ namespace SkypeClient.Connector
 					sb.SafeAppendLine(()=> $"    properties");
 					foreach (var p in part.Properties)
 					{
-						var key = p.Key;
-						ModelHelpers.GetObjectAsString(key.ToString(), sb, "      ", p.Value);
+						ModelHelpers.GetObjectAsString(p.Key.ToString(), sb, "      ", p.Value);
 					}
 					sb.SafeAppendLine(()=> $"    Settings");
 					foreach (var s in part?.Contact?.Settings)
@@ -1144,8 +1142,7 @@ namespace SkypeClient.Connector
 					return contactCandidate;
 				}
 
-				var contactInfoObject = contactCandidate.GetContactInformation(ContactInformationType.ContactEndpoints);
-				var contactInfo = contactInfoObject as List<object>;
+				var contactInfo = contactCandidate.GetContactInformation(ContactInformationType.ContactEndpoints) as List<object>;
 				if (contactInfo == null)
 				{
 					return contactCandidate;
@@ -1185,8 +1182,7 @@ namespace SkypeClient.Connector
 				var contact = m_contactManager.GetContactByUri(contactId);
 				m_logger.Trace($"TryGetVoicemailEndpoint - ContactId:<{contactId}> - Found ContactUri:<{contact.Uri}>");
 
-				var contactInfoObject = contact.GetContactInformation(ContactInformationType.ContactEndpoints);
-				var contactInfo = contactInfoObject as List<object>;
+				var contactInfo = contact.GetContactInformation(ContactInformationType.ContactEndpoints) as List<object>;
 				if (contactInfo == null)
 				{
 					return contact;

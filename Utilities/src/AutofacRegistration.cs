@@ -16,7 +16,7 @@ namespace Utilities
         protected override void Load(ContainerBuilder builder)
         {
             builder.RegisterType<SerilogLogger>().As<ILogger>().SingleInstance();
-            // One instance, because 001 and 010 cast it back to ApplicationData and save it.
+            // One instance, because ApplicationCore and ViewModels cast it back to ApplicationData and save it.
             builder.RegisterType<ApplicationData>().As<IApplicationData>().SingleInstance();
             builder.RegisterType<ApplicationDataLoadAction>().As<IBatchAction>().SingleInstance();
             builder.RegisterType<HeartbeatAction>().As<IScheduledAction>().SingleInstance();

@@ -152,8 +152,7 @@ namespace Utilities
                         break;
                     }
 
-                    var entry       = m_commands[i];
-                    var command     = entry?.Target as CommandTracker;
+                    var command     = m_commands[i]?.Target as CommandTracker;
                     if(command != null)
                     {
                         command.InternalCanExecuteChanged.Raise(command);

@@ -40,8 +40,7 @@ namespace Utilities
 
             // Scales linearly toward 9. For example, 15000 ms waited with a 30000 ms limit gives 9
             // × 0.5 = 4.5. A limit of 0 returns 9 at the check above.
-            var priority = m_maxPriority * (millisecondsWaiting / maxToastTimeInMs);
-            return priority;
+            return m_maxPriority * (millisecondsWaiting / maxToastTimeInMs);
         }
     }
 }

@@ -89,8 +89,7 @@ namespace ApplicationCore.ContactNotification
             // A hide item with no payload or cancel action is pushed so any visible notification
             // for this contact is withdrawn.
             RemoveContact(contactId);
-            var notificationItem = m_notificationItemFactory(contactId, null, null);
-            m_hideNotificationSubject.OnNext(notificationItem);
+            m_hideNotificationSubject.OnNext(m_notificationItemFactory(contactId, null, null));
             m_logger.TraceStructured("NotifyMe tracking has been cancelled for contact {TrackedContact}", contactId);
         }
 

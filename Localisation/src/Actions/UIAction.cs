@@ -13,7 +13,7 @@ namespace Localisation.Actions
         public UIAction(ILibraryAction libAction)
         {
             ActionId = libAction.ActionId;
-            HotKey = libAction.HotKey == Key.None ? (Key?)null : libAction.HotKey;
+            HotKey = libAction.HotKey == Key.None ? null : libAction.HotKey;
             TitleResourceId = libAction.TitleResourceId;
             Emphasis = libAction.Emphasis;
         }

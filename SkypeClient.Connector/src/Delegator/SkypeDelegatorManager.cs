@@ -206,8 +206,7 @@ namespace SkypeClient.Connector.Delegator
             {
                 // Returns null when the contact is not found or has no display name; only an
                 // exception yields an empty string.
-                var name = m_skypeClient.ContactManager.GetContactByUri(uri)?.GetContactInformation(ContactInformationType.DisplayName) as string;
-                return name;
+                return m_skypeClient.ContactManager.GetContactByUri(uri)?.GetContactInformation(ContactInformationType.DisplayName) as string;
             }
             catch (Exception exc)
             {

@@ -85,8 +85,7 @@ namespace SkypeClient.Connector.Queue
             {
                 foreach (var conv in m_conversations)
                 {
-                    var conv1 = conv;
-                    m_taskSequencer.Execute(delegate { conv1.UpdateQueue(Name, m_contact.Uri); });
+                    m_taskSequencer.Execute(delegate { conv.UpdateQueue(Name, m_contact.Uri); });
                 }
 
                 m_conversations.Clear();
@@ -109,7 +108,7 @@ namespace SkypeClient.Connector.Queue
 
                 // Use a timer to allow the use of the queue name returned by the queue search, if the queue name has not been resolved within 20 sec
                 if (m_taskSequencer != null)
-                    m_taskSequencer.Schedule(20 * 1000, new Action(CheckStatus));
+                    m_taskSequencer.Schedule(20 * 1000, CheckStatus);
 
                 subscription.AddContact(m_contact);
                 subscription.Subscribe(ContactSubscriptionRefreshRate.High, SkypeContact.GetContactInformationTypes());

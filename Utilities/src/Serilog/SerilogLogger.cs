@@ -185,14 +185,12 @@ namespace Utilities.Serilog
         public bool CanLog(LoggingLevel level)
         {
             // Any level not mapped below is checked as Information.
-            var seriLogLevel = SeriLogLevel(level);
-            return m_logger.IsEnabled(seriLogLevel);
+            return m_logger.IsEnabled(SeriLogLevel(level));
         }
 
         public void SetLoggingLevel(LoggingLevel level)
         {
-            var seriLogLevel = SeriLogLevel(level);
-            SerilogConfig.ChangeLogLevel(seriLogLevel);
+            SerilogConfig.ChangeLogLevel(SeriLogLevel(level));
         }
 
         /// <summary>
