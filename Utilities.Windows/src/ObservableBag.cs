@@ -352,18 +352,18 @@ namespace Utilities.Windows
         void ISyncedObservableList<TItem>.InsertRange(int index, IEnumerable<TItem> collection)
         {
             // Items are inserted at increasing positions, which keeps their input order. Example:
-            // index 2 with three items places them at 2, 3 and 4, leaving itemsAdded at 5.
-            var itemsAdded = index;
+            // index 2 with three items places them at 2, 3 and 4, leaving insertIndex at 5.
+            var insertIndex = index;
             using (new ChangeNotificationSuppressor(m_collection))
             {
                 foreach (var item in collection)
                 {
-                    m_collection.Insert(itemsAdded, item);
-                    itemsAdded++;
+                    m_collection.Insert(insertIndex, item);
+                    insertIndex++;
                 }
             }
             // One Reset replaces the per-item events, and only if anything was inserted.
-            if (itemsAdded > index)
+            if (insertIndex > index)
             {
                 m_collection.NotifyCollectionReset();
             }

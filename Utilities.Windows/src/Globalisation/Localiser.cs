@@ -19,7 +19,7 @@ namespace Utilities.Windows.Globalisation
         /// This must be set through SetResourceLookup before any lookup at run time; there is no
         /// default.
         /// </summary>
-        private static IResourceLookup m_resourceManager;
+        private static IResourceLookup m_resourceLookup;
 
 		/// <summary>
 		/// Gets the localised string for the specified key, or a placeholder value
@@ -29,7 +29,7 @@ namespace Utilities.Windows.Globalisation
 		/// <returns>The localised string.</returns>
 		public static string GetLocalisedText(string key)
 		{
-            if (m_resourceManager == null)
+            if (m_resourceLookup == null)
 			{
 				// In the designer no lookup is configured, so the key is shown in angle brackets.
 				// For example, "Save" becomes "<Save>".
@@ -42,7 +42,7 @@ namespace Utilities.Windows.Globalisation
 				throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "Attempting to retrieve localised text for key '{0}' when the resource manager instance has not been set.", key));
 			}
 
-            return m_resourceManager.Lookup(key);
+            return m_resourceLookup.Lookup(key);
 		}
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Utilities.Windows.Globalisation
             if (resourceLookup == null)
                 throw new ArgumentNullException(nameof(resourceLookup));
 
-            m_resourceManager = resourceLookup;
+            m_resourceLookup = resourceLookup;
         }
 	}
 }

@@ -23,7 +23,7 @@ namespace ViewModels.ContextualAction
         private bool m_isExecutable = true;
         private bool m_isAdvancedExecutable = true;
         private bool m_isDefault;
-        private KeyGesture m_hotKey;
+        private KeyGesture m_shortCutKey;
 
         protected ContextualAction(string label = "",
                                    string details = "",
@@ -110,8 +110,8 @@ namespace ViewModels.ContextualAction
 
         public virtual KeyGesture ShortCutKey
         {
-            get { return m_hotKey; }
-            set { SetAndRaiseIfChanged(ref m_hotKey, value); }
+            get { return m_shortCutKey; }
+            set { SetAndRaiseIfChanged(ref m_shortCutKey, value); }
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace ViewModels.MainWindow
         private Action m_defaultAction;
         private double m_maxPriorityMilliSeconds = TimeSpan.FromSeconds(15).TotalMilliseconds;
         private double m_callPriority;
-        private readonly IDisposable m_transitionTicker;
+        private readonly IDisposable m_transitionSubscription;
         private string m_callInformationDisplayString;
 
         public CallBaseViewModel(
@@ -70,7 +70,7 @@ namespace ViewModels.MainWindow
             // Transition Ticker used to update the priority for the call which in turn might 
             // trigger the update of the priority display timer - the timer will also be updated every second 
             // in the OnTimerTick method below
-            m_transitionTicker =
+            m_transitionSubscription =
                 transitionTicker.GetTicker()
                     .ObserveOnUIDispatcher()
                     .Subscribe(t => { UpdatePriority(); });
@@ -189,7 +189,7 @@ namespace ViewModels.MainWindow
             if (disposing)
             {
                 m_secondTicker.OnTick -= OnTimerTick;
-                m_transitionTicker.Dispose();
+                m_transitionSubscription.Dispose();
             }
             m_isDisposed = true;
         }

@@ -72,13 +72,13 @@ namespace ViewModels.MainWindow
                 {
                     // The script is compiled in memory on every screen pop, so script edits take
                     // effect on the next call.
-                    CompilerParameters cp = new CompilerParameters
+                    CompilerParameters compilerParameters = new CompilerParameters
                     {
                         GenerateInMemory = true
                     };
 
                     CompilerResults compilerResults =
-                        csCodeProvider.CompileAssemblyFromSource(cp, new[] { scriptContents });
+                        csCodeProvider.CompileAssemblyFromSource(compilerParameters, new[] { scriptContents });
 
                     if (compilerResults.Errors.HasErrors)
                     {
@@ -92,8 +92,8 @@ namespace ViewModels.MainWindow
 
                     // The script must define a top-level public class UrlBuilder with a
                     // parameterless constructor and a BuildUrl method.
-                    Type myType = compilerResults.CompiledAssembly.GetType("UrlBuilder");
-                    object urlBuilder = Activator.CreateInstance(myType);
+                    Type urlBuilderType = compilerResults.CompiledAssembly.GetType("UrlBuilder");
+                    object urlBuilder = Activator.CreateInstance(urlBuilderType);
 
                     string name = args.Name.Trim();
                     
@@ -107,13 +107,13 @@ namespace ViewModels.MainWindow
 
                     // Name and Address are only set when the script declares them as public
                     // writable instance properties.
-                    var prop = myType.GetProperty("Name", BindingFlags.Instance | BindingFlags.Public);
+                    var prop = urlBuilderType.GetProperty("Name", BindingFlags.Instance | BindingFlags.Public);
                     if (null != prop && prop.CanWrite)
                     {
                         prop.SetValue(urlBuilder, name, null);
                     }
 
-                    prop = myType.GetProperty("Address", BindingFlags.Instance | BindingFlags.Public);
+                    prop = urlBuilderType.GetProperty("Address", BindingFlags.Instance | BindingFlags.Public);
                     if (null != prop && prop.CanWrite)
                     {
                         prop.SetValue(urlBuilder, args.Address, null);
@@ -122,7 +122,7 @@ namespace ViewModels.MainWindow
                     m_logger.Trace(string.Format("Build screenpop url for Name:<{0} Address:<{1}>", name, args.Address));
 
                     // A null result from BuildUrl throws here and is logged by the catch below.
-                    url = myType.GetMethod("BuildUrl")
+                    url = urlBuilderType.GetMethod("BuildUrl")
                                 .Invoke(urlBuilder, new object[] { })
                                 .ToString();
                 }

@@ -69,9 +69,9 @@ namespace ViewModels.NotificationService
         {
             // Ids are compared ordinally, ignoring case, so a second show for an Id that is
             // already showing is ignored. For example, "abc" and "ABC" count as the same toast.
-            INotificationViewModel notificationdViewModel = m_slices.FirstOrDefault(s => string.Compare(s.Id, slice.Id, StringComparison.OrdinalIgnoreCase) == 0);
+            INotificationViewModel existingNotification = m_slices.FirstOrDefault(s => string.Compare(s.Id, slice.Id, StringComparison.OrdinalIgnoreCase) == 0);
             
-            if (notificationdViewModel == null && slice?.Item != null && slice.Item is IUIActionableContact)
+            if (existingNotification == null && slice?.Item != null && slice.Item is IUIActionableContact)
             {
                 var actionableContact = (IUIActionableContact)slice.Item;
                 IContactViewModel contact = m_contactViewModelFactory();

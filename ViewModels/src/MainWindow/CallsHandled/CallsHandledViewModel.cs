@@ -181,10 +181,10 @@ namespace ViewModels.MainWindow.CallsHandled
         /// </summary>
         private void OnHandledCallAdded(HandledCallAddedEventArgs args)
         {
-            var items = FindCall(args.UICall);
-            if (items != null)
+            var existingCall = FindCall(args.UICall);
+            if (existingCall != null)
             {
-                items.SetCall(args.UICall, args.CallAction, args.DefaultAction);
+                existingCall.SetCall(args.UICall, args.CallAction, args.DefaultAction);
                 return;
             }
 
@@ -280,10 +280,10 @@ namespace ViewModels.MainWindow.CallsHandled
             {
                 m_selectedCall = value;
 
-                var commandAction = m_selectedCall?.SelectionCommand;
-                if (commandAction != null && commandAction.CanExecute(null))
+                var selectionCommand = m_selectedCall?.SelectionCommand;
+                if (selectionCommand != null && selectionCommand.CanExecute(null))
                 {
-                    commandAction.Execute(m_selectedCall?.CallReference);
+                    selectionCommand.Execute(m_selectedCall?.CallReference);
                 }
             }
         }

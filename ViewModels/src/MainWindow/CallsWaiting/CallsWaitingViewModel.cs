@@ -74,10 +74,10 @@ namespace ViewModels.MainWindow.CallsWaiting
       {
         // Selecting a call runs its selection command straight away, passing its call reference.
         m_selectedCall = value;
-        var call = m_selectedCall?.SelectionCommand;
-        if (call != null && call.CanExecute(null))
+        var selectionCommand = m_selectedCall?.SelectionCommand;
+        if (selectionCommand != null && selectionCommand.CanExecute(null))
         {
-          call.Execute(m_selectedCall?.CallReference);
+          selectionCommand.Execute(m_selectedCall?.CallReference);
         }
       }
     }
@@ -95,15 +95,15 @@ namespace ViewModels.MainWindow.CallsWaiting
       }
     }
 
-    private void OnCallAdded(WaitingCallAddedEventArgs call)
+    private void OnCallAdded(WaitingCallAddedEventArgs args)
     {
       // A repeated add for a known call reference updates the existing view-model rather than
       // adding a duplicate.
-      var existingCall = FindCall(call.UICall);
+      var existingCall = FindCall(args.UICall);
 
       if (existingCall != null)
       {
-        existingCall.SetCall(call.UICall, call.CallAction, call.DefaultAction);
+        existingCall.SetCall(args.UICall, args.CallAction, args.DefaultAction);
         return;
       }
 
@@ -111,7 +111,7 @@ namespace ViewModels.MainWindow.CallsWaiting
       {
         // The factory returns an Owned wrapper; it is kept so the lifetime scope can be disposed
         // when the call leaves.
-        var ownedCall = m_waitingCallViewModelFactory(call.UICall, call.CallAction, call.DefaultAction);
+        var ownedCall = m_waitingCallViewModelFactory(args.UICall, args.CallAction, args.DefaultAction);
 
         m_ownedCalls.Add(ownedCall);
         m_calls.Add(ownedCall.Value);
@@ -121,9 +121,9 @@ namespace ViewModels.MainWindow.CallsWaiting
       NumberOfWaitingCalls = m_calls.Count;
     }
 
-    private void OnCallRemoved(WaitingCallRemovedEventArgs call)
+    private void OnCallRemoved(WaitingCallRemovedEventArgs args)
     {
-      var viewModel = FindCall(call.UICall);
+      var viewModel = FindCall(args.UICall);
 
       if (viewModel == null)
       {

@@ -71,7 +71,7 @@ namespace ViewModels.MainWindow.Statistics
         {
             // Untitled entries and empty queues are dropped here; the untitled entry is shown
             // separately as direct inbound.
-            List<QueueStatistics> names = queueStatistics
+            List<QueueStatistics> namedQueues = queueStatistics
                                             .Where(qs => !string.IsNullOrWhiteSpace(qs.Title)
                                                       && 0 < qs.QueueCallCount)
                                             .OrderByDescending(qs => qs.QueueCallCount)
@@ -79,13 +79,13 @@ namespace ViewModels.MainWindow.Statistics
 
             // With up to four queues all are shown; with five or more the top three are shown and
             // the rest merged into "other".
-            bool hasMouthful = 4 < names.Count;
+            bool hasOtherQueues = 4 < namedQueues.Count;
 
-            List<QueueStatistics> topThree = hasMouthful
-                                             ? names.Take(3).ToList()
-                                             : names.ToList();
-            int sumOfOthers = hasMouthful
-                                ? names.Skip(3).Sum(x => x.QueueCallCount)
+            List<QueueStatistics> shownQueues = hasOtherQueues
+                                             ? namedQueues.Take(3).ToList()
+                                             : namedQueues.ToList();
+            int sumOfOthers = hasOtherQueues
+                                ? namedQueues.Skip(3).Sum(x => x.QueueCallCount)
                                 : 0;
 
             // The total includes the untitled direct-inbound entry.
@@ -103,18 +103,18 @@ namespace ViewModels.MainWindow.Statistics
             int availableColor = 2;
             uint usedColors = 0U;
 
-            foreach (QueueStatistics queueName in topThree)
+            foreach (QueueStatistics queue in shownQueues)
             {
-                int colorIndex = GetColorIndex(queueName.Title, usedColors);
+                int colorIndex = GetColorIndex(queue.Title, usedColors);
                 usedColors |= (1U << colorIndex);
                 if (colorIndex == availableColor)
                 {
                     ++availableColor;
                 }
-                itemSource.Add(new QueueCallCount(queueName.Title, 
+                itemSource.Add(new QueueCallCount(queue.Title, 
                                                   subtitle, 
-                                                  queueName.QueueCallCount, 
-                                                  (int)(queueName.QueueCallCount * weightMultiplier), colorIndex));
+                                                  queue.QueueCallCount, 
+                                                  (int)(queue.QueueCallCount * weightMultiplier), colorIndex));
             }
 
             // "Other queues" always uses colour 1 and direct inbound colour 0, so queue bars start

@@ -16,7 +16,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 {
 	public class DetailedContactViewModel : Utilities.Observable, IDetailedContactViewModel
 	{
-		private IDisposable m_endPoint;
+		private IDisposable m_endpointsSubscription;
 
 		public ObservableBag<IContactEndpointViewModel> Addresses { get; } =
 			new ObservableBag<IContactEndpointViewModel>();
@@ -64,7 +64,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 
 			// Kept so the endpoint subscription is held by this view model; the list is rebuilt on
 			// every contact event.
-			m_endPoint = detailedContactObservable.Select(c => c.EndPoints).Subscribe(OnNext);
+			m_endpointsSubscription = detailedContactObservable.Select(c => c.EndPoints).Subscribe(OnEndpointsChanged);
 		}
 
 		public ReadOnlyReactiveProperty<Contracts.Skype_Connector.Enums.SkypeContactAvailability> Availability { get; }
@@ -195,19 +195,19 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
 		/// Replaces the whole address list; a null endpoint sequence would throw here, an empty one
 		/// leaves the list empty.
 		/// </summary>
-		private void OnNext(IEnumerable<IUIActionableEndpoint> contactEndpoints)
+		private void OnEndpointsChanged(IEnumerable<IUIActionableEndpoint> contactEndpoints)
 		{
 			Addresses.Clear();
 
-			var temp = new List<IContactEndpointViewModel>();
+			var endpointViewModels = new List<IContactEndpointViewModel>();
 			foreach (var contactEndpoint in contactEndpoints)
 			{
-				temp.Add(m_endpointFactory(contactEndpoint));
+				endpointViewModels.Add(m_endpointFactory(contactEndpoint));
 			}
 
 			// Adds the new items in one call after building them aside, rather than one change per
 			// endpoint.
-			Addresses.AddRange(temp);
+			Addresses.AddRange(endpointViewModels);
 		}
 	}
 }

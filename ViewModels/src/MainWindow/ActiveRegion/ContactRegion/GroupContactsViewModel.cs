@@ -70,12 +70,12 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
 
       // Sort order is set on the default view, so every binding to these collections sees groups
       // by Priority then GroupName.
-      var vw = (ListCollectionView)CollectionViewSource.GetDefaultView(ContactGroups);
-      vw.SortDescriptions.Add(new SortDescription("Priority", ListSortDirection.Ascending));
-      vw.SortDescriptions.Add(new SortDescription("GroupName", ListSortDirection.Ascending));
+      var groupsView = (ListCollectionView)CollectionViewSource.GetDefaultView(ContactGroups);
+      groupsView.SortDescriptions.Add(new SortDescription("Priority", ListSortDirection.Ascending));
+      groupsView.SortDescriptions.Add(new SortDescription("GroupName", ListSortDirection.Ascending));
 
-      var vw2 = (ListCollectionView)CollectionViewSource.GetDefaultView(GroupContacts);
-      vw2.SortDescriptions.Add(new SortDescription("Line1", ListSortDirection.Ascending));
+      var contactsView = (ListCollectionView)CollectionViewSource.GetDefaultView(GroupContacts);
+      contactsView.SortDescriptions.Add(new SortDescription("Line1", ListSortDirection.Ascending));
     }
 
     #endregion
@@ -191,8 +191,8 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
         SelectedGroup = null;
       }
 
-      var result = ContactGroups.FirstOrDefault(g => string.Equals(groupToRemoveId, g.GroupId, StringComparison.Ordinal));
-      if (result != null)
+      var existingGroup = ContactGroups.FirstOrDefault(g => string.Equals(groupToRemoveId, g.GroupId, StringComparison.Ordinal));
+      if (existingGroup != null)
       {
         // Guarded by the lookup above so RemoveWhere runs only when a matching group exists.
         ContactGroups.RemoveWhere(g => string.Equals(g.GroupId, groupToRemoveId, StringComparison.Ordinal), true);
@@ -213,9 +213,9 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
         return;
       }
 
-      foreach (var existingContact in groupContactsArgs.Contacts)
+      foreach (var contact in groupContactsArgs.Contacts)
       {
-        var contactId = existingContact.Contact.Id;
+        var contactId = contact.Contact.Id;
 
         IContactViewModel contactViewModel;
         // Find-or-add runs under the bag's lock so two batches cannot add the same contact id
@@ -233,7 +233,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
 
         // Called outside the lock; an existing view model is updated in place rather than
         // replaced.
-        contactViewModel.SetContact(existingContact.Contact, existingContact.ContactAction);
+        contactViewModel.SetContact(contact.Contact, contact.ContactAction);
       }
     }
 

@@ -35,8 +35,8 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
     private volatile int m_currentQueryId;
 
     private bool m_noResultsFound;
-    private IDisposable m_search;
-    private string m_searching;
+    private IDisposable m_searchSubscription;
+    private string m_lastSearchText;
     private IContactViewModel m_selectedSearchResult;
 
     #endregion
@@ -142,16 +142,16 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
 
     private void ClearSearchQuery()
     {
-      if (m_search != null)
+      if (m_searchSubscription != null)
       {
-        m_search.DisposeIfDisposable();
-        m_search = null;
+        m_searchSubscription.DisposeIfDisposable();
+        m_searchSubscription = null;
       }
     }
 
     private void OnSearchRequest(string searchText)
     {
-      m_searching = searchText;
+      m_lastSearchText = searchText;
       NoResultsFound = false;
       // Captured before the reset below so a blank search can report which query was cleared.
       var currentQueryId = m_currentQueryId;
@@ -175,7 +175,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
         m_logger.Trace($"User requested searchText:<{searchText}>, QueryId:<{searchResultsProvider.QueryId}>");
         //We want to empty the UI result list before we subscribe to a new search, but we want to make sure theres some cleanup still occuring to make sure we close
         //any searchresults still connected
-        m_search = searchResultsProvider.Results.Subscribe(OnSearchResults);
+        m_searchSubscription = searchResultsProvider.Results.Subscribe(OnSearchResults);
 
         return;
       }
@@ -215,7 +215,7 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
       }
       // Only a non-blank search with an empty list counts as no results, so a cleared box never
       // shows the flag.
-      NoResultsFound = !string.IsNullOrWhiteSpace(m_searching) && !SearchResults.Any();
+      NoResultsFound = !string.IsNullOrWhiteSpace(m_lastSearchText) && !SearchResults.Any();
     }
     
     private void OnClearSearch()

@@ -44,10 +44,10 @@ namespace ViewModels.MainWindow.ActiveRegion.SecondaryCalls
             {
                 m_selectedCall = value;
 
-                var commandAction = m_selectedCall?.SelectionCommand;
-                if (commandAction != null && commandAction.CanExecute(null))
+                var selectionCommand = m_selectedCall?.SelectionCommand;
+                if (selectionCommand != null && selectionCommand.CanExecute(null))
                 {
-                    commandAction.Execute(m_selectedCall?.CallReference);
+                    selectionCommand.Execute(m_selectedCall?.CallReference);
                 }
             }
         }
@@ -67,12 +67,12 @@ namespace ViewModels.MainWindow.ActiveRegion.SecondaryCalls
         /// <summary>
         /// A known call is updated in place, so repeated add events never list one call twice.
         /// </summary>
-        private void OnSecondaryCallAdded(SecondaryCallAddedEventArgs call)
+        private void OnSecondaryCallAdded(SecondaryCallAddedEventArgs args)
         {
-            var secondaryCallViewModel = FindCall(call.UICall);
+            var secondaryCallViewModel = FindCall(args.UICall);
             if (secondaryCallViewModel != null)
             {
-                secondaryCallViewModel.SetCall(call.UICall, call.CallAction, call.DefaultAction);
+                secondaryCallViewModel.SetCall(args.UICall, args.CallAction, args.DefaultAction);
                 return;
             }
 
@@ -80,7 +80,7 @@ namespace ViewModels.MainWindow.ActiveRegion.SecondaryCalls
             {
                 // The factory returns a plain instance, not Owned, so its disposal happens only
                 // through DisposeIfDisposable on removal.
-                m_secondaryCalls.Add(m_secondaryCallViewModelFactory(call.UICall, call.CallAction, call.DefaultAction, call.Type));
+                m_secondaryCalls.Add(m_secondaryCallViewModelFactory(args.UICall, args.CallAction, args.DefaultAction, args.Type));
             }
         }
 
@@ -88,9 +88,9 @@ namespace ViewModels.MainWindow.ActiveRegion.SecondaryCalls
         /// An unknown call is ignored; otherwise the entry is removed under the lock and disposed
         /// afterwards.
         /// </summary>
-        private void OnSecondaryCallRemoved(SecondaryCallRemovedEventArgs call)
+        private void OnSecondaryCallRemoved(SecondaryCallRemovedEventArgs args)
         {
-            var secondaryCallViewModel = FindCall(call.UICall);
+            var secondaryCallViewModel = FindCall(args.UICall);
             if (secondaryCallViewModel == null)
             {
                 return;
