@@ -18,9 +18,7 @@ namespace Utilities.Windows
         /// </summary>
         static HelpManager()
         {
-            CommandBinding commandBinding = new CommandBinding(ApplicationCommands.Help, Executed);
-
-            CommandManager.RegisterClassCommandBinding(typeof (FrameworkElement), commandBinding);
+            CommandManager.RegisterClassCommandBinding(typeof (FrameworkElement), new CommandBinding(ApplicationCommands.Help, Executed));
         }
 
         /// <summary>
@@ -50,9 +48,7 @@ namespace Utilities.Windows
                 return;
             }
 
-            int id = GetId(element);
-
-            ShowHelp(id);
+            ShowHelp(GetId(element));
 
         }
 

@@ -8,7 +8,7 @@ using Contracts;
 
 namespace Utilities.Windows
 {
-    using Environment = System.Environment; // not the namespace Utilities.Environment of 005
+    using Environment = System.Environment; // not the namespace Utilities.Environment
     /// <summary>
     /// Exposes process, machine, session and folder details, and the process exit paths, behind
     /// IRunTimeAccessor.
@@ -182,9 +182,7 @@ namespace Utilities.Windows
                     NativeMethods.WTSFreeMemory(buffer);
             }
 
-            clientMachineName = clientMachineName ?? Environment.MachineName;
-
-            return clientMachineName;
+            return clientMachineName ?? Environment.MachineName;
         }
 
         public DateTime GetCurrentTime() => DateTime.Now;

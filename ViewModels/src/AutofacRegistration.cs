@@ -110,7 +110,7 @@ namespace ViewModels
 
             builder.RegisterType<InboundCallsStats>().As<IInboundCallsStats>().SingleInstance();
 
-            // The timers of the call view models, and the registry ScreenpopManager reads (005).
+            // The timers of the call view models, and the registry ScreenpopManager reads.
             builder.RegisterType<SecondTicker>().As<ISecondTicker>().SingleInstance();
             builder.RegisterType<UITransitionTicker>().As<IUITransitionTicker>().SingleInstance();
             builder.RegisterType<RegistryAccessor>().As<IRegistryAccessor>().SingleInstance();

@@ -8,7 +8,7 @@ using Contracts;
 
 namespace Utilities.Windows.Exception
 {
-    using Environment = System.Environment; // not the namespace Utilities.Environment of 005
+    using Environment = System.Environment; // not the namespace Utilities.Environment
     /// <summary>
     /// Autofac calls Start when the container is built, so the handlers are hooked at that point.
     /// Application.Current must already exist, or registration throws.

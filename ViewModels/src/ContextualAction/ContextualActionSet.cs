@@ -96,11 +96,10 @@ namespace ViewModels.ContextualAction
 
       lock (m_actionsSection)
       {
-        // Every action must implement IDisposable, or the cast throws partway through.
         foreach (IContextualAction action in m_actions)
         {
           action.RequestPlacingUpdate -= OnActionRequestsPlacingUpdate;
-          ((IDisposable)action).Dispose();
+          action.Dispose();
         }
 
         m_actions.Clear();

@@ -29,8 +29,7 @@ namespace ViewModels.Help
 
             if (!File.Exists(helpPath))
             {
-                CultureInfo parentCulture = uiCulture.Parent;
-                helpPath = Path.Combine(m_helpDirectory, parentCulture.Name, m_helpFile);
+                helpPath = Path.Combine(m_helpDirectory, uiCulture.Parent.Name, m_helpFile);
             }
 
             if (!File.Exists(helpPath))

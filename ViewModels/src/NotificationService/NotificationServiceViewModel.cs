@@ -78,8 +78,7 @@ namespace ViewModels.NotificationService
                 // The contact's own action and the toast's call command both use the same
                 // ContactAction.
                 contact.SetContact(actionableContact.Contact, actionableContact.ContactAction);
-                INotificationViewModel notificationVmFactory = m_contactNotificationViewModelFactory(contact, actionableContact.ContactAction, slice.CancelNotificationAction);
-                m_slices.Add(notificationVmFactory);
+                m_slices.Add(m_contactNotificationViewModelFactory(contact, actionableContact.ContactAction, slice.CancelNotificationAction));
             }
         }
 

@@ -121,16 +121,14 @@ namespace ViewModels.MainWindow.Statistics
             // at 2.
             if (0 < sumOfOthers)
             {
-                string otherQueues = m_resourceLookup.Lookup("Stats_OtherQueues");
-                itemSource.Add(new QueueCallCount(otherQueues, subtitle, sumOfOthers, 
+                itemSource.Add(new QueueCallCount(m_resourceLookup.Lookup("Stats_OtherQueues"), subtitle, sumOfOthers, 
                                                   (int)(sumOfOthers * weightMultiplier), 1));
             }
 
             QueueStatistics inboundCallQueueStats = queueStatistics.FirstOrDefault(qs => string.IsNullOrWhiteSpace(qs.Title));
             if (null != inboundCallQueueStats)
             {
-                string callsNotFromQueuesTitle = m_resourceLookup.Lookup("Stats_DirectInbound");
-                itemSource.Add(new QueueCallCount(callsNotFromQueuesTitle, subtitle, inboundCallQueueStats.QueueCallCount,
+                itemSource.Add(new QueueCallCount(m_resourceLookup.Lookup("Stats_DirectInbound"), subtitle, inboundCallQueueStats.QueueCallCount,
                                                   (int) (inboundCallQueueStats.QueueCallCount * weightMultiplier), 0));
             }
 

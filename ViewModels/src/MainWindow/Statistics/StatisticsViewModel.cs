@@ -65,7 +65,7 @@ namespace ViewModels.MainWindow.Statistics
     }
 
     /// <summary>
-    /// A value indicating whether the call stats should be shown (CC-5144)
+    /// A value indicating whether the call stats should be shown
     /// </summary>
     public bool ShowCallStats
     {

@@ -44,10 +44,9 @@ namespace ViewModels.MainWindow.ActiveRegion.ActivePanel
                 {
                     if (PrimaryCall?.Value?.CurrentStartTime != null)
                     {
-                        var startTime = PrimaryCall.Value.CurrentStartTime;
                         // The elapsed time is the tick timestamp minus the call start; a start of
                         // 10:00:00 and a tick at 10:01:05 give 1 min 5 s.
-                        return x.Timestamp - startTime;
+                        return x.Timestamp - PrimaryCall.Value.CurrentStartTime;
                     }
                     return TimeSpan.Zero;
                 });

@@ -61,12 +61,11 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
       // touching the bound collections.
       applicationEventBroker.ClearUI.ObserveOnUIDispatcher().Subscribe(x => OnClearUI());
 
-      var configurationEventsForMainWindow = activeRegionEvents.ActiveRegionActiveCallChanged
-                                                               .Select(x => x.RelatedContent)
-                                                               .ObserveOnUIDispatcher();
-
       //Listen to RMT and MRD events to clear selected contact group item
-      configurationEventsForMainWindow.Subscribe(ClearSelectedItem);
+      activeRegionEvents.ActiveRegionActiveCallChanged
+                        .Select(x => x.RelatedContent)
+                        .ObserveOnUIDispatcher()
+                        .Subscribe(ClearSelectedItem);
 
       // Sort order is set on the default view, so every binding to these collections sees groups
       // by Priority then GroupName.

@@ -31,8 +31,7 @@ namespace ViewModels.MainWindow.ActiveRegion.SecondaryCalls
 
             // The default view of the bag is cast to ListCollectionView; CustomSort sorts without
             // changing the order of the underlying bag.
-            var sortView = ((ListCollectionView)CollectionViewSource.GetDefaultView(SecondaryCalls));
-            sortView.CustomSort = CallComparer.Default;
+            ((ListCollectionView)CollectionViewSource.GetDefaultView(SecondaryCalls)).CustomSort = CallComparer.Default;
         }
 
         public IEnumerable<ISecondaryCallViewModel> SecondaryCalls => m_secondaryCalls;
