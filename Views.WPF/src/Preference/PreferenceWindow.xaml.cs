@@ -22,10 +22,10 @@ namespace Views.WPF.Preference
         {
             // This runs on every activation. If DataContext has been replaced by another type, the
             // call is skipped.
-            IDialogBoxViewModel diag_vm = DataContext as IDialogBoxViewModel;
-            if (diag_vm != null)
+            IDialogBoxViewModel dialogViewModel = DataContext as IDialogBoxViewModel;
+            if (dialogViewModel != null)
             {
-                diag_vm.OnActivated();
+                dialogViewModel.OnActivated();
             }
         }
     }

@@ -76,10 +76,10 @@ namespace Views.WPF.Windows
             // The template must be applied before its named parts can be found.
             window.ApplyTemplate();
 
-            var titlebar = window.Template.FindName("PART_Caption", window) as System.Windows.Controls.Grid;
+            var caption = window.Template.FindName("PART_Caption", window) as System.Windows.Controls.Grid;
             // The menu opens at the window's left edge just below the caption. The system caption
             // height is used when PART_Caption is absent.
-            double captionheight = (titlebar != null ? titlebar.ActualHeight : SystemParameters.WindowCaptionHeight);
+            double captionheight = (caption != null ? caption.ActualHeight : SystemParameters.WindowCaptionHeight);
 
             SystemCommands.ShowSystemMenu((Window) e.Parameter, new Point(window.Left, window.Top + captionheight));
         }

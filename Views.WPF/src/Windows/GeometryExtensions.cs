@@ -56,7 +56,7 @@ namespace Views.WPF.Windows
             return new Size(size.Width, size.Height);
         }
 
-        public static System.Drawing.Size AsDrawingsize(this Size size)
+        public static System.Drawing.Size AsDrawingSize(this Size size)
         {
             return new System.Drawing.Size(
                 (int) Math.Round(size.Width),
@@ -70,7 +70,7 @@ namespace Views.WPF.Windows
 
         public static System.Drawing.Rectangle AsDrawingRect(this Rect rect)
         {
-            return new System.Drawing.Rectangle(AsDrawingPoint(rect.TopLeft), AsDrawingsize(rect.Size));
+            return new System.Drawing.Rectangle(AsDrawingPoint(rect.TopLeft), AsDrawingSize(rect.Size));
         }
 
         public static Vector AsVector(this Point point)

@@ -60,17 +60,17 @@ namespace Views.WPF.Windows
 
         private static void OnTargetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HiddenIfOverlappingBehavior obj = (HiddenIfOverlappingBehavior) d;
-            if (obj.m_targetElement != null)
+            HiddenIfOverlappingBehavior behavior = (HiddenIfOverlappingBehavior) d;
+            if (behavior.m_targetElement != null)
             {
-                obj.m_targetElement.LayoutUpdated -= obj.OnLayoutUpdated;
+                behavior.m_targetElement.LayoutUpdated -= behavior.OnLayoutUpdated;
             }
 
-            obj.m_targetElement = e.NewValue as FrameworkElement;
+            behavior.m_targetElement = e.NewValue as FrameworkElement;
 
-            if (obj.m_targetElement != null)
+            if (behavior.m_targetElement != null)
             {
-                obj.m_targetElement.LayoutUpdated += obj.OnLayoutUpdated;
+                behavior.m_targetElement.LayoutUpdated += behavior.OnLayoutUpdated;
             }
         }
     }

@@ -667,34 +667,34 @@ namespace Views.WPF.Windows
 
         private static void OnBlurRadiusChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var control = (WindowDropShadowBehavior)d;
+            var behavior = (WindowDropShadowBehavior)d;
 
             // Before initialization there is no source visual or brushes to update. The new value
             // is picked up when Initialize runs.
-            if (control.m_shadowEffect == null || control.m_windows.Count == 0)
+            if (behavior.m_shadowEffect == null || behavior.m_windows.Count == 0)
             {
                 return;
             }
 
-            control.UpdateSourceVisual();
-            control.UpdateWindowPositions();
-            control.UpdateBrushViewBoxes();
-            control.UpdateColumnsAndRowsInWindowGrids();
+            behavior.UpdateSourceVisual();
+            behavior.UpdateWindowPositions();
+            behavior.UpdateBrushViewBoxes();
+            behavior.UpdateColumnsAndRowsInWindowGrids();
         }
 
         private static void OnShadowDepthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var control = (WindowDropShadowBehavior)d;
+            var behavior = (WindowDropShadowBehavior)d;
 
-            if (control.m_shadowEffect == null || control.m_windows.Count == 0)
+            if (behavior.m_shadowEffect == null || behavior.m_windows.Count == 0)
             {
                 return;
             }
 
-            control.UpdateSourceVisual();
-            control.UpdateWindowPositions();
-            control.UpdateBrushViewBoxes();
-            control.UpdateColumnsAndRowsInWindowGrids();
+            behavior.UpdateSourceVisual();
+            behavior.UpdateWindowPositions();
+            behavior.UpdateBrushViewBoxes();
+            behavior.UpdateColumnsAndRowsInWindowGrids();
         }
 
         #endregion //event handling

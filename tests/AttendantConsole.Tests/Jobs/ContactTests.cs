@@ -31,7 +31,7 @@ namespace AttendantConsole.Tests.Jobs
         private const string Carol = "sip:carol@fabrikam.com";
 
         private readonly ConsoleFixture m_console = new ConsoleFixture();
-        private readonly IContactEventBroker m_contacts;
+        private readonly IContactEventBroker m_contactBroker;
         private readonly Recorder<ActiveRegionMenuEventArgs> m_menu;
         private readonly Recorder<DetailedContactChangedEventArgs> m_detailed;
         private readonly Recorder<ApplicationMenuEventArgs> m_applicationMenu;
@@ -39,9 +39,9 @@ namespace AttendantConsole.Tests.Jobs
 
         public ContactTests()
         {
-            m_contacts = m_console.Resolve<IContactEventBroker>();
+            m_contactBroker = m_console.Resolve<IContactEventBroker>();
             m_menu = m_console.Record(m_console.Resolve<IActiveRegionEventBroker>().ActiveRegionMenuChanged);
-            m_detailed = m_console.Record(m_contacts.DetailedContactChanged);
+            m_detailed = m_console.Record(m_contactBroker.DetailedContactChanged);
             m_applicationMenu = m_console.Record(m_console.Resolve<IApplicationEventBroker>().ApplicationMenuChanged);
             m_call = m_console.Record(m_console.Resolve<IActiveRegionEventBroker>().PrimaryCallChanged);
         }
@@ -55,7 +55,7 @@ namespace AttendantConsole.Tests.Jobs
         public void DirectorySearch_FindsMatches_SelectsALoneHit_BlankSearchClears()
         {
             var lync = SignedIn();
-            var clear = m_console.Record(m_contacts.ClearSearch);
+            var clear = m_console.Record(m_contactBroker.ClearSearch);
 
             var both = m_console.Search("boss");
             Assert.Equal(new[] { Bella, Bob }, both.Next(r => r.Contacts.Any(), "results").Contacts.Select(c => c.Contact.Id).OrderBy(i => i));
@@ -101,9 +101,9 @@ namespace AttendantConsole.Tests.Jobs
         public void ContactGroups_AreShown_Picked_AddedRenamedAndRemoved()
         {
             Group team = null;
-            var added = m_console.Record(m_contacts.ContactGroupAdded);
-            var removed = m_console.Record(m_contacts.ContactGroupRemoved);
-            var current = m_console.Record(m_contacts.CurrentContactGroupChanged);
+            var added = m_console.Record(m_contactBroker.ContactGroupAdded);
+            var removed = m_console.Record(m_contactBroker.ContactGroupRemoved);
+            var current = m_console.Record(m_contactBroker.CurrentContactGroupChanged);
             var lync = SignedIn(l =>
             {
                 l.AddGroup("Favorites", GroupType.Favorites, Bob);
@@ -131,7 +131,7 @@ namespace AttendantConsole.Tests.Jobs
         [Fact]
         public void OfferedCall_ShowsTheCallersRecentTransferDestinations()
         {
-            var added = m_console.Record(m_contacts.ContactGroupAdded);
+            var added = m_console.Record(m_contactBroker.ContactGroupAdded);
             // A response group: the console knows the call's queue as it rings.
             var lync = SignedIn(l =>
             {

@@ -81,14 +81,14 @@ namespace Views.WPF.Controls.TileMenu
         private static void OnGlyphKeyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (StandardTileView)d;
-            var imageKey = e.NewValue as string;
-            if (string.IsNullOrEmpty(imageKey))
+            var glyphKey = e.NewValue as string;
+            if (string.IsNullOrEmpty(glyphKey))
             {
                 control.Glyph = null;
             }
             else
             {
-                control.Glyph = control.FindResource(imageKey) as UIElement;
+                control.Glyph = control.FindResource(glyphKey) as UIElement;
             }
         }
 
@@ -136,10 +136,10 @@ namespace Views.WPF.Controls.TileMenu
 
         private static void OnActionKeyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var vm = d as StandardTileView;
-            if (vm != null)
+            var tileView = d as StandardTileView;
+            if (tileView != null)
             {
-                vm.UpdateHotKey();
+                tileView.UpdateHotKey();
             }
         }
 

@@ -309,7 +309,7 @@ namespace Views.WPF.MainWindow.CallsHandled.Waterfall
             var remainder = m_arrangeSize.Height;
             var stackedOnlySoFar = true;
             var stackedOffset = 0.0;
-            double? isAnimatedOffset = null;
+            double? fallStep = null;
 
             for (int i = 0, c = children.Count; i < c; i++)
             {
@@ -334,7 +334,7 @@ namespace Views.WPF.MainWindow.CallsHandled.Waterfall
                     {
                         // Infinity pushes every falling child past its slot, so each one snaps
                         // straight there.
-                        isAnimatedOffset = double.PositiveInfinity;
+                        fallStep = double.PositiveInfinity;
                     }
                     else
                     {
@@ -342,9 +342,9 @@ namespace Views.WPF.MainWindow.CallsHandled.Waterfall
                         // and applied to all falling children, so they move together. It covers
                         // the distance to that slot in FallDuration seconds: a slot at 300 with 30
                         // s moves 10 per second.
-                        isAnimatedOffset = isAnimatedOffset ?? (currentStackedOffset*elapsed/FallDuration);
+                        fallStep = fallStep ?? (currentStackedOffset*elapsed/FallDuration);
                     }
-                    var offset = details.TargetOffset + isAnimatedOffset.Value;
+                    var offset = details.TargetOffset + fallStep.Value;
 
                     if (DoubleUtil.LessThan(offset, currentStackedOffset))
                     {
