@@ -95,8 +95,7 @@ namespace Views.WPF
                 return value.OriginalString;
             }
 
-            Uri fullUri = new Uri(baseUri, value);
-            return fullUri.OriginalString;
+            return new Uri(baseUri, value).OriginalString;
         }
     }
 }

@@ -10,8 +10,8 @@ using LyncGroup = Microsoft.Lync.Model.Group.Group;
 namespace Microsoft.Lync.Model
 {
     /// <summary>
-    /// The numbers are those the connector's SkypeContactInformationType (003) casts to, name for
-    /// name; SortedAvailablePhoneUris, which 003 does not name, takes the one number 003 leaves out.
+    /// The numbers are those the connector's SkypeContactInformationType (Contracts) casts to, name for
+    /// name; SortedAvailablePhoneUris, which Contracts does not name, takes the one number Contracts leaves out.
     /// </summary>
     public enum ContactInformationType
     {
@@ -36,7 +36,7 @@ namespace Microsoft.Lync.Model
     }
 
     /// <summary>
-    /// The numbers are those of the connector's SkypeContactEndpointType (003), which it casts to.
+    /// The numbers are those of the connector's SkypeContactEndpointType (Contracts), which it casts to.
     /// </summary>
     public enum ContactEndpointType
     {

@@ -219,7 +219,7 @@ namespace Microsoft.Lync.Model.Conversation
                 m_conversation.Client.Record(m_conversation.Client.Transfers, m_conversation.Remote.Contact.Uri, target);
                 Hangup();
                 other.Hangup();
-                return (object)new KeyValuePair<ModalityState, IList<string>>(ModalityState.Connected, new List<string> { target });
+                return new KeyValuePair<ModalityState, IList<string>>(ModalityState.Connected, new List<string> { target });
             }, callback, state);
         }
 

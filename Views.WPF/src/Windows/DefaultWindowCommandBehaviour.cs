@@ -81,7 +81,7 @@ namespace Views.WPF.Windows
             // height is used when PART_Caption is absent.
             double captionheight = (caption != null ? caption.ActualHeight : SystemParameters.WindowCaptionHeight);
 
-            SystemCommands.ShowSystemMenu((Window) e.Parameter, new Point(window.Left, window.Top + captionheight));
+            SystemCommands.ShowSystemMenu(window, new Point(window.Left, window.Top + captionheight));
         }
 
         private static void OnMinimizeWindowCommand(object sender, ExecutedRoutedEventArgs e)

@@ -60,7 +60,7 @@ namespace Views.WPF.Windows
             }
 
             // Hide the Skype toaster window
-            NativeMethods.SetWindowPos(toasterWindowHandle, 0, 0, 0, 0, 0, 
+            NativeMethods.SetWindowPos(toasterWindowHandle, NativeMethods.HWND_TOP, 0, 0, 0, 0, 
                 NativeMethods.SetWindowPosFlags.SWP_NOSIZE | 
                 NativeMethods.SetWindowPosFlags.SWP_NOMOVE |
                 NativeMethods.SetWindowPosFlags.SWP_HIDEWINDOW);

@@ -16,7 +16,7 @@ namespace AttendantConsole.Tests.ApplicationCore
                 preferences.Changed += (sender, e) => changed = true;
                 Assert.Equal(30, first.Resolve<IApplicationPreferences>().HistoricalDataRetentionDays);
 
-                // As 010's preference window does: set through the groups, then save.
+                // As ViewModels' preference window does: set through the groups, then save.
                 first.Resolve<IApplicationPreferences>().HistoricalDataRetentionDays = 7;
                 preferences.SkypePreferences.BlindTransferMode = BlindTransferMode.Standard;
                 preferences.SavePreferences();
@@ -36,7 +36,7 @@ namespace AttendantConsole.Tests.ApplicationCore
         {
             using (var first = new CoreHost())
             {
-                // As 010's ImminentLicenseExpiryViewModel does for "do not show this warning again": no save follows.
+                // As ViewModels' ImminentLicenseExpiryViewModel does for "do not show this warning again": no save follows.
                 first.Resolve<IApplicationPreferences>().IsImminentLicenseExpiryCheckDialogSuppressed = true;
 
                 using (var next = new CoreHost(first.Folder))

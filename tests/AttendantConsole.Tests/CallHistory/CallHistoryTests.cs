@@ -23,7 +23,7 @@ namespace AttendantConsole.Tests.CallHistory
         {
             var store = m_host.Resolve<ICallHistoryStore>();
 
-            // As 002's StatisticsTracker writes them: an offering and a handled row for the same call count once.
+            // As Call.Manager's StatisticsTracker writes them: an offering and a handled row for the same call count once.
             store.WriteOfferingCall(new SQLLite.CallHistory.Data.CallHistory("conv-1", "sip:ann@example.com", "Sales", CallDirection.Incoming));
             store.WriteHandledCall(new SQLLite.CallHistory.Data.CallHistory("conv-1", "sip:ann@example.com", "Sales", CallDirection.Incoming));
             store.WriteHandledCall(new SQLLite.CallHistory.Data.CallHistory("conv-2", "sip:bob@example.com", null, CallDirection.Outgoing));

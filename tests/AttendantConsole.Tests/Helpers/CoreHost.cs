@@ -14,11 +14,11 @@ using Utilities.InteropPresentationModel;
 namespace AttendantConsole.Tests.Helpers
 {
     /// <summary>
-    /// The container of 001, 005, 006 and 008 as the start joins their modules, on a temporary folder:
+    /// The container of ApplicationCore, Utilities, Localisation and SQLLite.CallHistory as the start joins their modules, on a temporary folder:
     /// the per-user and per-machine folders are below it, and so are the two trial tracking copies,
-    /// whose program folders (ProgramData, LocalAppData) are moved there. Only what 002, 009 and 010
+    /// whose program folders (ProgramData, LocalAppData) are moved there. Only what Call.Manager, Utilities.Windows and ViewModels
     /// would register is played here: the run-time paths, the task sequencer (inline), the
-    /// authorisation request of the event broker and the interaction requests of 010's module.
+    /// authorisation request of the event broker and the interaction requests of ViewModels' module.
     /// </summary>
     public sealed class CoreHost : IDisposable
     {

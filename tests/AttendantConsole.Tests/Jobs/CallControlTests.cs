@@ -230,7 +230,7 @@ namespace AttendantConsole.Tests.Jobs
         }
 
         /// <summary>
-        /// Runs the action of that menu, as 010's CallControlActionProxy does, then waits for the work it queues.
+        /// Runs the action of that menu, as ViewModels' CallControlActionProxy does, then waits for the work it queues.
         /// </summary>
         private void Invoke(ActionId id)
         {

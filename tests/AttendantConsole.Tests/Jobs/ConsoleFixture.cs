@@ -21,9 +21,9 @@ using Xunit;
 namespace AttendantConsole.Tests.Jobs
 {
     /// <summary>
-    /// The console as the start joins it, without WPF: the modules of 001, 002, 005, 006, 007 and 008, plus what
-    /// 009's module registers that needs no WPF (the run-time paths, here below a temporary folder), and 010's
-    /// registration of 005's interaction requests.
+    /// The console as the start joins it, without WPF: the modules of ApplicationCore, Call.Manager, Utilities, Localisation, SkypeClient.Connector and SQLLite.CallHistory, plus what
+    /// Utilities.Windows' module registers that needs no WPF (the run-time paths, here below a temporary folder), and ViewModels'
+    /// registration of Utilities' interaction requests.
     /// The licence check stays in force: the two trial tracking copies are only moved below the folder, so each
     /// fixture is a machine on which the console starts for the first time.
     /// Use: build it, Record the brokers' observables, Start(), then StartClient() and drive Lync.
@@ -70,7 +70,7 @@ namespace AttendantConsole.Tests.Jobs
             builder.RegisterModule<global::SkypeClient.Connector.AutofacRegistration>();
             builder.RegisterModule<global::SQLLite.CallHistory.AutofacRegistration>();
             builder.RegisterInstance(new TestRunTimeAccessor(Folder)).As<IRunTimeAccessor>();
-            // 005's class, registered by 010's module.
+            // Utilities' class, registered by ViewModels' module.
             builder.RegisterType<InteractionRequestService>().As<IInteractionRequestService>().As<IInteractionRequestServiceInternal>().SingleInstance();
             builder.Register<Func<string, IEncryptedJsonRepository<NonLicensedTracking>>>(c =>
             {
@@ -120,7 +120,7 @@ namespace AttendantConsole.Tests.Jobs
             Drain();
         }
 
-        /// <summary>Searches the directory as 010's SearchContactsViewModel does, and records the results.</summary>
+        /// <summary>Searches the directory as ViewModels' SearchContactsViewModel does, and records the results.</summary>
         public Recorder<SearchResultsArgs> Search(string text)
         {
             return Record(Resolve<ISearchService>().DoSearch(new SearchQuery { QueryText = text }).Results);

@@ -19,8 +19,8 @@ namespace AttendantConsole.Tests.Localisation
 
         public LocalisationTests()
         {
-            // As the start joins them: the module of 005 gives the console options that the
-            // localisation start-up reads, building starts Localisation (IStartable), and 002
+            // As the start joins them: the module of Utilities gives the console options that the
+            // localisation start-up reads, building starts Localisation (IStartable), and Call.Manager
             // gives the call menus.
             var builder = new ContainerBuilder();
             builder.RegisterModule<global::Utilities.AutofacRegistration>();
@@ -87,11 +87,11 @@ namespace AttendantConsole.Tests.Localisation
         {
             var lookup = m_container.Resolve<IResourceLookup>();
 
-            Assert.Equal("Calls today: 3", lookup.Lookup("CallCountToday_Call", (object)3));
+            Assert.Equal("Calls today: 3", lookup.Lookup("CallCountToday_Call", 3));
             Assert.Equal("Signed in as ann on pc1", lookup.Lookup("AgentDetails_LoginInfo", new object[] { "ann", "pc1" }));
             Assert.Equal("Click here or the Pick up button to pick it up",
                          lookup.Lookup("NotifyParkForTemplate_ClickToPickup", "here", lookup.Lookup("NotifyParkForTemplate_PickupButton")));
-            Assert.Equal("UnknownKey", lookup.Lookup("UnknownKey", (object)3));
+            Assert.Equal("UnknownKey", lookup.Lookup("UnknownKey", 3));
         }
 
         [Fact]
@@ -99,7 +99,7 @@ namespace AttendantConsole.Tests.Localisation
         {
             var provider = m_container.Resolve<IActionProvider>();
             var lookup = m_container.Resolve<IResourceLookup>();
-            // 002's collection, as its menu builders fill it; pick-up is the menu's default.
+            // Call.Manager's collection, as its menu builders fill it; pick-up is the menu's default.
             var menu = m_container.Resolve<IActionCollection>();
             Action run = () => { };
             menu.AddAnswerAction(ActionState.Enabled, "sip:ann@example.com", run, false);

@@ -22,14 +22,12 @@ namespace Views.WPF.Controls.TileMenu
             // if the key is missing.
             if (item is IContextualAction)
             {
-                var template = element.FindResource("ConsoleActionTileTemplate") as DataTemplate;
-                return template;
+                return element.FindResource("ConsoleActionTileTemplate") as DataTemplate;
             }
 
             if (item is IOverflowActions)
             {
-                var template = element.FindResource("ConsoleOverflowTileTemplate") as DataTemplate;
-                return template;
+                return element.FindResource("ConsoleOverflowTileTemplate") as DataTemplate;
             }
 
             return null;

@@ -370,8 +370,7 @@ namespace Views.WPF.MainWindow.CallsHandled.Waterfall
                 // Children are never narrower than the panel; a wider child keeps its desired
                 // width.
                 var width = Math.Max(m_arrangeSize.Width, element.DesiredSize.Width);
-                var rect = new Rect(0, details.Offset, width, element.DesiredSize.Height);
-                element.Arrange(rect);
+                element.Arrange(new Rect(0, details.Offset, width, element.DesiredSize.Height));
 
                 remainder = details.TargetOffset;
             }
