@@ -24,7 +24,7 @@ namespace AttendantConsole.Tests.ApplicationCore
 
         /// <summary>
         /// The start as the program runs it: the batch actions run (StartupAuthorizationService connects the
-        /// request stream), then 002 asks for authorisation when the user is signed in.
+        /// request stream), then Call.Manager asks for authorisation when the user is signed in.
         /// </summary>
         private (AuthorizationState? authorized, bool failed) StartAndSignIn()
         {
