@@ -1,8 +1,8 @@
 namespace Localisation.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
-    ///   The header of the class whose properties stand in Resources.Designer.cs,
-    ///   Resources.2.Designer.cs and Resources.3.Designer.cs; the texts are in Resources.resx.
+    ///   The header of the class whose properties stand in Resources.Designer.cs (keys C),
+    ///   Resources.KeysPToS.Designer.cs and Resources.KeysVToW.Designer.cs; the texts are in Resources.resx.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
