@@ -160,10 +160,8 @@ namespace ViewModels.MainWindow.ActiveRegion.ContactRegion
       // is found.
       contactGroup.GroupName = m_lookup.Lookup(contactGroup.GroupName, contactGroup.GroupName);
 
-      if (ContactGroups.FirstOrDefault(g => string.Equals(groupId, g.GroupId, StringComparison.Ordinal)) != null)
-      {
-        ContactGroups.RemoveWhere(g => string.Equals(g.GroupId, groupId, StringComparison.Ordinal), true);
-      }
+      // A group added again replaces its old entry; RemoveWhere changes nothing when there is none.
+      ContactGroups.RemoveWhere(g => string.Equals(g.GroupId, groupId, StringComparison.Ordinal), true);
 
       ContactGroups.Add(contactGroup);
 
