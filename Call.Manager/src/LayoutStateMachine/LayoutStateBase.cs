@@ -159,8 +159,8 @@ namespace Call.Manager.LayoutStateMachine
             string parkedOrbit = skypeCall.GetCallData(CallDataStringType.ParkFriendlyOrbit);
             string retrieveFromUri = skypeCall.GetCallData(CallDataStringType.ParkSafeRetrieveUri);
 
-            // No parked-for contact means the call was parked on behalf of someone else; with a
-            // contact it counts as parked on your behalf.
+            // No parked-for contact means a plain park in an orbit; with a contact the call is
+            // parked for that contact.
             HandledCallType callType = toContact == null ? HandledCallType.Parked : HandledCallType.ParkedFor;
 
             StateParams.LayoutStateMachine.LogStateEvent(this, $"<{skypeCall}> --> CallType:<{@callType}> ParkFor:<{toContact}> ParkOrbit:<{parkedOrbit}> UriToRetrieveCall:<{retrieveFromUri}>");

@@ -1,7 +1,9 @@
 using System;
 using System.Reactive.Linq;
 using ApplicationCore.Authorization;
+using Contracts.Call_Manager.Interfaces;
 using Contracts.EventBroker;
+using Contracts.Skype_Connector.Interfaces;
 using Xunit;
 
 namespace AttendantConsole.Tests.Jobs
@@ -70,6 +72,13 @@ namespace AttendantConsole.Tests.Jobs
             var shutdown = m_health.Next(h => h.ApplicationState == ApplicationState.ClientShutdown, "client shut down");
             Assert.Equal("HealthState_ClientShutdown", shutdown.ApplicationStateTitle);
             Assert.NotNull(shutdown.ApplicationStateLinkAction);
+
+            // The client's library fails to load, then a retry finds an unsupported client version.
+            var connectorEvents = (ISkypeClientConnectorEvents)m_console.Resolve<ICallManager>();
+            connectorEvents.OnSkypeLoadFailure();
+            connectorEvents.OnSkypeVersionNotSupported();
+            m_health.Next(h => h.ApplicationState == ApplicationState.SkypeAssemblyLoadFailure, "the library not loaded");
+            m_health.Next(h => h.ApplicationState == ApplicationState.SkypeClientVersionNotSupported, "an unsupported version");
         }
 
         [Fact]

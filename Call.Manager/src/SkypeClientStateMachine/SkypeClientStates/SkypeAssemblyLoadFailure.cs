@@ -32,7 +32,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         public override ISkypeClientState OnSkypeNotLoaded()
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeNotLoaded));
-            // Closed is raised before handing over to the not-started state.
+            // ClientNotStarted is raised before handing over to the not-started state.
             StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.ClientNotStarted);
             return StateFactory.CreateSkypeClientNotStarted(m_context);
         }
@@ -40,6 +40,7 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         public override ISkypeClientState OnSkypeVersionNotSupported()
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeVersionNotSupported));
+            StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeClientVersionNotSupported);
             return StateFactory.CreateSkypeClientVersionNotSupported(m_context);
         }
         /// <summary>

@@ -40,8 +40,8 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         public override ISkypeClientState OnSkypeAssemblyLoadFailure()
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeAssemblyLoadFailure));
-            // LoadingError is raised here, on first failure; the failure state does not raise it
-            // again on its own retries.
+            // SkypeAssemblyLoadFailure is raised here, on first failure; the failure state does not
+            // raise it again on its own retries.
             StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeAssemblyLoadFailure);
             // From here the retry loop runs in the failure state.
             return StateFactory.CreateSkypeAssemblyLoadFailure(m_context);
@@ -50,7 +50,8 @@ namespace Call.Manager.SkypeClientStateMachine.SkypeClientStates
         public override ISkypeClientState OnSkypeVersionNotSupported()
         {
             StateParams.SkypeClientMachine.LogStateEvent(this, string.Empty, nameof(OnSkypeVersionNotSupported));
-            // Unsupported is raised before the version-not-supported state takes over.
+            // SkypeClientVersionNotSupported is raised before the version-not-supported state takes
+            // over.
             StateParams.HealthStateEventBroker.RaiseApplicationStateChanged(ApplicationState.SkypeClientVersionNotSupported);
             return StateFactory.CreateSkypeClientVersionNotSupported(m_context);
         }
